@@ -126,7 +126,7 @@ public class MonsterView : MonoBehaviour {
 	}
 
 	public MonsterSprite GetLeastHpMonster() {
-		Encounter e = GameManager.Instance.currentEncounter;
+		EnemyGroup e = GameManager.Instance.currentEncounter;
 		if(e == null || e.IsEliminated()) {
 			return null;
 		}

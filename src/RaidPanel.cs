@@ -60,7 +60,7 @@ public class RaidPanel : MonoBehaviour {
     members = new List<KeyValuePair<int, PartyMember>>();   
     // Only heroes on the bench can go on a raid.
     for (int i = 0; i < pm.memberBench.Count; i++) {
-      if (pm.memberBench[i].placement == PartyMember.PlacementTypes.Bench) {
+      if (pm.memberBench[i].placement == HeroPlacement.BENCH) {
         members.Add(new KeyValuePair<int, PartyMember>(i, pm.memberBench[i]));
       }
     }   

@@ -1,0 +1,10 @@
+/// <summary>
+/// Direction a background object moves in.
+/// </summary>
+public enum MoveDirection
+{
+	UP,
+	DOWN,
+	LEFT,
+	RIGHT
+}

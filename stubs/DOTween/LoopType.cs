@@ -1,0 +1,8 @@
+// Stand-in for DOTween's LoopType: how a looping tween starts its next loop.
+namespace DG.Tweening
+{
+	public enum LoopType
+	{
+		Restart, Yoyo, Incremental
+	}
+}

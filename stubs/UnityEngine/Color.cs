@@ -1,0 +1,113 @@
+// Stand-in for Unity's Color (floats 0..1) and Color32 (bytes), converting into each other.
+using System;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// A colour with float channels.
+	/// </summary>
+	public struct Color
+	{
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float r, float g, float b, float a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public Color(float r, float g, float b) : this(r, g, b, 1f)
+		{
+		}
+
+		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+
+		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+
+		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
+
+		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
+
+		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
+
+		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
+
+		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
+
+		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
+
+		public static Color operator +(Color a, Color b)
+		{
+			return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
+		}
+
+		public static Color operator -(Color a, Color b)
+		{
+			return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
+		}
+
+		public static Color operator *(Color a, float d)
+		{
+			return new Color(a.r * d, a.g * d, a.b * d, a.a * d);
+		}
+
+		public static bool operator ==(Color a, Color b)
+		{
+			return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a;
+		}
+
+		public static bool operator !=(Color a, Color b)
+		{
+			return !(a == b);
+		}
+
+		public static implicit operator Color(Color32 c)
+		{
+			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+		}
+
+		public override bool Equals(object other)
+		{
+			return other is Color && this == (Color)other;
+		}
+
+		public override int GetHashCode()
+		{
+			return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1);
+		}
+	}
+
+	/// <summary>
+	/// A colour with byte channels.
+	/// </summary>
+	public struct Color32
+	{
+		public byte r;
+		public byte g;
+		public byte b;
+		public byte a;
+
+		public Color32(byte r, byte g, byte b, byte a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public static implicit operator Color32(Color c)
+		{
+			return new Color32(Channel(c.r), Channel(c.g), Channel(c.b), Channel(c.a));
+		}
+
+		static byte Channel(float f)
+		{
+			return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
+		}
+	}
+}
