@@ -13,6 +13,11 @@ public class PlayerManager
 	/// </summary>
 	private static readonly string[] IAP_SKILLS = { "IAP_SKILL_3XBOOST", "IAP_SKILL_3XGOLD", "IAP_SKILL_MONSTER_DEDUCT" };
 
+	/// <summary>
+	/// A new game's heroes: the first joins the party, the others wait on the bench to be called.
+	/// </summary>
+	private static readonly string[] STARTING_HEROES = { "Aldren", "Mirel", "Toma" };
+
 	public float boostExp;
 	public float startingBoost;
 
@@ -80,6 +85,16 @@ public class PlayerManager
 		resources["Energy"] = Constants.MAX_ENERGY;
 		energyTimer = null;
 		RefreshEnergyLabel();
+		// The inventory's first entry buys more room.
+		items.Add(new InvExpansion());
+
+		if(!Singleton<SaveManager>.Instance.HasSaveData())
+		{
+			PartyManager party = GameManager.Instance.partyManager;
+			foreach(string hero in STARTING_HEROES)
+				party.AddMemberToBench(Singleton<PartyFactory>.Instance.GetPartyMember(hero));
+			party.AddMember(0);
+		}
 	}
 
 	public void Update()

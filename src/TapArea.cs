@@ -11,7 +11,7 @@ public class TapArea : MonoBehaviour
 	{
 		GameManager gm = Singleton<GameManager>.Instance;
 
-		if(!Input.GetMouseButtonDown(0) || !GameManager.battleMode || ViewManager.GUI_INPUT_MODE || gm.currentEncounter == null)
+		if(!Input.GetMouseButtonDown(0) || UICamera.isOverUI || !GameManager.battleMode || ViewManager.GUI_INPUT_MODE || gm.currentEncounter == null)
 			return;
 
 		Enemy enemy = gm.currentEncounter.GetNextEnemy();

@@ -45,17 +45,36 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// One finger's tap on go, as NGUI delivers it: OnPress(true), OnPress(false), then OnClick if the
-	/// object still takes touches. An inactive object, or one whose button is disabled, takes nothing.
-	/// Returns whether the touch reached the object.
+	/// The object under the finger while a touch is down, null when the touch is on no widget.
 	/// </summary>
-	static public bool Tap(GameObject go)
+	static public GameObject hoveredObject;
+
+	/// <summary>
+	/// Whether the current touch is on a widget rather than on the screen behind the UI.
+	/// </summary>
+	static public bool isOverUI
+	{
+		get { return hoveredObject != null; }
+	}
+
+	/// <summary>
+	/// One finger's touch on go, as NGUI delivers it: Press sends OnPress(true); Release sends
+	/// OnPress(false), then OnClick if the object still takes touches. An inactive object, or one whose
+	/// button is disabled, takes nothing: Press returns whether the touch reached the object.
+	/// </summary>
+	static public bool Press(GameObject go)
 	{
 		if (!IsTouchable(go)) return false;
+		hoveredObject = go;
 		Notify(go, "OnPress", true);
+		return true;
+	}
+
+	static public void Release(GameObject go)
+	{
 		Notify(go, "OnPress", false);
 		if (IsTouchable(go)) Notify(go, "OnClick", null);
-		return true;
+		hoveredObject = null;
 	}
 
 	/// <summary>

@@ -112,7 +112,8 @@ public static class Player
 	}
 
 	/// <summary>
-	/// The touch NGUI delivers on the active object of that name or path: press, release, click.
+	/// A touch on the active object of that name or path: the mouse button and what NGUI delivers, press in one
+	/// frame, release and click in the next.
 	/// </summary>
 	public static string Click(string name)
 	{
@@ -127,8 +128,12 @@ public static class Player
 		}
 		if (target == null)
 			return "no active object " + name + "\n";
-		if (!UICamera.Tap(target))
+		if (!UICamera.Press(target))
 			return name + " takes no touch\n";
+		Runtime.MouseDown();
+		Runtime.Frame(FRAME);
+		Runtime.MouseUp();
+		UICamera.Release(target);
 		Runtime.Frame(FRAME);
 		return "";
 	}

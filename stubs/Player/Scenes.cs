@@ -10,11 +10,17 @@ using UnityEngine;
 public static class Scenes
 {
 	public const string TITLE = "Title";
+	public const string MAIN = "TestSceneLandscape";
+
+	/// The map's pins, one a mission of InputFiles/Missions.
+	static readonly string[] PINS = { "Beginnings: Tutorial", "Whispering Woods", "Sunken Crypt" };
 
 	public static void Build(string name)
 	{
 		if (name == TITLE)
 			BuildTitle();
+		else if (name == MAIN)
+			BuildMain();
 	}
 
 	static void BuildTitle()
@@ -26,5 +32,95 @@ public static class Scenes
 		title.AddComponent<TitleScene>();
 		Wiring.Wire(title);
 		title.SetActive(true);
+	}
+
+	/// <summary>
+	/// GameManager first (its Start runs before ViewManager's), then the UI root with ViewManager and the
+	/// battlefield; everything is wired while inactive, then switched on.
+	/// </summary>
+	static void BuildMain()
+	{
+		Wiring.Make("Main Camera", null, typeof(Camera));
+		Prefabs.Pools(null);
+		GameObject game = Wiring.Make("GameManager", null);
+		GameObject uiRoot = Wiring.Make("UI Root", null);
+		game.SetActive(false);
+		uiRoot.SetActive(false);
+		GameManager gm = game.AddComponent<GameManager>();
+		Wiring.Make("Camera", uiRoot.transform, typeof(Camera), typeof(UICamera));
+		Wiring.Make("SpineUICamera", uiRoot.transform, typeof(Camera));
+		Transform bars = Wiring.Make("Lifebars", uiRoot.transform).transform;
+
+		ViewManager view = Wiring.Child<ViewManager>("ViewManager", uiRoot.transform);
+		view.uiRoot = uiRoot;
+		gm.viewManager = view;
+		view.monsterView = Wiring.Child<MonsterView>("MonsterView", uiRoot.transform);
+		view.monsterView.monsters = Slots<MonsterSprite>("Monster", Constants.MAX_ENEMY_NUM, view.monsterView.transform, bars);
+		view.partyView = Wiring.Child<PartyView>("PartyView", uiRoot.transform);
+		view.partyView.members = Slots<HeroSprite>("Hero", Constants.MEMBER_COUNT, view.partyView.transform, bars);
+		view.partyView.playerSprite = Slots<HeroSprite>("Player", 1, view.partyView.transform, bars)[0];
+		view.partyView.skillButtons = new List<UIButton>();
+		view.partyView.partyButtons = new List<GameObject>();
+		for (int i = 0; i < Constants.MEMBER_COUNT; i++)
+		{
+			UIButton skill = Wiring.Child<UIButton>("SkillButton" + i, view.partyView.transform);
+			Wiring.Child<UILabel>("Label", skill.transform);
+			view.partyView.skillButtons.Add(skill);
+			view.partyView.partyButtons.Add(Wiring.Make("PartyButton" + i, view.partyView.transform));
+		}
+		view.scrollableMap = Wiring.Child<ScrollableMap>("Map", uiRoot.transform);
+		view.scrollableMap.missionPanel = Wiring.Child<MissionsPanel>("MissionsPanel", uiRoot.transform);
+		view.scrollableMap.missionPanel.missionButtons = new List<MissionButton> { Wiring.Child<MissionButton>("MissionButton", view.scrollableMap.missionPanel.transform) };
+		foreach (string mission in PINS)
+			Wiring.Child<MapPin>(mission, view.scrollableMap.transform).missionId = mission;
+		Wiring.Child<EnergyBar>("EnergyBar", uiRoot.transform).tooltipPrefab = Resources.Load("Prefabs/GUI/Tooltip") as GameObject;
+		view.scrollableMap.missionPanel.missionButtons[0].tooltipPrefab = Resources.Load("Prefabs/GUI/Tooltip") as GameObject;
+		view.rightPopupPanel = Wiring.Make("RightPopupPanel", uiRoot.transform, typeof(UIWidget), typeof(PopupPanel)).GetComponent<PopupPanel>();
+		view.warningPane = Wiring.Make("WarningPane", uiRoot.transform, typeof(UIWidget), typeof(LoopingBanner)).GetComponent<LoopingBanner>();
+		view.warningPane.banner = Wiring.Child<UISprite>("Banner", view.warningPane.transform);
+		view.warningPane.labelSpawnTime = 1.5f;
+		view.warningPane.labelSlideTime = 3f;
+		view.levelUpButton = BottomButton("Boost", uiRoot);
+		view.summonButton2 = BottomButton("Call", uiRoot);
+		view.blessingButton = BottomButton("Pray", uiRoot);
+		view.summonButton = BottomButton("Summon", uiRoot);
+		view.partyButton = BottomButton("Party", uiRoot);
+		view.artifactButton = BottomButton("Items", uiRoot);
+		view.statButton1 = BottomButton("Stats", uiRoot);
+
+		Wiring.Wire(game);
+		Wiring.Wire(uiRoot);
+		view.scrollableMap.missionPanel.gameObject.SetActive(false);
+		game.SetActive(true);
+		uiRoot.SetActive(true);
+	}
+
+	/// <summary>
+	/// A button of the bottom bar, with its label and the notice mark that UpdateButtonNotifs shows.
+	/// </summary>
+	static GameObject BottomButton(string name, GameObject uiRoot)
+	{
+		GameObject button = Wiring.Make(name, uiRoot.transform, typeof(UIButton));
+		Wiring.Child<UILabel>("Label", button.transform);
+		Wiring.Make("Notif", button.transform);
+		return button;
+	}
+
+	/// <summary>
+	/// Battlefield slots: a sprite with its skeleton and collider, its life bar under the UI root (awake before
+	/// the slot, which fills it when switched on).
+	/// </summary>
+	static List<T> Slots<T>(string name, int count, Transform parent, Transform bars) where T : MonoBehaviour
+	{
+		List<T> slots = new List<T>();
+		for (int i = 0; i < count; i++)
+		{
+			GameObject slot = Wiring.Make(name + i, parent, typeof(SkeletonAnimation), typeof(BoundingBoxFollower), typeof(T));
+			GameObject bar = Wiring.Make(name + i + "Life", bars, typeof(UISprite), typeof(UISlider), typeof(CustomProgressBar));
+			Wiring.Child<UISprite>("Foreground", bar.transform);
+			typeof(T).GetField("lifebar").SetValue(slot.GetComponent<T>(), bar.GetComponent<CustomProgressBar>());
+			slots.Add(slot.GetComponent<T>());
+		}
+		return slots;
 	}
 }

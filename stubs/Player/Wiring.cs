@@ -39,12 +39,14 @@ public static class Wiring
 
 	/// <summary>
 	/// Wires every component under root. A field's object is shared only if it is the one of its type among the
-	/// live scene and the components under root now; the parts made for fields are never shared.
+	/// live scene (not for a prefab) and the components under root now; the parts made for fields are never
+	/// shared. Fields hidden from the editor stay as the script leaves them.
 	/// </summary>
 	public static void Wire(GameObject root)
 	{
 		List<Component> known = new List<Component>(root.GetComponentsInChildren<Component>(true));
-		foreach (GameObject go in Runtime.Roots)
+		// A prefab holds no reference into the scene.
+		foreach (GameObject go in root.isAsset ? new GameObject[0] : Runtime.Roots)
 		{
 			if (go != root)
 				known.AddRange(go.GetComponentsInChildren<Component>(true));
@@ -64,7 +66,7 @@ public static class Wiring
 			{
 				if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null)
 					continue;
-				if (field.IsInitOnly || field.GetCustomAttribute<NonSerializedAttribute>() != null)
+				if (field.IsInitOnly || field.GetCustomAttribute<NonSerializedAttribute>() != null || field.GetCustomAttribute<HideInInspector>() != null)
 					continue;
 				object value = field.GetValue(component);
 				if (value is Object ? (Object)value != null : value != null)
