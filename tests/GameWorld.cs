@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using PathologicalGames;
+using UnityEngine;
+
+/// <summary>
+/// A fresh start of the game through the console player, as a new process would have it: its own save folder,
+/// the save server pointed at a closed port on this machine unless a test starts one, the game's statics reset.
+/// </summary>
+public static class GameWorld
+{
+	public static string Start(bool title = false, string saveDir = null)
+	{
+		Application.persistentDataPath = saveDir ?? Directory.CreateTempSubdirectory("game").FullName;
+		if (Environment.GetEnvironmentVariable("SAVE_URL") == null)
+			Environment.SetEnvironmentVariable("SAVE_URL", "http://127.0.0.1:9");
+		GameManager.battleMode = false;
+		ViewManager.GUI_INPUT_MODE = false;
+		PoolManager.Pools.Clear();
+		UnityEngine.Random.InitState(7);
+		Player.Start();
+		if (!title)
+		{
+			Application.LoadLevel(Scenes.MAIN);
+			Runtime.Frame(Player.FRAME);
+		}
+		return Application.persistentDataPath;
+	}
+
+	public static string Run(params string[] commands)
+	{
+		string output = "";
+		foreach (string command in commands)
+			output += Player.Execute(command);
+		return output;
+	}
+
+	public static GameManager Game
+	{
+		get { return GameManager.Instance; }
+	}
+}
