@@ -27,6 +27,7 @@ public class ArtifactsPanel : MonoBehaviour
 		page = 0;
 		InitPrevButton();
 		InitNextButton();
+		InitCloseButton();
 		RefreshGrid();
 		if(gm.lansdscape)
 		{

@@ -23,6 +23,7 @@ public class BuyGoldPanel : MonoBehaviour {
 		InitBuyButton(1, "incrpg_50_gold", 50);
 		InitBuyButton(2, "incrpg_250_gold", 250);
 		InitBuyButton(3, "incrpg_1000_gold", 1000);
+		InitCloseButton();
 
 		if(Singleton<GameManager>.Instance.lansdscape)
 		{

@@ -39,9 +39,8 @@ public class Enemy {
         gm.viewManager.UpdateMissionStats();
         // maxHp must be above zero or the life ratio is not a number.
         gm.viewManager.UpdateMonsterLife(viewReference, hp / maxHp);
-        // Runs again on any later hit while hp stays at zero, so each such hit repeats the loot
-        // roll and kill.
-        if (hp == 0)
+        // Only the killing hit rolls the loot and kills.
+        if (hp == 0 && !dead)
         {
             dead = true;
             float miss = 0;

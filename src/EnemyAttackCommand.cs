@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// An enemy's repeating attack on a random living hero. The monster plays "attack", the hit lands
 /// on its Spine Punch event through MonsterSprite.attackRoutine: MIN to MAX_ATTACK_PERCENTAGE of
-/// the enemy's max hp, less the artifacts' lessDamage share; then the party is checked for a wipe.
+/// the hero's own damage per second, less the artifacts' lessDamage share; then the party is
+/// checked for a wipe.
 /// GameManager re-arms it every 2 to 4 seconds until the enemy is dead.
 /// </summary>
 public class EnemyAttackCommand : TimedCommand
@@ -27,7 +28,7 @@ public class EnemyAttackCommand : TimedCommand
 			if(enemy.dead || target.dead || gm.currentEncounter == null)
 				return;
 
-			float damage = enemy.maxHp * Random.Range(Constants.MIN_ATTACK_PERCENTAGE, Constants.MAX_ATTACK_PERCENTAGE) * Mathf.Max(0, 1 - MathUtil.lessDamage);
+			float damage = target.GetCurrentDPS() * Random.Range(Constants.MIN_ATTACK_PERCENTAGE, Constants.MAX_ATTACK_PERCENTAGE) * Mathf.Max(0, 1 - MathUtil.lessDamage);
 
 			HeroSprite sprite = gm.viewManager.partyView.members[target.viewReference];
 			if(!string.IsNullOrEmpty(monster.attackEffect))

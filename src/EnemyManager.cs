@@ -125,6 +125,7 @@ public class EnemyManager
 					pm.missionBossKill++;
 				else
 					pm.missionMonsterKill++;
+				AchievementManager.Instance.AddCount(enemy.hpPercentage > 1 ? "Boss Hunter" : "Monster Slayer", 1);
 			}
 			gm.viewManager.UpdateMissionStats();
 		}
@@ -249,7 +250,8 @@ public class EnemyManager
 	/// <summary>
 	/// A boss from the stage's boss list on its last encounter, else one to MAX_ENEMY_NUM normal
 	/// enemies. The group's hp comes from the encounter level, scaled within MIN/MAX_ENEMYGROUP_HP
-	/// and shared by hpPercentage; a boss also takes the stage's boss multiplier.
+	/// and shared by hpPercentage, less the artifacts' hp reduction share; a boss also takes the
+	/// stage's boss multiplier.
 	/// </summary>
 	private EnemyGroup CreateEncounter(Mission mission)
 	{
@@ -282,7 +284,7 @@ public class EnemyManager
 
 		foreach(Enemy enemy in group.enemies)
 		{
-			enemy.maxHp = Mathf.Max(1f, groupHp * enemy.hpPercentage / group.enemies.Count - reduction);
+			enemy.maxHp = Mathf.Max(1f, groupHp * enemy.hpPercentage / group.enemies.Count * (1 - reduction));
 			enemy.hp = enemy.maxHp;
 			enemy.boostExp = enemy.maxHp * BOOST_PER_HP;
 			group.acquiredBoost += enemy.boostExp;

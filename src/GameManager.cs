@@ -363,6 +363,8 @@ public class GameManager : Singleton<GameManager>
 			if(t != null)
 				t.Pause();
 		}
+		if(bgManager != null)
+			bgManager.Pause();
 	}
 
 	public void Resume()
@@ -374,6 +376,8 @@ public class GameManager : Singleton<GameManager>
 			if(t != null)
 				t.Resume();
 		}
+		if(bgManager != null)
+			bgManager.Resume();
 	}
 
 	public void InitAudioPlayers()
@@ -431,6 +435,7 @@ public class GameManager : Singleton<GameManager>
 		queuedCommands.Clear();
 		ClearStage();
 		currentMission.DestroyBackground();
+		viewManager.locationBar.Reset();
 		enemyManager.DisplayRewards(currentMission.CompletionRoutine);
 		battleMode = false;
 	}
@@ -455,6 +460,7 @@ public class GameManager : Singleton<GameManager>
 
 	public void SaveAsynch()
 	{
+		SaveManager.Instance.SaveData();
 	}
 
 	public IEnumerator UpdatePauseTime()

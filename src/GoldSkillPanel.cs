@@ -18,6 +18,7 @@ public class GoldSkillPanel : MonoBehaviour {
 		this.gm = Singleton<GameManager>.Instance;
 
 		this.InitPrayButton();
+		this.InitCloseButton();
 
 		// In landscape the panel sits in the right pane and the close button is hidden, so the
 		// panel stays until replaced.
@@ -64,10 +65,6 @@ public class GoldSkillPanel : MonoBehaviour {
 		this.prayButton.GetComponent<UIButton>().isEnabled = this.gm.playerManager.iapSkill == null;
 	}
 
-	/// <summary>
-	/// Start never calls this, so the close label and handler are set only if something else calls
-	/// it.
-	/// </summary>
 	public void InitCloseButton () {
 		UILabel label = this.closeButton.GetComponentInChildren<UILabel>();
 		label.text = Singleton<StringsFactory>.Instance.GetString("UI_CLOSE");

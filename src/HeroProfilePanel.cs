@@ -276,6 +276,7 @@ public class HeroProfilePanel : MonoBehaviour {
 			NGUITools.SetActiveSelf(notif.gameObject, false);
 			equipButtons[index].isEnabled = false;
 		} else {
+			equipButtons[index].isEnabled = true;
 			
 			// A bright green plus and the notification mark an empty slot that the player
 			// currently holds an item for.

@@ -312,13 +312,13 @@ public class ItemPanel : MonoBehaviour
                     RefreshGrid();
 
                     int itemIndex = item.index;
-                    int v = highlighted;
+                    int v = itemIndex - start;
 
-                    // While the stack still exists the same item stays selected; item.index is
-                    // passed as the grid slot as well as the list index.
+                    // While the stack still exists the same item stays selected; its grid slot is
+                    // its place in the list less the page's start.
                     if (item.stackable && pm.itemStackCount.ContainsKey(item.id))
                     {
-                        SetHighlightColor(item.index, true);
+                        SetHighlightColor(item.index - start, true);
                         ShowActions(item.index);
                     }
                     else
@@ -360,7 +360,7 @@ public class ItemPanel : MonoBehaviour
 
                     if (item.stackable && pm.itemStackCount.ContainsKey(item.id))
                     {
-                        SetHighlightColor(itemIndex, true);
+                        SetHighlightColor(itemIndex - start, true);
                         ShowActions(itemIndex);
                     }
                     else
@@ -408,6 +408,12 @@ public class ItemPanel : MonoBehaviour
         string sprite = item.spriteName;
         GameObject icon = Singleton<ItemFactory>.Instance.AddIcon(sprite, artIcon.gameObject, 0.58f, 0.58f);
         icon.name = "Icon";
+
+        // A tap on the artifact's icon lists every artifact held; their details return here.
+        UIEventListener.Get(artIcon.gameObject).onClick = delegate(GameObject go)
+        {
+            gm.viewManager.ShowArtifactsPanel();
+        };
 
         UIEventListener listener = UIEventListener.Get(artUpgradeButton);
         if (listener)
@@ -526,7 +532,7 @@ public class ItemPanel : MonoBehaviour
                     RefreshGrid();
                     if (item.stackable && pm.itemStackCount.ContainsKey(item.id))
                     {
-                        SetHighlightColor(itemIndex, true);
+                        SetHighlightColor(itemIndex - start, true);
                         ShowActions(itemIndex);
                     }
                     else

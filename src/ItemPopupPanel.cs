@@ -160,9 +160,9 @@ public class ItemPopupPanel : MonoBehaviour
 
                         GameObject tooltipObject = gm.viewManager.AddPanel(tooltipPrefab, false, false);
                         tooltip = tooltipObject.GetComponent<Tooltip>();
-                        // Tooltip texts are looked up by index in the filtered list, and the
-                        // button is looked up in gridButtons with the same index.
-                        tooltip.Init(gridButtons[index].transform.position, GetTooltipTexts(index));
+                        // Tooltip texts are looked up by index in the filtered list, the button by
+                        // its slot on the page.
+                        tooltip.Init(gridButtons[count].transform.position, GetTooltipTexts(index));
                     }
                     else
                     {

@@ -27,6 +27,7 @@ public class LevelUpPanel : MonoBehaviour
 
         InitPrevButton();
         InitNextButton();
+        InitCloseButton();
 
         PopulateEntries();
         if (Singleton<GameManager>.Instance.lansdscape)

@@ -27,19 +27,35 @@ public class MathUtil
 		return 1 + (level - 1) * Constants.LEVELUP_PERCENTAGE;
 	}
 
+	/// <summary>
+	/// The flat bonus of one key (Hp, Tap, Dps) from the hero's stored equipment, as Equipment.Resolve
+	/// adds it, so that a recount keeps it.
+	/// </summary>
+	private static float GetEquipmentBonus(PartyMember member, string key)
+	{
+		float bonus = 0;
+		foreach(Equipment equipment in member.equipments)
+		{
+			float value;
+			if(equipment != null && equipment.bonus.TryGetValue(key, out value))
+				bonus += value;
+		}
+		return bonus;
+	}
+
 	public static float GetHeroDps(PartyMember member)
 	{
-		return member.baseDps * GetLevelFactor(member.level) * member.boost;
+		return member.baseDps * GetLevelFactor(member.level) * member.boost + GetEquipmentBonus(member, "Dps");
 	}
 
 	public static float GetHeroHP(PartyMember member)
 	{
-		return member.baseHp * GetLevelFactor(member.level) * member.boost;
+		return member.baseHp * GetLevelFactor(member.level) * member.boost + GetEquipmentBonus(member, "Hp");
 	}
 
 	public static float GetHeroTapDamage(PartyMember member)
 	{
-		return member.baseTapDamage * GetLevelFactor(member.level) * member.boost;
+		return member.baseTapDamage * GetLevelFactor(member.level) * member.boost + GetEquipmentBonus(member, "Tap");
 	}
 
 	/// <summary>

@@ -51,6 +51,8 @@ public class MissionButton : MonoBehaviour
 			this.thumbnail.spriteName = sprite;
 
 		//btn
+		// Cooldown first: InitBeginButton then keeps Begin off for a locked or raiding mission.
+		UpdateLockState();
 		button.GetComponentInChildren<UILabel>().text = Singleton<StringsFactory>.Instance.GetString("UI_BEGIN");;
 		InitBeginButton(parent);
 		InitRaidButton(parent);
@@ -328,6 +330,9 @@ public class MissionButton : MonoBehaviour
 	void Update()
 	{
 		UpdateRaidTimer();
+		// The cooldown counts down on the card of a mission that Begin may start.
+		if (!mission.locked && !mission.hasRaid)
+			UpdateLockState();
 	}
 
     public void UpdateRaidTimer()

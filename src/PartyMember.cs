@@ -102,6 +102,7 @@ public class PartyMember
         gm.viewManager.UpdateMissionStats();
 		boost++;
         gm.playerManager.missionHeroBoost++;
+        AchievementManager.Instance.AddCount("Hero Booster", 1);
         gm.viewManager.UpdateMissionStats();
 
 		GoogleAnalyticsHelper.BoostEvent(this.name);

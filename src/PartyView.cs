@@ -224,6 +224,7 @@ public class PartyView : MonoBehaviour
 	{
 		PlayerSkill iapSkill = GameManager.Instance.playerManager.iapSkill;
 		NGUITools.SetActiveSelf(iapSkillIcon.gameObject, iapSkill != null);
+		NGUITools.SetActiveSelf(iapSkillLabel.gameObject, iapSkill != null);
 		if(iapSkill != null)
 		{
 			iapSkillIcon.spriteName = iapSkill.spriteName;

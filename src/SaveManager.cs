@@ -258,6 +258,8 @@ public class SaveManager : Singleton<SaveManager>
 
 		GameManager gm = GameManager.Instance;
 		PlayerManager pm = gm.playerManager;
+		// The level first: it sets the energy cap that UseResource checks.
+		pm.level = (int)data["level"];
 		// UseResource sets a count without the gain multipliers.
 		pm.UseResource("Gold", pm.GetResourceCount("Gold") - (float)data["gold"]);
 		pm.UseResource("Energy", pm.GetResourceCount("Energy") - (float)data["energy"]);
@@ -265,7 +267,6 @@ public class SaveManager : Singleton<SaveManager>
 			pm.energyTimer.Reset((float)data["energyTime"]);
 		UpdateEnergyTime(offlineTime);
 		pm.boostExp = (float)data["boostExp"];
-		pm.level = (int)data["level"];
 		pm.levelExp = (float)data["levelExp"];
 		pm.invSlot = (int)data["invSlot"];
 
@@ -453,7 +454,7 @@ public class SaveManager : Singleton<SaveManager>
 		seconds = Mathf.Min(seconds, Constants.MAX_OFFLINE_TIME);
 		float remaining = pm.energyTimer.GetRemainingTime();
 		int gained = 0;
-		while(seconds >= remaining && pm.GetResourceCount("Energy") + gained < Constants.MAX_ENERGY)
+		while(seconds >= remaining && pm.GetResourceCount("Energy") + gained < MathUtil.GetPlayerEnergy(pm.level))
 		{
 			seconds -= remaining;
 			remaining = Constants.RECHARGE_TIME;

@@ -1,11 +1,12 @@
 using System;
 using System.IO;
+using System.Reflection;
 using PathologicalGames;
 using UnityEngine;
 
 /// <summary>
 /// A fresh start of the game through the console player, as a new process would have it: its own save folder,
-/// the save server pointed at a closed port on this machine unless a test starts one, the game's statics reset.
+/// the save server pointed at a closed port on this machine unless a test starts one, the game's statics reset (a process starts with them at their first values).
 /// </summary>
 public static class GameWorld
 {
@@ -16,6 +17,14 @@ public static class GameWorld
 			Environment.SetEnvironmentVariable("SAVE_URL", "http://127.0.0.1:9");
 		GameManager.battleMode = false;
 		ViewManager.GUI_INPUT_MODE = false;
+		EnemyFactory.misionUnlocked = null;
+		HeroGridPanel.summonCount = 0;
+		foreach (FieldInfo bonus in typeof(MathUtil).GetFields(BindingFlags.Public | BindingFlags.Static))
+		{
+			if (bonus.FieldType == typeof(float))
+				bonus.SetValue(null, 0f);
+		}
+		typeof(AchievementManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		PoolManager.Pools.Clear();
 		UnityEngine.Random.InitState(7);
 		Player.Start();

@@ -17,6 +17,9 @@ public static class Player
 
 	static void Main(string[] args)
 	{
+		// --save-server: the save-server stand-in at SAVE_URL, keeping its files beside the save.
+		if (Array.IndexOf(args, "--save-server") >= 0)
+			new SaveServer(SaveManager.ServerUrl, System.IO.Path.Combine(Application.persistentDataPath, "server"));
 		Start();
 		string line;
 		while (!quit && (line = Console.ReadLine()) != null)
@@ -90,7 +93,7 @@ public static class Player
 	}
 
 	/// <summary>
-	/// Every active object that shows a label's text or takes a click, by its path.
+	/// Every active object that shows a label's text, a bar's fill or takes a click, by its path.
 	/// </summary>
 	public static string Show()
 	{
@@ -99,13 +102,17 @@ public static class Player
 		{
 			UILabel label = entry.Value.GetComponent<UILabel>();
 			bool clickable = UICamera.IsClickable(entry.Value);
-			if ((label == null || !label.enabled || label.text.Length == 0) && !clickable)
+			// A bar (a life bar) shows its fill.
+			UIProgressBar bar = entry.Value.GetComponent<UIProgressBar>();
+			if ((label == null || !label.enabled || label.text.Length == 0) && !clickable && bar == null)
 				continue;
 			screen.Append(entry.Key);
 			if (clickable)
 				screen.Append(" [click]");
 			if (label != null && label.enabled && label.text.Length > 0)
 				screen.Append(": ").Append(label.text.Replace("\n", " / "));
+			if (bar != null)
+				screen.Append(": ").Append((int)System.Math.Round(bar.value * 100)).Append('%');
 			screen.Append('\n');
 		}
 		return screen.ToString();
@@ -154,7 +161,14 @@ public static class Player
 		if (!go.activeSelf)
 			return;
 		found.Add(new KeyValuePair<string, GameObject>(path, go));
+		// A later sibling of the same name (a grid's copied cells) is told apart by its place: Cell(Clone)#2.
+		Dictionary<string, int> seen = new Dictionary<string, int>();
 		foreach (Transform child in go.transform)
-			Collect(child.gameObject, path + "/" + child.name, found);
+		{
+			int n;
+			seen.TryGetValue(child.name, out n);
+			seen[child.name] = ++n;
+			Collect(child.gameObject, path + "/" + child.name + (n > 1 ? "#" + n : ""), found);
+		}
 	}
 }

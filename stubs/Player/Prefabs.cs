@@ -23,8 +23,7 @@ public static class Prefabs
 		{ "IAPSkillPanel", typeof(GoldSkillPanel) },
 		{ "StatsPanel", typeof(MissionStatsPanel) },
 		{ "MetaHeroGridPanel", typeof(HeroGridPanel) },
-		{ "AchievementsPanel", null },
-		{ "ResurrectPanel", null },
+		{ "AchievementsPanel", typeof(AchievementsPanel) },
 		{ "RewardPanel", null },
 	};
 
@@ -184,6 +183,12 @@ public static class Prefabs
 			case CrystalPanel p:
 				p.crystalPrefab = Asset("Crystal", typeof(CrystalMembers));
 				Wiring.Wire(p.crystalPrefab);
+				break;
+			case AchievementsPanel p:
+				p.grid = Wiring.Child<UIGrid>("grid", root);
+				p.entry = Wiring.Make("Entry", p.grid.transform);
+				Wiring.Child<UILabel>("Label", p.entry.transform);
+				Button("ClaimButton", p.entry.transform);
 				break;
 			case OptionsPanel p:
 				// Made here so that wiring doesn't hand it a grid of the scene.

@@ -73,8 +73,21 @@ public static class Scenes
 		view.scrollableMap.missionPanel.missionButtons = new List<MissionButton> { Wiring.Child<MissionButton>("MissionButton", view.scrollableMap.missionPanel.transform) };
 		foreach (string mission in PINS)
 			Wiring.Child<MapPin>(mission, view.scrollableMap.transform).missionId = mission;
-		Wiring.Child<EnergyBar>("EnergyBar", uiRoot.transform).tooltipPrefab = Resources.Load("Prefabs/GUI/Tooltip") as GameObject;
-		view.scrollableMap.missionPanel.missionButtons[0].tooltipPrefab = Resources.Load("Prefabs/GUI/Tooltip") as GameObject;
+		EnergyBar energyBar = Wiring.Child<EnergyBar>("EnergyBar", uiRoot.transform);
+		energyBar.tooltipPrefab = Resources.Load("Prefabs/GUI/Tooltip") as GameObject;
+		// The energy label stays on the map, where the ViewManager object is off.
+		view.energyText = Wiring.Child<UILabel>("energyText", energyBar.transform);
+		view.energyIcon = Wiring.Child<UISprite>("energyIcon", energyBar.transform);
+		MissionButton card = view.scrollableMap.missionPanel.missionButtons[0];
+		card.tooltipPrefab = Resources.Load("Prefabs/GUI/Tooltip") as GameObject;
+		// The reward icon to copy, the begin button's label, the page buttons.
+		card.rewardsGrid = Wiring.Child<UIGrid>("rewardsGrid", card.transform);
+		card.rewardEntries = new List<GameObject> { Wiring.Make("Reward", card.rewardsGrid.transform) };
+		Wiring.Child<UISprite>("Chance", card.rewardEntries[0].transform);
+		card.button = Wiring.Child<UIButton>("button", card.transform);
+		Wiring.Child<UILabel>("Label", card.button.transform);
+		view.scrollableMap.missionPanel.prevButton = Wiring.Make("prevButton", view.scrollableMap.missionPanel.transform, typeof(UIButton));
+		view.scrollableMap.missionPanel.nextButton = Wiring.Make("nextButton", view.scrollableMap.missionPanel.transform, typeof(UIButton));
 		view.rightPopupPanel = Wiring.Make("RightPopupPanel", uiRoot.transform, typeof(UIWidget), typeof(PopupPanel)).GetComponent<PopupPanel>();
 		view.warningPane = Wiring.Make("WarningPane", uiRoot.transform, typeof(UIWidget), typeof(LoopingBanner)).GetComponent<LoopingBanner>();
 		view.warningPane.banner = Wiring.Child<UISprite>("Banner", view.warningPane.transform);
@@ -87,6 +100,9 @@ public static class Scenes
 		view.partyButton = BottomButton("Party", uiRoot);
 		view.artifactButton = BottomButton("Items", uiRoot);
 		view.statButton1 = BottomButton("Stats", uiRoot);
+		// Options and achievements are reached on the map too, where the ViewManager object is off.
+		view.achieveButton = Wiring.Make("achieveButton", uiRoot.transform);
+		view.optionButton = Wiring.Make("optionButton", uiRoot.transform);
 
 		Wiring.Wire(game);
 		Wiring.Wire(uiRoot);

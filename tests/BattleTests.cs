@@ -1,0 +1,190 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+	static GameManager Game
+	{
+		get { return GameWorld.Game; }
+	}
+
+	static PartyMember Hero
+	{
+		get { return Game.partyManager.members[0]; }
+	}
+
+	/// <summary>
+	/// Waits until the monsters have slid in and the fight is on (the tutorial's first travel takes 30 s).
+	/// </summary>
+	static void UntilBattle(int encounter = 0)
+	{
+		for (int i = 0; i < 120 && !(GameManager.battleMode && Game.currentEncounter != null && Game.currentMission.overallCounter >= encounter); i++)
+			GameWorld.Run("wait 1");
+		Assert.True(GameManager.battleMode);
+	}
+
+	[Fact]
+	public void TutorialPlaysToItsRewardsAndTheMap()
+	{
+		GameWorld.Start();
+		Assert.Contains("UI Root/Lifebars/Monster0Life: 100%", GameWorld.Run("wait 2", "show"));
+		UntilBattle();
+
+		UntilBattle(3);
+		Enemy boss = Assert.Single(Game.currentEncounter.enemies);
+		Assert.True(boss.hpPercentage > 1);
+		Assert.Contains("Large Goblin Chief", GameWorld.Run("show"));
+		Assert.True(Game.playerManager.boostExp > 0);
+		Assert.True(Game.playerManager.missionMonsterKill > 0);
+
+		for (int i = 0; i < 60 && !GameWorld.Run("show").Contains("RewardPanel"); i++)
+			GameWorld.Run("wait 2");
+		Assert.Contains("RewardPanel(Clone)/WindowBg/RewardLabel: Gold: 1", GameWorld.Run("show"));
+		Assert.Equal(1, Game.playerManager.missionBossKill);
+		Assert.Equal(3f, Hero.levelExp);
+
+		GameWorld.Run("click ConfirmButton", "wait 1");
+		Assert.Null(Game.currentMission);
+		Assert.Equal(11f, Game.playerManager.GetResourceCount("Gold"));
+		string map = GameWorld.Run("show");
+		Assert.Contains("UI Root/Map/Beginnings: Tutorial [click]", map);
+		Assert.DoesNotContain("RewardPanel", map);
+	}
+
+	[Fact]
+	public void TapHitsTheCurrentMonster()
+	{
+		GameWorld.Start();
+		UntilBattle();
+		// The hero holds back, so only the tap hits.
+		Hero.attackTimer = null;
+		Enemy enemy = Game.currentEncounter.GetNextEnemy();
+		enemy.maxHp = enemy.hp = 100;
+
+		GameWorld.Run("tap", "wait 1");
+		Assert.Equal(1, Game.playerManager.missionTap);
+		Assert.InRange(100 - enemy.hp, 2, 2 * (Constants.PLAYER_MAX_CRIT + Game.playerManager.critBuff));
+	}
+
+	[Fact]
+	public void FallenHeroComesBackAfterItsDeathTime()
+	{
+		GameWorld.Start();
+		UntilBattle();
+		Hero.ApplyDamage(Hero.maxHp);
+		Assert.True(Hero.dead);
+		Assert.Contains("Hero0/deathTimeLabel", GameWorld.Run("wait 1", "show"));
+
+		GameWorld.Run("wait 47");
+		Assert.True(Hero.dead);
+		GameWorld.Run("wait 3");
+		Assert.False(Hero.dead);
+		Assert.InRange(Hero.hp, Hero.maxHp * Constants.REVIVE_PERCENTAGE, Hero.maxHp);
+		Assert.DoesNotContain("deathTimeLabel", GameWorld.Run("show"));
+	}
+
+	[Fact]
+	public void WipedPartyGetsTheResurrectPanel()
+	{
+		GameWorld.Start();
+		UntilBattle();
+		Game.currentEncounter.enemies.ForEach(e => e.maxHp = e.hp = 1000);
+		Hero.hp = 0.01f;
+		GameWorld.Run("wait 6");
+		Assert.True(Hero.dead);
+		string screen = GameWorld.Run("show");
+		Assert.Contains("ResurrectPanel(Clone)/WindowBg/messageLabel: Your whole party has fallen.", screen);
+
+		GameWorld.Run("click resurrectButton", "wait 1");
+		Assert.False(Hero.dead);
+		Assert.DoesNotContain("ResurrectPanel", GameWorld.Run("show"));
+	}
+
+	[Fact]
+	public void SpeedButtonsChangeTheTimeScale()
+	{
+		GameWorld.Start();
+		GameWorld.Run("wait 2", "click speed2Button", "wait 2");
+		// The travel ramp holds the speed until it ends.
+		Assert.NotEqual(10f, Time.timeScale);
+		UntilBattle();
+		GameWorld.Run("wait 2", "click speed2Button", "wait 2");
+		Assert.Equal(10f, Time.timeScale);
+		GameWorld.Run("click speed1Button", "wait 2");
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void HitsFollowDpsCritsAndDamageReduction()
+	{
+		GameWorld.Start();
+		UntilBattle();
+		Enemy enemy = Game.currentEncounter.GetNextEnemy();
+		enemy.maxHp = enemy.hp = 1000;
+		Game.currentEncounter.enemies.Where(e => e != enemy).ToList().ForEach(e => e.ApplyDamage(e.hp));
+		Hero.critChance = 1;
+		Game.playerManager.critBuff = 10;
+		Hero.hp = 50;
+		Hero.StopRegen();
+		MathUtil.lessDamage = 0.5f;
+		try
+		{
+			GameWorld.Run("wait 4.5");
+		}
+		finally
+		{
+			MathUtil.lessDamage = 0;
+		}
+		// Each swing is dps times attack speed (10), crit by 2 to 3 plus the buff.
+		float dealt = 1000 - enemy.hp;
+		int swings = (int)System.Math.Round(dealt / 125);
+		Assert.True(swings >= 1);
+		Assert.InRange(dealt, 120 * swings, 130 * swings);
+		// Each enemy hit takes 60 to 80 % of the hero's dps (5), halved by the reduction.
+		float taken = 50 - Hero.hp;
+		int hits = (int)System.Math.Round(taken / 1.75f);
+		Assert.True(hits >= 1);
+		Assert.InRange(taken, 1.5f * hits, 2f * hits);
+	}
+
+	[Fact]
+	public void EncountersTakeTheirHpFromLevelBossMultiplierAndReduction()
+	{
+		GameWorld.Start();
+		MathUtil.enemyHpReduction = 0.5f;
+		UntilBattle();
+		// Level 1 (the tier): 20 hp a level, 0.9 to 1 of it, shared by hpPercentage (0.8 to 1), halved.
+		EnemyGroup first = Game.currentEncounter;
+		Assert.InRange(first.enemies.Count, 1, Constants.MAX_ENEMY_NUM);
+		Assert.InRange(first.GetCollectiveMaxHp(), 20 * 0.9f * 0.8f * 0.5f, 20 * 0.5f);
+		Assert.All(first.enemies, e => Assert.True(e.hpPercentage <= 1 && e.hp == e.maxHp));
+
+		UntilBattle(3);
+		// Level 3 after two gains of 1; the boss takes the stage's mini boss 1.9 and its own 1.5.
+		Enemy boss = Assert.Single(Game.currentEncounter.enemies);
+		Assert.InRange(boss.maxHp, 60 * 0.9f * 1.9f * 1.5f * 0.5f, 60 * 1.9f * 1.5f * 0.5f + 0.01f);
+		Assert.Equal(boss.maxHp / 2, boss.boostExp, 3);
+	}
+
+	[Fact]
+	public void KilledEnemyRollsLootOnceAndStopsAttacking()
+	{
+		GameWorld.Start();
+		UntilBattle();
+		Enemy enemy = Game.currentEncounter.GetNextEnemy();
+		Game.partyManager.lootMissCount = 99;
+		enemy.ApplyDamage(enemy.hp);
+		Assert.True(enemy.dead);
+		Assert.Single(Game.partyManager.loots);
+		Assert.Equal(0, Game.partyManager.lootMissCount);
+
+		Game.partyManager.lootMissCount = 99;
+		enemy.ApplyDamage(10);
+		Assert.Single(Game.partyManager.loots);
+		Assert.Contains("lootLabel: x1", GameWorld.Run("show"));
+
+		GameWorld.Run("wait 5");
+		Assert.DoesNotContain(Game.queuedCommands.Concat(Game.pendingCommands), c => c is EnemyAttackCommand && ((EnemyAttackCommand)c).enemy == enemy);
+	}
+}

@@ -1,0 +1,187 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Xunit;
+
+public class SaveTests
+{
+	/// <summary>
+	/// Runs game time in small steps until the condition holds (server answers take real time), at most 5 s.
+	/// </summary>
+	static void Until(Func<bool> condition)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		while (!condition() && watch.ElapsedMilliseconds < 5000)
+		{
+			GameWorld.Run("wait 0.1");
+			Thread.Sleep(10);
+		}
+	}
+
+	/// <summary>
+	/// A save server on a free loopback port with SAVE_URL pointing at it while body runs.
+	/// </summary>
+	static void WithServer(Action<SaveServer, string> body)
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		string before = Environment.GetEnvironmentVariable("SAVE_URL");
+		SaveServer server = new SaveServer(url, Directory.CreateTempSubdirectory("server").FullName);
+		Environment.SetEnvironmentVariable("SAVE_URL", url);
+		try
+		{
+			body(server, url);
+		}
+		finally
+		{
+			server.Stop();
+			Environment.SetEnvironmentVariable("SAVE_URL", before);
+		}
+	}
+
+	[Fact]
+	public void MidMissionSaveByAutosaveAndByQuitResumesOnAFreshStart()
+	{
+		string dir = GameWorld.Start();
+		GameWorld.Run("wait 1", "click speed2Button", "wait 5");
+		// 30 s of the game's real-time clock pass: the autosave writes.
+		string save = File.ReadAllText(SaveManager.SavePath);
+		GameWorld.Game.realtimeSinceStartup += 30;
+		Until(() => File.ReadAllText(SaveManager.SavePath) != save);
+		int counter = GameWorld.Game.currentMission.overallCounter;
+		float boost = GameWorld.Game.playerManager.boostExp;
+		Assert.True(counter > 0 && boost > 0);
+
+		GameWorld.Start(saveDir: dir);
+		GameWorld.Run("wait 1");
+		Assert.Equal("Beginnings: Tutorial", GameWorld.Game.currentMission.name);
+		Assert.Equal(counter, GameWorld.Game.currentMission.overallCounter);
+		Assert.Equal(boost, GameWorld.Game.playerManager.boostExp);
+		Assert.Equal(new[] { "Aldren" }, GameWorld.Game.partyManager.members.Select(x => x.name));
+		Assert.Equal(2, GameWorld.Game.partyManager.memberBench.Count);
+		Assert.Contains("boostText: " + boost.ToString("0.##"), GameWorld.Run("show"));
+
+		// Played on and quit: the next start is where the quit left it.
+		GameWorld.Run("wait 3");
+		GameWorld.Game.playerManager.AddResource("Gold", 7);
+		// Level 3 caps energy at 52: 51 recharges, before and after the resume.
+		GameWorld.Game.playerManager.level = 3;
+		GameWorld.Game.playerManager.UseResource("Energy", -1);
+		float gold = GameWorld.Game.playerManager.GetResourceCount("Gold");
+		float later = GameWorld.Game.playerManager.boostExp;
+		GameWorld.Run("quit");
+		GameWorld.Start(saveDir: dir);
+		GameWorld.Run("wait 1");
+		Assert.Equal("Beginnings: Tutorial", GameWorld.Game.currentMission.name);
+		Assert.Equal(later, GameWorld.Game.playerManager.boostExp);
+		Assert.Equal(gold, GameWorld.Game.playerManager.GetResourceCount("Gold"));
+		Assert.Equal(51, GameWorld.Game.playerManager.GetResourceCount("Energy"));
+		Assert.NotNull(GameWorld.Game.playerManager.energyTimer);
+	}
+
+	[Fact]
+	public void RegisterAndUploadReachTheServerAlsoAfterFacebookSignIn()
+	{
+		WithServer((server, url) =>
+		{
+			GameWorld.Start();
+			Until(() => server.GetSave(GameWorld.Game.userName) != null);
+			string save = server.GetSave(GameWorld.Game.userName);
+			Assert.Contains("\"mission\":\"Beginnings: Tutorial\"", save);
+			Assert.Equal(32, GameWorld.Game.password.Length);
+
+			// The next start registers the same user again and gets the same password.
+			string password = GameWorld.Game.password;
+			GameWorld.Run("quit");
+			GameWorld.Start(saveDir: Path.GetDirectoryName(SaveManager.SavePath));
+			Until(() => GameWorld.Game.password != null);
+			Assert.Equal(password, GameWorld.Game.password);
+
+			// Options, Save, Connect: signed in with Facebook, the save goes up under the Facebook user.
+			GameWorld.Run("click optionButton", "click saveButton");
+			FB.SetSignedInForTest("fb-user-7");
+			try
+			{
+				GameWorld.Run("click connectButton");
+				Until(() => server.GetSave("fb-user-7") != null);
+				Assert.Equal("fb-user-7", GameWorld.Game.userName);
+				Assert.Contains("\"heroes\"", server.GetSave("fb-user-7"));
+			}
+			finally
+			{
+				FB.SetSignedInForTest(null);
+			}
+		});
+	}
+
+	[Fact]
+	public void FocusOffAndOnCreditsTheServerTimeBetween()
+	{
+		WithServer((server, url) =>
+		{
+			GameWorld.Start();
+			GameWorld.Run("wait 1");
+			PlayerManager pm = GameWorld.Game.playerManager;
+			pm.UseResource("Energy", 10);
+			Until(() => server.GetSave(GameWorld.Game.userName) != null);
+			DateTime now = DateTime.UtcNow;
+			server.clock = now;
+			GameWorld.Run("wait 2");
+			Thread.Sleep(50);
+			GameWorld.Run("wait 1");
+
+			GameWorld.Run("focus off");
+			Assert.Contains("\"energy\":40", File.ReadAllText(SaveManager.SavePath));
+			float clock = GameWorld.Game.realtimeSinceStartup;
+			// 200 s pass on the server while the game is away: one energy point and 20 s of the next.
+			server.clock = now.AddSeconds(200);
+			GameWorld.Run("focus on");
+			Until(() => GameWorld.Game.realtimeSinceStartup - clock > 200);
+
+			Assert.InRange(GameWorld.Game.realtimeSinceStartup - clock, 200, 210);
+			Assert.Equal(41, pm.GetResourceCount("Energy"));
+			Assert.InRange(pm.energyTimer.GetRemainingTime(), 150, 161);
+			Assert.DoesNotContain("CustomMessageBox", GameWorld.Run("show"));
+		});
+	}
+
+	[Fact]
+	public void WithoutServerTimeFocusOnShowsTheOfflineMessageAndRetryCreditsLater()
+	{
+		GameWorld.Start();
+		GameWorld.Run("wait 2", "focus off", "wait 5", "focus on", "wait 1");
+		string screen = GameWorld.Run("show");
+		Assert.Contains("messageLabel: Could not get the time from the server.", screen);
+		Assert.Contains("confirmButton/Label: OK", screen);
+
+		// The server answered before the pause but not after it: Retry and Close, and Retry polls again.
+		WithServer((server, url) =>
+		{
+			DateTime now = DateTime.UtcNow;
+			server.clock = now;
+			GameWorld.Start();
+			GameWorld.Run("wait 2");
+			Thread.Sleep(50);
+			GameWorld.Run("wait 1");
+			GameWorld.Run("focus off");
+			Environment.SetEnvironmentVariable("SAVE_URL", "http://127.0.0.1:9");
+			GameWorld.Run("focus on", "wait 16");
+			screen = GameWorld.Run("show");
+			Assert.Contains("messageLabel: Checking the server time failed.", screen);
+			Assert.Contains("noButton/Label: Close", screen);
+
+			float clock = GameWorld.Game.realtimeSinceStartup;
+			server.clock = now.AddSeconds(100);
+			Environment.SetEnvironmentVariable("SAVE_URL", url);
+			GameWorld.Run("click yesButton");
+			Until(() => GameWorld.Game.realtimeSinceStartup - clock > 100);
+			Assert.InRange(GameWorld.Game.realtimeSinceStartup - clock, 100, 110);
+		});
+	}
+}
