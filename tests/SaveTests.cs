@@ -155,8 +155,9 @@ public class SaveTests
 	public void WithoutServerTimeFocusOnShowsTheOfflineMessageAndRetryCreditsLater()
 	{
 		GameWorld.Start();
-		GameWorld.Run("wait 2", "focus off", "wait 5", "focus on", "wait 1");
-		string screen = GameWorld.Run("show");
+		GameWorld.Run("wait 2", "focus off", "wait 5", "focus on");
+		string screen = "";
+		Until(() => (screen = GameWorld.Run("show")).Contains("messageLabel"));
 		Assert.Contains("messageLabel: Could not get the time from the server.", screen);
 		Assert.Contains("confirmButton/Label: OK", screen);
 
@@ -171,8 +172,8 @@ public class SaveTests
 			GameWorld.Run("wait 1");
 			GameWorld.Run("focus off");
 			Environment.SetEnvironmentVariable("SAVE_URL", "http://127.0.0.1:9");
-			GameWorld.Run("focus on", "wait 16");
-			screen = GameWorld.Run("show");
+			GameWorld.Run("focus on");
+			Until(() => (screen = GameWorld.Run("show")).Contains("Checking the server time failed."));
 			Assert.Contains("messageLabel: Checking the server time failed.", screen);
 			Assert.Contains("noButton/Label: Close", screen);
 
