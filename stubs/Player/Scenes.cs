@@ -17,6 +17,7 @@ public static class Scenes
 
 	public static void Build(string name)
 	{
+		Console.WriteLine("[Scene] " + name);
 		if (name == TITLE)
 			BuildTitle();
 		else if (name == MAIN)
