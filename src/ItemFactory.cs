@@ -12,12 +12,10 @@ using System.Collections.Generic;
 public class ItemFactory : Singleton<ItemFactory>
 {
 	private Dictionary<string, CsvRow> items;
-	private List<string> artifactIds;
 
 	public void Init()
 	{
 		items = new Dictionary<string, CsvRow>();
-		artifactIds = new List<string>();
 		TextAsset itemResource = Resources.Load("InputFiles/Items") as TextAsset;
 		CsvAssetReader reader = new CsvAssetReader(itemResource.text);
 		CsvRow row = new CsvRow();
@@ -44,10 +42,6 @@ public class ItemFactory : Singleton<ItemFactory>
 				entry.Add(reader.ReadColWithCheck(row[i], "column " + i, fileRowIndexInfo));
 			}
 			items[entry[0]] = entry;
-			if (entry[1] != "Consumable" && entry[1] != "Equipment")
-			{
-				artifactIds.Add(entry[0]);
-			}
 		}
 		if (items.Count == 0)
 		{
@@ -108,7 +102,6 @@ public class ItemFactory : Singleton<ItemFactory>
 			// The type names the artifact class; each pair sets one of its fields.
 			System.Type type = System.Type.GetType(row[1]);
 			Artifact artifact = (Artifact)System.Activator.CreateInstance(type, id);
-			artifact.artifactIndex = artifactIds.IndexOf(id);
 			for (int i = 4; i + 1 < row.Count; i += 2)
 			{
 				System.Reflection.FieldInfo field = type.GetField(row[i]);

@@ -254,9 +254,6 @@ public class PartyView : MonoBehaviour
 				LootData loot = new LootData();
 				loot.name = mission.loots[i];
 				loot.count = mission.lootNums[i];
-				loot.tier = tier;
-				loot.encounter = encounter;
-				loot.spriteName = Singleton<ItemFactory>.Instance.GetItem(loot.name).spriteName;
 				gm.partyManager.loots.Add(new KeyValuePair<string, LootData>(loot.name, loot));
 				break;
 			}

@@ -73,17 +73,12 @@ public class PlayerManager
 	public void InitAttributes()
 	{
 		level = 1;
-		levelExp = 0;
 		maxHp = Constants.STARTING_HP;
 		hp = maxHp;
-		boostExp = 0;
-		startingBoost = 0;
-		critBuff = 0;
 		travelSpeed = 1f;
 		invSlot = Constants.DEFAULT_INV_CAPACITY;
 		resources["Gold"] = 0;
 		resources["Energy"] = Constants.MAX_ENERGY;
-		energyTimer = null;
 		RefreshEnergyLabel();
 		// The inventory's first entry buys more room.
 		items.Add(new InvExpansion());

@@ -75,8 +75,7 @@ public class RaidManager : Singleton<RaidManager>
 		foreach (KeyValuePair<string, float> resource in mission.resources)
 		{
 			pm.AddResource(resource.Key, resource.Value);
-			string resourceName = Singleton<StringsFactory>.Instance.GetString(resource.Key + "_NAME");
-			message += "\n" + (string.IsNullOrEmpty(resourceName) ? resource.Key : resourceName) + " x " + resource.Value;
+			message += "\n" + Singleton<StringsFactory>.Instance.GetString(resource.Key + "_NAME") + " x " + resource.Value;
 		}
 
 		float total = 0;

@@ -304,9 +304,7 @@ public class SaveManager : Singleton<SaveManager>
 					((Artifact)item).LevelUp();
 			}
 		}
-		InvExpansion expansion = pm.items.Find(x => x is InvExpansion) as InvExpansion;
-		if(expansion != null && data["expandCount"] != null)
-			expansion.expandCount = (int)data["expandCount"];
+		((InvExpansion)pm.items.Find(x => x is InvExpansion)).expandCount = (int)data["expandCount"];
 
 		foreach(JsonNode entry in data["missions"].AsArray())
 		{

@@ -20,11 +20,7 @@ public class SpineAnimHandler : MonoBehaviour
 		{
 			spineAnim.state.Event += (state, trackIndex, e) =>
 			{
-				if(e.Data.name == "Sound")
-				{
-					SFXManager.Instance.Play(e.String.Trim());
-				}
-				else if(e.Data.name == "Punch" && punchDelegate != null)
+				if(e.Data.name == "Punch" && punchDelegate != null)
 				{
 					// Cleared first so the routine runs once per spawn.
 					VoidDelegate routine = punchDelegate;

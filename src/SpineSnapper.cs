@@ -9,10 +9,8 @@ public class SpineSnapper : MonoBehaviour
 
 	public void Refresh(string spineName, string skin)
 	{
-		SkeletonDataAsset skeleton = Singleton<PartyFactory>.Instance.GetSkeleton(spineName);
-		spineAnim.skeletonDataAsset = skeleton;
-		// Same fallback as the profile: a skin the skeleton lacks would fail on Reset.
-		spineAnim.initialSkinName = skeleton.GetSkeletonData(true).FindSkin(skin) != null ? skin : "default";
+		spineAnim.skeletonDataAsset = Singleton<PartyFactory>.Instance.GetSkeleton(spineName);
+		spineAnim.initialSkinName = skin;
 		spineAnim.Reset();
 		spineAnim.state.SetAnimation(0, "idle", true);
 	}

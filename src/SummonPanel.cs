@@ -10,7 +10,7 @@ public class SummonPanel : MonoBehaviour
 	/// <summary>
 	/// Costs by group order in PartyFactory.summonGroups.
 	/// </summary>
-	private static readonly float[] COSTS = { Constants.LOW_SUMMON_COST, Constants.MID_SUMMON_COST, Constants.HIGH_SUMMON_COST };
+	private static readonly float[] COSTS = { Constants.LOW_SUMMON_COST, Constants.MID_SUMMON_COST };
 
 	public UIWidget windowBG;
 	public UIGrid grid;
@@ -58,8 +58,7 @@ public class SummonPanel : MonoBehaviour
 	public void InitSummonButton(GameObject button, string group, int goldCost)
 	{
 		button.name = group;
-		string groupName = Singleton<StringsFactory>.Instance.GetString(group);
-		button.GetComponentInChildren<UILabel>().text = (string.IsNullOrEmpty(groupName) ? group : groupName) + " - " + goldCost + " " + Singleton<StringsFactory>.Instance.GetString("UI_GOLD");
+		button.GetComponentInChildren<UILabel>().text = Singleton<StringsFactory>.Instance.GetString(group) + " - " + goldCost + " " + Singleton<StringsFactory>.Instance.GetString("UI_GOLD");
 
 		UIEventListener.Get(button).onClick = delegate(GameObject go)
 		{

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Small info box put at an anchor point: the first text is the title, the others are the lines
-/// below it. Callers may Init it again each frame to redraw it.
+/// below it.
 /// </summary>
 public class Tooltip : MonoBehaviour
 {

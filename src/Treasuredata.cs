@@ -1,9 +1,6 @@
 /// <summary>
-/// One treasure of an enemy group: the item's name, how many and the chance to get it.
+/// The type of EnemyGroupData.loots; nothing reads an enemy group's treasures.
 /// </summary>
 public class Treasuredata
 {
-	public string name;
-	public float count;
-	public float chance;
 }

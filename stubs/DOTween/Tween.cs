@@ -21,7 +21,7 @@ namespace DG.Tweening
 		internal Ease ease = Ease.OutQuad;
 		internal bool active = true;
 		internal bool isPlaying = true;
-		internal TweenCallback onStart, onUpdate, onStepComplete, onComplete, onKill;
+		internal TweenCallback onUpdate, onStepComplete, onComplete;
 
 		// Reads the start value and gives the setter of an eased fraction (0 = start, 1 = end).
 		readonly Func<Action<float>> startup;
@@ -72,18 +72,12 @@ namespace DG.Tweening
 			if (!active)
 				return;
 			active = false;
-			if (onKill != null)
-				onKill();
 		}
 
 		void Goto(float newPosition)
 		{
 			if (apply == null)
-			{
 				apply = startup();
-				if (onStart != null)
-					onStart();
-			}
 			position = newPosition;
 			bool done = loops >= 0 && position >= duration * loops;
 			int loop = done ? loops - 1 : (int)(position / duration);

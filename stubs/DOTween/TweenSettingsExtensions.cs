@@ -49,12 +49,6 @@ namespace DG.Tweening
 			return t;
 		}
 
-		public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-		{
-			t.onStart = action;
-			return t;
-		}
-
 		public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
 		{
 			t.onUpdate = action;
@@ -70,12 +64,6 @@ namespace DG.Tweening
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
 		{
 			t.onComplete = action;
-			return t;
-		}
-
-		public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
-		{
-			t.onKill = action;
 			return t;
 		}
 	}

@@ -7,33 +7,17 @@ using UnityEngine;
 static public class NGUITools
 {
 	/// <summary>
-	/// A new empty child of parent, on the parent's layer.
-	/// </summary>
-	static public GameObject AddChild(GameObject parent)
-	{
-		GameObject go = new GameObject();
-		if (parent != null) Attach(go, parent);
-		return go;
-	}
-
-	/// <summary>
-	/// A copy of prefab made a child of parent, at local position zero, scale one, on the parent's layer.
+	/// A copy of prefab made a child of parent, at local position zero, scale one.
 	/// </summary>
 	static public GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = Object.Instantiate(prefab) as GameObject;
-		if (go != null && parent != null) Attach(go, parent);
-		return go;
-	}
-
-	static void Attach(GameObject go, GameObject parent)
-	{
+		GameObject go = Object.Instantiate(prefab);
 		Transform t = go.transform;
 		t.parent = parent.transform;
 		t.localPosition = Vector3.zero;
 		t.localRotation = Quaternion.identity;
 		t.localScale = Vector3.one;
-		go.layer = parent.layer;
+		return go;
 	}
 
 	/// <summary>
@@ -71,22 +55,13 @@ static public class NGUITools
 	}
 
 	/// <summary>
-	/// Destroys the object; a GameObject (or the one of a Transform) is first taken off its parent, so
-	/// grids and tables no longer count it.
+	/// Destroys the object (a GameObject), first taking it off its parent, so grids and tables no longer count it.
 	/// </summary>
 	static public void Destroy(Object obj)
 	{
 		if (obj == null) return;
-		GameObject go = obj as GameObject;
-		if (obj is Transform) go = ((Transform)obj).gameObject;
-		if (go != null)
-		{
-			go.transform.parent = null;
-			Object.Destroy(go);
-		}
-		else
-		{
-			Object.Destroy(obj);
-		}
+		GameObject go = (GameObject)obj;
+		go.transform.parent = null;
+		Object.Destroy(go);
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for NGUI's UIRect: the base of widgets and panels, with an alpha and an anchor target.
-// No anchoring is computed here; the anchor is kept as plain state.
+// Stand-in for NGUI's UIRect: the base of widgets and panels, with an alpha. No anchoring is computed here, so the
+// anchor calls do nothing.
 using UnityEngine;
 
 /// <summary>
@@ -7,22 +7,13 @@ using UnityEngine;
 /// </summary>
 public abstract class UIRect : MonoBehaviour
 {
-	[SerializeField]
-	Transform mAnchor;
-
 	public abstract float alpha { get; set; }
-
-	/// <summary>
-	/// Whether the rectangle follows an anchor target.
-	/// </summary>
-	public bool isAnchored { get { return mAnchor != null; } }
 
 	/// <summary>
 	/// Anchors every side to the target; null clears the anchors.
 	/// </summary>
 	public void SetAnchor(Transform t)
 	{
-		mAnchor = t;
 	}
 
 	public void ResetAnchors()

@@ -24,11 +24,6 @@ namespace Spine
 			get { return name; }
 		}
 
-		public List<Timeline> Timelines
-		{
-			get { return timelines; }
-		}
-
 		public float Duration
 		{
 			get { return duration; }

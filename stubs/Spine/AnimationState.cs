@@ -4,14 +4,11 @@ using System.Collections.Generic;
 
 namespace Spine
 {
-	public delegate void StartEndDelegate(AnimationState state, int trackIndex);
 	public delegate void EventDelegate(AnimationState state, int trackIndex, Event e);
-	public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
 
 	/// <summary>
 	/// Each track plays one entry and may queue more. Update advances the time (times TimeScale),
-	/// raises Event as an event's time is passed, Complete at the end of each loop or of a one-shot,
-	/// and End when an entry is replaced or cleared.
+	/// and raises Event as an event's time is passed.
 	/// </summary>
 	public class AnimationState
 	{
@@ -20,9 +17,7 @@ namespace Spine
 		readonly List<Event> firedEvents = new List<Event>();
 		float timeScale = 1f;
 
-		public event StartEndDelegate End;
 		public event EventDelegate Event;
-		public event CompleteDelegate Complete;
 
 		public AnimationState(SkeletonData data)
 		{
@@ -97,9 +92,6 @@ namespace Spine
 					if (Event != null && tracks[i] == current)
 						Event(this, i, e);
 				}
-				bool complete = current.loop ? duration > 0f && (int)(Math.Max(last, 0f) / duration) < (int)(time / duration) : last < duration && time >= duration;
-				if (complete && Complete != null && tracks[i] == current)
-					Complete(this, i, duration > 0f ? (int)(time / duration) : 1);
 				TrackEntry next = current.next;
 				if (next != null && tracks[i] == current && current.time >= next.delay)
 				{
@@ -122,10 +114,7 @@ namespace Spine
 		{
 			while (tracks.Count <= index)
 				tracks.Add(null);
-			TrackEntry current = tracks[index];
 			tracks[index] = entry;
-			if (current != null && End != null)
-				End(this, index);
 		}
 	}
 }

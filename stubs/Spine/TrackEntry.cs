@@ -16,11 +16,6 @@ namespace Spine
 			get { return animation; }
 		}
 
-		public bool Loop
-		{
-			get { return loop; }
-		}
-
 		public float Time
 		{
 			get { return time; }

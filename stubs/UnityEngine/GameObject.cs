@@ -18,11 +18,6 @@ namespace UnityEngine
 		Transform ownTransform;
 
 		public string tag = "Untagged";
-		public int layer;
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		public GameObject(string name)
 		{
@@ -134,16 +129,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-			{
-				if (c.GetType().Name == type)
-					return c;
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> found = new List<T>();
@@ -185,17 +170,6 @@ namespace UnityEngine
 				found.AddRange(go.GetComponents<T>());
 			foreach (Transform child in go.transform.children)
 				Collect(child.gameObject, includeInactive, found);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = ownTransform; t != null; t = t.parentTransform)
-			{
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null)
-					return c;
-			}
-			return default(T);
 		}
 
 		/// Calls the method on every script of this active object and its active children.

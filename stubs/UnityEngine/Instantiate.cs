@@ -15,7 +15,7 @@ namespace UnityEngine
 	{
 		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion rotation)
+		internal static Object Clone(Object original, Vector3? position, Quaternion rotation)
 		{
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
@@ -27,14 +27,12 @@ namespace UnityEngine
 			}
 			copy.name = source.name + "(Clone)";
 			Transform t = copy.transform;
-			if (parent != null)
-				t.SetParentRaw(parent, false);
 			if (position != null)
 			{
 				t.position = position.Value;
 				t.rotation = rotation;
 			}
-			else if (parent == null || worldStays)
+			else
 			{
 				t.position = source.transform.position;
 				t.rotation = source.transform.rotation;
@@ -48,7 +46,6 @@ namespace UnityEngine
 			GameObject go = new GameObject(source.name);
 			go.activeSelfValue = source.activeSelfValue;
 			go.tag = source.tag;
-			go.layer = source.layer;
 			map[source] = go;
 			Transform from = source.transform;
 			Transform to = go.transform;

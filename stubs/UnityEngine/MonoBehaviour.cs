@@ -16,58 +16,13 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			return Runtime.StartCoroutine(this, routine, null);
+			return Runtime.StartCoroutine(this, routine);
 		}
 
 		public Coroutine StartCoroutine(string methodName)
 		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo method = Runtime.FindMethod(GetType(), methodName, value == null ? 0 : 1)
-				?? Runtime.FindMethod(GetType(), methodName, 1);
-			object[] args = method.GetParameters().Length == 0 ? null : new object[] { value };
-			return Runtime.StartCoroutine(this, (IEnumerator)method.Invoke(this, args), methodName);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in Runtime.coroutines)
-			{
-				if ((object)c.owner == this && c.routine == routine)
-					c.done = true;
-			}
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-				routine.done = true;
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in Runtime.coroutines)
-			{
-				if ((object)c.owner == this && c.method == methodName)
-					c.done = true;
-			}
-		}
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in Runtime.coroutines)
-			{
-				if ((object)c.owner == this)
-					c.done = true;
-			}
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
+			MethodInfo method = Runtime.FindMethod(GetType(), methodName, 0);
+			return Runtime.StartCoroutine(this, (IEnumerator)method.Invoke(this, null));
 		}
 	}
 }

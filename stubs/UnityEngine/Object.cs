@@ -71,72 +71,25 @@ namespace UnityEngine
 				Runtime.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (obj)
-				Runtime.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
-			GameObject go = target as GameObject ?? ((Component)target).gameObject;
-			go.transform.root.gameObject.keepOnLoad = true;
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Clone(original, null, false, null, Quaternion.identity);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Cloner.Clone(original, parent, false, null, Quaternion.identity);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return Cloner.Clone(original, parent, instantiateInWorldSpace, null, Quaternion.identity);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Cloner.Clone(original, null, false, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Cloner.Clone(original, parent, false, position, rotation);
+			((GameObject)target).transform.root.gameObject.keepOnLoad = true;
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)Instantiate((Object)original);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent);
+			return (T)Cloner.Clone(original, null, Quaternion.identity);
 		}
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			return (T)Instantiate((Object)original, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation, parent);
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] found = FindObjectsOfType(type);
-			return found.Length > 0 ? found[0] : null;
+			return (T)Cloner.Clone(original, position, rotation);
 		}
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			return (T)FindObjectOfType(typeof(T));
+			Object[] found = FindObjectsOfType(typeof(T));
+			return found.Length > 0 ? (T)found[0] : null;
 		}
 
 		/// Objects and components of active scene objects only (no assets, nothing inactive).

@@ -8,7 +8,7 @@ using System.Text.Json;
 namespace UnityEngine
 {
 	/// <summary>
-	/// Small saved settings by key; each value is stored with a type mark (s, i, f) before it.
+	/// Small saved settings by key; each value is stored with a type mark (s, i) before it.
 	/// </summary>
 	public static class PlayerPrefs
 	{
@@ -42,27 +42,17 @@ namespace UnityEngine
 		static void Set(string key, char type, string value)
 		{
 			Values[key] = type + value;
-			Save();
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
 		}
 
 		public static string GetString(string key)
 		{
-			return GetString(key, "");
-		}
-
-		public static string GetString(string key, string defaultValue)
-		{
-			return Get(key, 's') ?? defaultValue;
+			return Get(key, 's') ?? "";
 		}
 
 		public static void SetString(string key, string value)
 		{
 			Set(key, 's', value);
-		}
-
-		public static int GetInt(string key)
-		{
-			return GetInt(key, 0);
 		}
 
 		public static int GetInt(string key, int defaultValue)
@@ -76,42 +66,9 @@ namespace UnityEngine
 			Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
 		}
 
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			string v = Get(key, 'f');
-			return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture);
-		}
-
-		public static void SetFloat(string key, float value)
-		{
-			Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
-		}
-
 		public static bool HasKey(string key)
 		{
 			return Values.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Values.Remove(key);
-			Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
-		}
-
-		public static void Save()
-		{
-			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
 		}
 	}
 }

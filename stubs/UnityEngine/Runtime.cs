@@ -262,7 +262,7 @@ namespace UnityEngine
 			MarkDestroyed(go);
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (!mb.owner.IsLive)
 			{
@@ -271,8 +271,6 @@ namespace UnityEngine
 			}
 			Coroutine c = new Coroutine();
 			c.owner = mb;
-			c.method = method;
-			c.routine = routine;
 			c.stack.Push(routine);
 			coroutines.Add(c);
 			c.Step();
@@ -308,7 +306,7 @@ namespace UnityEngine
 			{
 				object result = m.Invoke(mb, args.Length == 0 ? null : args);
 				if (result is IEnumerator)
-					StartCoroutine(mb, (IEnumerator)result, name);
+					StartCoroutine(mb, (IEnumerator)result);
 			}
 			catch (TargetInvocationException e)
 			{

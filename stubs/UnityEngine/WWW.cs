@@ -10,14 +10,12 @@ namespace UnityEngine
 	/// <summary>
 	/// One HTTP request.
 	/// </summary>
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		static readonly HttpClient client = new HttpClient();
 		volatile bool done;
 		byte[] data = new byte[0];
 		string failure;
-
-		public string url;
 
 		public WWW(string url) : this(url, null)
 		{
@@ -26,11 +24,10 @@ namespace UnityEngine
 		/// POSTs postData (as a form, like Unity) when it is not null.
 		public WWW(string url, byte[] postData)
 		{
-			this.url = url;
-			Task.Run(() => Send(postData));
+			Task.Run(() => Send(url, postData));
 		}
 
-		async Task Send(byte[] postData)
+		async Task Send(string url, byte[] postData)
 		{
 			try
 			{
@@ -64,11 +61,6 @@ namespace UnityEngine
 			get { return done ? failure : null; }
 		}
 
-		public byte[] bytes
-		{
-			get { return done ? data : new byte[0]; }
-		}
-
 		public string text
 		{
 			get { return done ? Encoding.UTF8.GetString(data) : ""; }
@@ -77,10 +69,6 @@ namespace UnityEngine
 		public override bool keepWaiting
 		{
 			get { return !done; }
-		}
-
-		public void Dispose()
-		{
 		}
 	}
 }
