@@ -26,24 +26,15 @@ public class EffectsTests
 	}
 
 	[Fact]
-	public void MapMusicIsCampAndFollowsTheSoundToggle()
+	public void MapMusicIsCampAtItsListVolume()
 	{
 		GameWorld.Start();
 		GameWorld.Run("wait 1");
 		AudioSource bgm = BGMManager.Instance.GetComponent<AudioSource>();
-		AudioSource sfx = SFXManager.Instance.GetComponent<AudioSource>();
 		Assert.Equal("Silence", bgm.clip.name);
 		Assert.True(bgm.loop);
 		// Camp's list volume 0.8 at the medium level 0.7.
 		Assert.Equal(0.56f, bgm.volume, 3);
-
-		// The options toggle sets what both sources play at.
-		GameWorld.Run("click optionButton", "click soundButton");
-		Assert.Equal(0f, bgm.volume);
-		Assert.Equal(0f, sfx.volume);
-		GameWorld.Run("click soundButton");
-		Assert.Equal(Constants.VOLUME_MED, bgm.volume);
-		Assert.Equal(Constants.VOLUME_MED, sfx.volume);
 	}
 
 	[Fact]

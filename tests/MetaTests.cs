@@ -147,11 +147,16 @@ public class MetaTests
 		GameWorld.Run("wait 2", "click optionButton", "click soundButton");
 		Assert.Equal(VolumeLevel.OFF, SFXManager.Instance.Volume);
 		Assert.Equal(VolumeLevel.OFF, BGMManager.Instance.Volume);
+		// What both audio sources play at.
+		Assert.Equal(0f, BGMManager.Instance.GetComponent<AudioSource>().volume);
+		Assert.Equal(0f, SFXManager.Instance.GetComponent<AudioSource>().volume);
 		Assert.Contains("soundButton/Label: Sound Off", GameWorld.Run("show"));
 
 		GameWorld.Run("click soundButton");
 		Assert.Equal(VolumeLevel.MED, SFXManager.Instance.Volume);
 		Assert.Equal(VolumeLevel.MED, BGMManager.Instance.Volume);
+		Assert.Equal(Constants.VOLUME_MED, BGMManager.Instance.GetComponent<AudioSource>().volume);
+		Assert.Equal(Constants.VOLUME_MED, SFXManager.Instance.GetComponent<AudioSource>().volume);
 		Assert.Contains("soundButton/Label: Sound On", GameWorld.Run("show"));
 
 		GameWorld.Run("click closeButton");
