@@ -110,6 +110,12 @@ public static class Scenes
 		view.scrollableMap.missionPanel.gameObject.SetActive(false);
 		game.SetActive(true);
 		uiRoot.SetActive(true);
+		// A slot that its view hid before it ever showed keeps its bar hidden, as the scene holds it.
+		foreach (HeroSprite hero in view.partyView.members)
+			hero.lifebar.gameObject.SetActive(hero.gameObject.activeInHierarchy);
+		view.partyView.playerSprite.lifebar.gameObject.SetActive(view.partyView.playerSprite.gameObject.activeInHierarchy);
+		foreach (MonsterSprite monster in view.monsterView.monsters)
+			monster.lifebar.gameObject.SetActive(monster.gameObject.activeInHierarchy);
 	}
 
 	/// <summary>
