@@ -101,15 +101,16 @@ public static class Player
 		foreach (KeyValuePair<string, GameObject> entry in Objects())
 		{
 			UILabel label = entry.Value.GetComponent<UILabel>();
+			bool text = label != null && label.enabled && label.text.Length > 0;
 			bool clickable = UICamera.IsClickable(entry.Value);
 			// A bar (a life bar) shows its fill.
 			UIProgressBar bar = entry.Value.GetComponent<UIProgressBar>();
-			if ((label == null || !label.enabled || label.text.Length == 0) && !clickable && bar == null)
+			if (!text && !clickable && bar == null)
 				continue;
 			screen.Append(entry.Key);
 			if (clickable)
 				screen.Append(" [click]");
-			if (label != null && label.enabled && label.text.Length > 0)
+			if (text)
 				screen.Append(": ").Append(label.text.Replace("\n", " / "));
 			if (bar != null)
 				screen.Append(": ").Append((int)System.Math.Round(bar.value * 100)).Append('%');
