@@ -71,6 +71,11 @@ public class SummonPanel : MonoBehaviour
 			GameObject prefab = Resources.Load("Prefabs/GUI/CrystalPanel") as GameObject;
 			GameObject crystal = gm.viewManager.AddPanel(prefab, false, false);
 			crystal.GetComponent<CrystalPanel>().Init(group, null, goldCost);
+			// The window goes back from the right pane first, so that the pane outlives this panel.
+			if(gm.lansdscape)
+			{
+				gm.viewManager.EmptyRightPane();
+			}
 			gm.viewManager.RemovePanel(gameObject);
 		};
 	}

@@ -36,6 +36,16 @@ public static class GameWorld
 		return Application.persistentDataPath;
 	}
 
+	/// <summary>
+	/// A new game, the tutorial mission quit from the options: the map, every hero on the bench.
+	/// </summary>
+	public static void StartOnMap()
+	{
+		Start();
+		Run("wait 1", "click optionButton", "click quitButton", "wait 3", "click ConfirmButton", "wait 1");
+		Xunit.Assert.Null(Game.currentMission);
+	}
+
 	public static string Run(params string[] commands)
 	{
 		string output = "";

@@ -13,16 +13,6 @@ public class HeroTests
 		return Party.members.Concat(Party.memberBench).First(m => m.name == name);
 	}
 
-	/// <summary>
-	/// A new game, the tutorial mission quit from the options: the map, every hero on the bench.
-	/// </summary>
-	static void StartOnMap()
-	{
-		GameWorld.Start();
-		GameWorld.Run("wait 1", "click optionButton", "click quitButton", "wait 3", "click ConfirmButton", "wait 1");
-		Assert.Null(GameWorld.Game.currentMission);
-	}
-
 	static bool Fights(PartyMember hero)
 	{
 		return GameWorld.Game.queuedCommands.Concat(GameWorld.Game.pendingCommands)
@@ -36,7 +26,7 @@ public class HeroTests
 		GameWorld.Run("wait 32", "click Call", "wait 1");
 		Assert.True(GameManager.battleMode);
 		PartyMember mirel = Hero("Mirel");
-		Assert.Contains("HeroGridPanel(Clone)/WindowBg/heroName: Mirel", GameWorld.Run("show"));
+		Assert.Contains("RightPopupPanel/WindowBg/heroName: Mirel", GameWorld.Run("show"));
 		float boost = Player.boostExp;
 		Assert.True(boost >= 10);
 
@@ -61,7 +51,7 @@ public class HeroTests
 		GameWorld.Run("click Boost", "wait 1");
 		PartyMember aldren = Hero("Aldren");
 		float boost = Player.boostExp, dps = aldren.dps;
-		Assert.Contains("LevelUpPanel(Clone)/WindowBg/heroGrid/HeroEntry/boost: 10", GameWorld.Run("show"));
+		Assert.Contains("RightPopupPanel/WindowBg/heroGrid/HeroEntry/boost: 10", GameWorld.Run("show"));
 
 		GameWorld.Run("click boostButton");
 		Assert.Equal(2, aldren.boost);
@@ -76,16 +66,15 @@ public class HeroTests
 		Assert.Equal(boost, Player.boostExp, 2);
 		Assert.Contains("PartyView/PartyButton0 [click]", GameWorld.Run("show"));
 
-		GameWorld.Run("click closeButton");
-		Assert.DoesNotContain("LevelUpPanel", GameWorld.Run("show"));
-		GameWorld.Run("click Pray", "wait 1", "click closeButton");
-		Assert.DoesNotContain("IAPSkillPanel", GameWorld.Run("show"));
+		// In landscape the panel has no close button: Boost again slides the popup out.
+		GameWorld.Run("click Boost", "wait 1");
+		Assert.False(GameWorld.Game.viewManager.rightPopupPanel.open);
 	}
 
 	[Fact]
 	public void ProfileEquipsFittingItemsThatOutlastALevelUpAndEvolves()
 	{
-		StartOnMap();
+		GameWorld.StartOnMap();
 		Player.AddItem(Singleton<ItemFactory>.Instance.GetItem("Bronze Sword"));
 		GameWorld.Run("click Party", "wait 1", "click addButton", "wait 1");
 		PartyMember mirel = Hero("Mirel");
@@ -138,7 +127,7 @@ public class HeroTests
 	[Fact]
 	public void TwentyFiveTapsOnTheCrystalSummonAHero()
 	{
-		StartOnMap();
+		GameWorld.StartOnMap();
 		Player.AddResource("Gold", 1);
 		int bench = Party.memberBench.Count;
 		PartyMember hero = SummonAtTheCrystal("Minor Hero Summon", 3);
@@ -150,7 +139,7 @@ public class HeroTests
 		Assert.Contains("HeroProfilePanel(Clone)/WindowBg/nameValue: " + hero.name, screen);
 
 		GameWorld.Run("click confirmButton", "wait 1");
-		Assert.Contains("SummonPanel(Clone)/WindowBg/goldLabel: 0 Gold", GameWorld.Run("show"));
+		Assert.Contains("SummonPanel(Clone)/RightPane/WindowBg/goldLabel: 0 Gold", GameWorld.Run("show"));
 	}
 
 	[Fact]
@@ -178,7 +167,7 @@ public class HeroTests
 		GameWorld.Start();
 		Assert.Contains("addButton takes no touch", GameWorld.Run("wait 1", "click Call", "wait 1", "click addButton"));
 		Assert.Single(Party.members);
-		GameWorld.Run("click closeButton");
+		GameWorld.Run("click Call");
 
 		foreach (string name in new[] { "Novisse", "Wadjet", "Spring Sentry" })
 			Party.AddMemberToBench(Singleton<PartyFactory>.Instance.GetPartyMember(name));
@@ -212,7 +201,7 @@ public class HeroTests
 	[Fact]
 	public void ADuplicateSummonGivesExpAndTooLittleGoldSummonsNothing()
 	{
-		StartOnMap();
+		GameWorld.StartOnMap();
 		GameWorld.Run("click Summon", "wait 1", "click Minor Hero Summon", "wait 1");
 		string screen = GameWorld.Run("show");
 		Assert.Contains("messageLabel: You do not have enough gold.", screen);
@@ -233,7 +222,7 @@ public class HeroTests
 	[Fact]
 	public void ItemPopupListsOnlyFittingEquipmentOnPagesOfNine()
 	{
-		StartOnMap();
+		GameWorld.StartOnMap();
 		for (int i = 0; i < 10; i++)
 			Player.AddItem(Singleton<ItemFactory>.Instance.GetItem("Bronze Sword"));
 		List<string> errors = new List<string>();

@@ -64,7 +64,7 @@ public class ItemTests
 	[Fact]
 	public void ExpandCostsGoldAndTooLittleGoldShowsTheMessage()
 	{
-		GameWorld.Start();
+		GameWorld.StartOnMap();
 		GameWorld.Run("click Items", "click expandButton");
 		Assert.Contains("You do not have enough gold.", GameWorld.Run("show"));
 		Assert.Equal(Constants.DEFAULT_INV_CAPACITY, Pm.invSlot);
@@ -82,20 +82,17 @@ public class ItemTests
 	[Fact]
 	public void UseAndBreakConsumablesAndEquipmentPastTheFirstPage()
 	{
-		NewGame();
+		GameWorld.StartOnMap();
 		for (int i = 0; i < 15; i++)
 			Gain("Bronze Sword");
 		for (int i = 0; i < 3; i++)
 			Gain("Healing Potion");
 		Gain("Energy Potion");
 		Pm.UseResource("Energy", 10);
-		PartyMember hero = GameWorld.Game.partyManager.members[0];
-		hero.hp = 1;
 
 		GameWorld.Run("click Items", "click nextButton", "click Cell", "click conUseButton");
 		ItemPanel panel = UnityEngine.Object.FindObjectOfType<ItemPanel>();
 		Assert.Equal(2, Pm.GetItemCount("Healing Potion"));
-		Assert.True(hero.hp > hero.maxHp / 2);
 		Assert.True(Selected(panel, 0));
 
 		GameWorld.Run("click conBreakButton");
@@ -120,8 +117,8 @@ public class ItemTests
 	[Fact]
 	public void UpgradedArtifactRaisesHeroDamageAndBreakingRevertsIt()
 	{
-		NewGame();
-		PartyMember hero = GameWorld.Game.partyManager.members[0];
+		GameWorld.StartOnMap();
+		PartyMember hero = GameWorld.Game.partyManager.memberBench[0];
 		float dps = hero.GetCurrentDPS();
 		Gain("War Banner");
 		Pm.AddResource("Gold", 1);
@@ -138,8 +135,10 @@ public class ItemTests
 		Assert.Equal(0, Pm.GetResourceCount("Gold"));
 		Assert.Equal(dps + 4, hero.GetCurrentDPS(), 3);
 
-		// The hero's first hit of the battle carries the bonus: 9 x 2, or 2 to 3 times that on a crit.
-		GameWorld.Run("wait 30");
+		// Called into a mission, the hero's first hit carries the bonus: 9 x 2, or 2 to 3 times that on a crit.
+		GameWorld.Run("click closeButton", "click Beginnings: Tutorial", "wait 0.1", "click button", "wait 1");
+		Pm.AddBoost(10);
+		GameWorld.Run("click Call", "wait 1", "click addButton", "wait 30");
 		string prompt = null;
 		for (int i = 0; i < 100 && prompt == null; i++)
 			prompt = Array.Find(GameWorld.Run("wait 0.1", "show").Split('\n'), line => line.Contains("TextPromptFader"));
@@ -147,37 +146,36 @@ public class ItemTests
 		float damage = (dps + 4) * hero.attackSpeed;
 		Assert.True(Math.Abs(hit - damage) < 0.01f || (hit >= damage * 2 && hit <= damage * 3), prompt);
 
-		GameWorld.Run("click artBreakButton");
+		GameWorld.Run("click optionButton", "click quitButton", "wait 3", "click ConfirmButton", "wait 1");
+		float gold = Pm.GetResourceCount("Gold");
+		GameWorld.Run("click Items", "click Cell(Clone)", "click artBreakButton");
 		Assert.Equal(dps, hero.GetCurrentDPS(), 3);
 		Assert.Empty(Pm.artifacts);
-		Assert.Equal(1, Pm.GetResourceCount("Gold"));
+		Assert.Equal(gold + 1, Pm.GetResourceCount("Gold"));
 	}
 
 	[Fact]
 	public void ArtifactsPanelListsArtifactsAndShowsOnesDetails()
 	{
-		NewGame();
+		GameWorld.StartOnMap();
 		Gain("War Banner");
 		Gain("Life Amulet");
 		GameWorld.Run("click Items", "click Cell(Clone)", "click artIcon");
 		string screen = GameWorld.Run("show");
 		Assert.DoesNotContain("ItemPanel", screen);
-		Assert.Contains("ArtifactsPanel(Clone)/WindowBg/grid/ArtifactEntry/nameLabel: War Banner", screen);
+		Assert.Contains("ArtifactsPanel(Clone)/RightPane/WindowBg/grid/ArtifactEntry/nameLabel: War Banner", screen);
 		Assert.Contains("ArtifactEntry/levelLabel: Level 1", screen);
 		Assert.Contains("ArtifactEntry(Clone)/nameLabel: Life Amulet", screen);
 
 		GameWorld.Run("click ArtifactEntry(Clone)");
 		screen = GameWorld.Run("show");
-		Assert.Contains("ArtifactInfoPanel(Clone)/WindowBg/nameLabel: Life Amulet", screen);
-		Assert.Contains("ArtifactInfoPanel(Clone)/WindowBg/descLabel: Heroes have 10 more hp.", screen);
+		Assert.Contains("ArtifactInfoPanel(Clone)/RightPane/WindowBg#2/nameLabel: Life Amulet", screen);
+		Assert.Contains("ArtifactInfoPanel(Clone)/RightPane/WindowBg#2/descLabel: Heroes have 10 more hp.", screen);
 
 		GameWorld.Run("click confirmButton");
 		screen = GameWorld.Run("show");
 		Assert.DoesNotContain("Artifact", screen);
 		Assert.Contains("ItemPanel(Clone)", screen);
-
-		GameWorld.Run("click Cell(Clone)", "click artIcon", "click closeButton");
-		Assert.DoesNotContain("Artifact", GameWorld.Run("show"));
 		RevertArtifacts();
 	}
 

@@ -48,7 +48,7 @@ public class MapTests
 		Assert.Equal(45, pm.GetResourceCount("Energy"));
 		Assert.Contains("speed1Button", battle);
 		Assert.DoesNotContain("UI Root/Map/", battle);
-		Assert.DoesNotContain("MissionButton", battle);
+		Assert.DoesNotContain("MissionButton/", battle);
 	}
 
 	[Fact]
@@ -77,7 +77,7 @@ public class MapTests
 		Assert.Equal(4, pm.GetResourceCount("Energy"));
 		string map = GameWorld.Run("click confirmButton", "wait 0.1", "show");
 		Assert.Contains("UI Root/Map/Whispering Woods [click]", map);
-		Assert.DoesNotContain("MissionButton", map);
+		Assert.DoesNotContain("MissionButton/", map);
 	}
 
 	[Fact]
@@ -122,13 +122,10 @@ public class MapTests
 		Assert.Contains("energyText: 49 / 50", GameWorld.Run("show"));
 
 		// Held, the bar shows the timers; released, the tooltip goes.
-		GameObject bar = GameObject.Find("EnergyBar");
-		UICamera.Press(bar);
-		string held = GameWorld.Run("wait 0.1", "show");
+		string held = GameWorld.Run("press EnergyBar", "wait 0.1", "show");
 		Assert.Contains("titleLabel: Energy", held);
 		Assert.Contains("textLabel: Next energy in 00:02:5", held);
-		UICamera.Release(bar);
-		Assert.DoesNotContain("Tooltip", GameWorld.Run("wait 0.1", "show"));
+		Assert.DoesNotContain("Tooltip", GameWorld.Run("release", "show"));
 
 		RealTime(Constants.RECHARGE_TIME);
 		Assert.Equal(50, pm.GetResourceCount("Energy"));
@@ -148,7 +145,7 @@ public class MapTests
 		float gold = pm.GetResourceCount("Gold");
 		string panel = GameWorld.Run("click Beginnings: Tutorial", "wait 0.1", "click raidButton", "wait 0.1", "show");
 		Assert.DoesNotContain("beginButton [click]", panel);
-		Assert.Equal(3, panel.Split('\n').Count(x => x.Contains("RaidPanel(Clone)/WindowBg/grid/Cell")));
+		Assert.Equal(3, panel.Split('\n').Count(x => x.Contains("RaidPanel(Clone)/LeftPane/WindowBg/grid/Cell")));
 
 		// 3 encounters of tier 1: 180 s for a level 1 hero, shared by two.
 		Assert.Contains("timeLabel: Time to complete: 03:00", GameWorld.Run("click Cell", "wait 0.1", "show"));
@@ -171,7 +168,7 @@ public class MapTests
 		Assert.Contains(Player.Objects(), x => x.Key == "UI Root/Map/Beginnings: Tutorial/raidCompleteMarker(Clone)");
 		string collected = GameWorld.Run("click Beginnings: Tutorial", "wait 0.1", "show");
 		Assert.Contains("messageLabel: Raid complete! Tap to collect. / Gold x 10 / ", collected);
-		Assert.DoesNotContain("MissionButton", collected);
+		Assert.DoesNotContain("MissionButton/", collected);
 		Assert.Equal(gold + 10, pm.GetResourceCount("Gold"));
 		Assert.Equal(3, party.memberBench.Count(x => x.placement == HeroPlacement.BENCH));
 		Assert.Empty(RaidManager.Instance.raids);

@@ -27,7 +27,7 @@ public class MetaTests
 	{
 		GameWorld.Start();
 		GameWorld.Run("wait 2", "click Pray", "click prayButton");
-		Assert.Contains("CustomMessageBox(Clone)/WindowBg/messageLabel: You do not have enough gold.", GameWorld.Run("show"));
+		Assert.Contains("RightPopupPanel/WindowBg/messageLabel: You do not have enough gold.", GameWorld.Run("show"));
 		Assert.Null(Pm.iapSkill);
 
 		GameWorld.Run("click confirmButton");
@@ -37,9 +37,6 @@ public class MetaTests
 		string screen = GameWorld.Run("show");
 		Assert.Contains("PartyView/iapSkillLabel: " + StringsFactory.Instance.GetString(Pm.iapSkill.name + "_NAME") + " 1", screen);
 		Assert.DoesNotContain("prayButton [click]", screen);
-
-		GameWorld.Run("click closeButton");
-		Assert.DoesNotContain("IAPSkillPanel", GameWorld.Run("show"));
 	}
 
 	[Fact]
@@ -75,9 +72,9 @@ public class MetaTests
 	[Fact]
 	public void BuyingGoldStaysUnpaidUnlessTheStorePays()
 	{
-		GameWorld.Start();
-		GameWorld.Run("wait 2", "click Summon", "click buyGoldButton");
-		Assert.Contains("BuyGoldPanel(Clone)/WindowBg/BuyButton3/Label: 1000", GameWorld.Run("show"));
+		GameWorld.StartOnMap();
+		GameWorld.Run("click Summon", "click buyGoldButton");
+		Assert.Contains("BuyGoldPanel(Clone)/RightPane/WindowBg/BuyButton3/Label: 1000", GameWorld.Run("show"));
 
 		GameWorld.Run("click BuyButton0");
 		Assert.Equal(0, Pm.GetResourceCount("Gold"));
@@ -129,7 +126,7 @@ public class MetaTests
 		Assert.Contains("TextPromptFader001: " + (MathUtil.GetPlayerTap(3) + GameWorld.Game.partyManager.GetTapDamage()), GameWorld.Run("show"));
 		GameWorld.Run("click Stats");
 		string screen = GameWorld.Run("show");
-		Assert.Contains("StatsPanel(Clone)/WindowBg/missionLabel: Beginnings: Tutorial", screen);
+		Assert.Contains("RightPopupPanel/WindowBg/missionLabel: Beginnings: Tutorial", screen);
 		Assert.Contains("tapValue: 2", screen);
 		Assert.Contains("damageValue: " + MathUtil.GetNumericString(Pm.missionDamage), screen);
 

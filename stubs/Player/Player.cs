@@ -1,5 +1,6 @@
 // Stand-in for the Unity player: the console program that opens the title scene, runs frames and takes touches as
-// typed commands (show, click NAME, tap, wait SECONDS, focus off|on, quit). Execute can be called from a test.
+// typed commands (show, click NAME, press NAME, release, tap, wait SECONDS, focus off|on, quit). Execute can be
+// called from a test.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,6 +15,9 @@ public static class Player
 	public const float FRAME = 1f / 30f;
 
 	public static bool quit;
+
+	/// The object that a press holds until release.
+	static GameObject held;
 
 	static void Main(string[] args)
 	{
@@ -39,6 +43,7 @@ public static class Player
 	{
 		Runtime.Reset();
 		quit = false;
+		held = null;
 		Runtime.sceneLoader = Scenes.Build;
 		Runtime.prefabLoader = Prefabs.Load;
 		Application.LoadLevel(Scenes.TITLE);
@@ -60,6 +65,10 @@ public static class Player
 				return Show();
 			case "click":
 				return Click(arg);
+			case "press":
+				return Press(arg);
+			case "release":
+				return Release();
 			case "tap":
 				Runtime.MouseDown();
 				Runtime.Frame(FRAME);
@@ -83,7 +92,7 @@ public static class Player
 				quit = true;
 				return "";
 		}
-		return "commands: show, click NAME, tap, wait SECONDS, focus on|off, quit\n";
+		return "commands: show, click NAME, press NAME, release, tap, wait SECONDS, focus on|off, quit\n";
 	}
 
 	public static void Wait(float seconds)
@@ -125,6 +134,15 @@ public static class Player
 	/// </summary>
 	public static string Click(string name)
 	{
+		string refused = Press(name);
+		return refused.Length > 0 ? refused : Release();
+	}
+
+	/// <summary>
+	/// The finger goes down on the object and stays there, through waits, until release.
+	/// </summary>
+	public static string Press(string name)
+	{
 		GameObject target = null;
 		foreach (KeyValuePair<string, GameObject> entry in Objects())
 		{
@@ -136,10 +154,25 @@ public static class Player
 		}
 		if (target == null)
 			return "no active object " + name + "\n";
+		if (held != null)
+			Release();
 		if (!UICamera.Press(target))
 			return name + " takes no touch\n";
+		held = target;
 		Runtime.MouseDown();
 		Runtime.Frame(FRAME);
+		return "";
+	}
+
+	/// <summary>
+	/// The held finger comes up: release, then click if the object still takes touches.
+	/// </summary>
+	public static string Release()
+	{
+		if (held == null)
+			return "nothing is pressed\n";
+		GameObject target = held;
+		held = null;
 		Runtime.MouseUp();
 		UICamera.Release(target);
 		Runtime.Frame(FRAME);

@@ -48,6 +48,8 @@ public static class Scenes
 		game.SetActive(false);
 		uiRoot.SetActive(false);
 		GameManager gm = game.AddComponent<GameManager>();
+		// The landscape scene, as its name says: panels dock in the left, mid and right panes.
+		gm.lansdscape = true;
 		Wiring.Make("Camera", uiRoot.transform, typeof(Camera), typeof(UICamera));
 		Wiring.Make("SpineUICamera", uiRoot.transform, typeof(Camera));
 		Transform bars = Wiring.Make("Lifebars", uiRoot.transform).transform;
@@ -89,18 +91,25 @@ public static class Scenes
 		Wiring.Child<UILabel>("Label", card.button.transform);
 		view.scrollableMap.missionPanel.prevButton = Wiring.Make("prevButton", view.scrollableMap.missionPanel.transform, typeof(UIButton));
 		view.scrollableMap.missionPanel.nextButton = Wiring.Make("nextButton", view.scrollableMap.missionPanel.transform, typeof(UIButton));
+		// The panes that landscape panels dock in.
+		view.leftPane = Wiring.Child<UIWidget>("LeftPane", uiRoot.transform);
+		view.midPane = Wiring.Child<UIWidget>("MidPane", uiRoot.transform);
+		view.rightPane = Wiring.Child<UIWidget>("RightPane", uiRoot.transform);
 		view.rightPopupPanel = Wiring.Make("RightPopupPanel", uiRoot.transform, typeof(UIWidget), typeof(PopupPanel)).GetComponent<PopupPanel>();
 		view.warningPane = Wiring.Make("WarningPane", uiRoot.transform, typeof(UIWidget), typeof(LoopingBanner)).GetComponent<LoopingBanner>();
 		view.warningPane.banner = Wiring.Child<UISprite>("Banner", view.warningPane.transform);
 		view.warningPane.labelSpawnTime = 1.5f;
 		view.warningPane.labelSlideTime = 3f;
-		view.levelUpButton = BottomButton("Boost", uiRoot);
-		view.summonButton2 = BottomButton("Call", uiRoot);
-		view.blessingButton = BottomButton("Pray", uiRoot);
-		view.summonButton = BottomButton("Summon", uiRoot);
-		view.partyButton = BottomButton("Party", uiRoot);
-		view.artifactButton = BottomButton("Items", uiRoot);
-		view.statButton1 = BottomButton("Stats", uiRoot);
+		// The bottom bar in the two groups that ViewManager switches: the map's and the battle's.
+		view.missionButtons = Wiring.Make("MissionButtons", uiRoot.transform);
+		view.battleButtons = Wiring.Make("BattleButtons", uiRoot.transform);
+		view.levelUpButton = BottomButton("Boost", view.battleButtons);
+		view.summonButton2 = BottomButton("Call", view.battleButtons);
+		view.blessingButton = BottomButton("Pray", view.battleButtons);
+		view.statButton1 = BottomButton("Stats", view.battleButtons);
+		view.summonButton = BottomButton("Summon", view.missionButtons);
+		view.partyButton = BottomButton("Party", view.missionButtons);
+		view.artifactButton = BottomButton("Items", view.missionButtons);
 		// Options and achievements are reached on the map too, where the ViewManager object is off.
 		view.achieveButton = Wiring.Make("achieveButton", uiRoot.transform);
 		view.optionButton = Wiring.Make("optionButton", uiRoot.transform);
@@ -121,9 +130,9 @@ public static class Scenes
 	/// <summary>
 	/// A button of the bottom bar, with its label and the notice mark that UpdateButtonNotifs shows.
 	/// </summary>
-	static GameObject BottomButton(string name, GameObject uiRoot)
+	static GameObject BottomButton(string name, GameObject group)
 	{
-		GameObject button = Wiring.Make(name, uiRoot.transform, typeof(UIButton));
+		GameObject button = Wiring.Make(name, group.transform, typeof(UIButton));
 		Wiring.Child<UILabel>("Label", button.transform);
 		Wiring.Make("Notif", button.transform);
 		return button;
