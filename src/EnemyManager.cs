@@ -23,7 +23,9 @@ public class EnemyManager
 	// has no target while it travels.
 	private EnemyGroup nextEncounter;
 	// Set once the mission's last encounter is cleared.
-	private bool missionCleared;
+	public bool missionCleared;
+	// The reward panel's text while the panel is open.
+	private UILabel rewardLabel;
 
 	/// <summary>
 	/// Moves the mission on to its next encounter, builds it and slides it in over travelTime;
@@ -154,18 +156,8 @@ public class EnemyManager
 		StringsFactory strings = Singleton<StringsFactory>.Instance;
 
 		GameObject panel = gm.viewManager.AddPanel(Resources.Load(REWARD_PANEL_PREFAB) as GameObject, false, false);
-
-		string text = strings.GetString("UI_GOLD") + ": " + MathUtil.GetNumericString(pm.missionGold) + "\n";
-		text += strings.GetString("UI_BOOST") + ": " + MathUtil.GetNumericString(pm.missionBoost) + "\n";
-		text += strings.GetString("UI_LOOT") + ": " + gm.partyManager.loots.Count;
-		if(missionCleared)
-		{
-			foreach(KeyValuePair<string, float> resource in mission.resources)
-			{
-				text += "\n" + strings.GetString(resource.Key + "_NAME") + ": " + MathUtil.GetNumericString(resource.Value);
-			}
-		}
-		panel.transform.Find("WindowBg/RewardLabel").GetComponent<UILabel>().text = text;
+		rewardLabel = panel.transform.Find("WindowBg/RewardLabel").GetComponent<UILabel>();
+		RefreshRewards();
 
 		float exp = GetHeroExp(mission);
 		HeroRewardEntry template = panel.GetComponentInChildren<HeroRewardEntry>();
@@ -206,6 +198,30 @@ public class EnemyManager
 				}
 			};
 		}
+	}
+
+	/// <summary>
+	/// Writes the mission's gold, boost and loot, and the resources it credits when cleared, on the
+	/// open reward panel; the runes of the last kills land after it opens and redraw it.
+	/// </summary>
+	public void RefreshRewards()
+	{
+		if(rewardLabel == null || GameManager.Instance.currentMission == null)
+			return;
+
+		PlayerManager pm = GameManager.Instance.playerManager;
+		StringsFactory strings = Singleton<StringsFactory>.Instance;
+		string text = strings.GetString("UI_GOLD") + ": " + MathUtil.GetNumericString(pm.missionGold) + "\n";
+		text += strings.GetString("UI_BOOST") + ": " + MathUtil.GetNumericString(pm.missionBoost) + "\n";
+		text += strings.GetString("UI_LOOT") + ": " + GameManager.Instance.partyManager.loots.Count;
+		if(missionCleared)
+		{
+			foreach(KeyValuePair<string, float> resource in GameManager.Instance.currentMission.resources)
+			{
+				text += "\n" + strings.GetString(resource.Key + "_NAME") + ": " + MathUtil.GetNumericString(resource.Value * pm.GetResourceMultiplier(resource.Key));
+			}
+		}
+		rewardLabel.text = text;
 	}
 
 	/// <summary>

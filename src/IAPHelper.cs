@@ -20,7 +20,8 @@ public class IAPHelper : Singleton<IAPHelper>
 		}
 
 		int gold = GetGoldCount(sku);
-		Singleton<GameManager>.Instance.playerManager.AddResource("Gold", gold);
+		// UseResource gives the pack's count without the gain multipliers.
+		Singleton<GameManager>.Instance.playerManager.UseResource("Gold", -gold);
 		Debug.Log("Purchase paid: " + sku + ", gold +" + gold);
 	}
 

@@ -433,6 +433,7 @@ public class ItemPanel : MonoBehaviour
                         int itemIndex = highlighted;
                         pm.UseResource("Gold", upgradeCost);
                         artifact.LevelUp();
+                        gm.viewManager.partyView.RefreshPartyStats();
                         // The pane is redrawn after LevelUp so the cost label and handler use the
                         // artifact's new cost.
                         ShowArtPane(item);
@@ -457,6 +458,7 @@ public class ItemPanel : MonoBehaviour
                     int v = highlighted;
 
                     ((Artifact)item).Revert();
+                    gm.viewManager.partyView.RefreshPartyStats();
                     pm.AddResource("Gold", breakCost);
                     pm.RemoveItem(itemIndex);
                     RefreshGrid();

@@ -123,6 +123,7 @@ public class MapPin : MonoBehaviour
 					raidUpdated = false;
 					Destroy(raidMarker);
 					Singleton<RaidManager>.Instance.EndRaid(missionId);
+					selected = false;
 					return;
 				}
 

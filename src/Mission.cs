@@ -133,7 +133,7 @@ public class Mission
 
 	/// <summary>
 	/// Runs once the mission's rewards were shown: gives the loot found and, when the last encounter
-	/// was reached, the mission's resources, its cooldown and what it unlocks; then benches the party
+	/// was cleared, the mission's resources, its cooldown and what it unlocks; then benches the party
 	/// and goes back to the map.
 	/// </summary>
 	public void CompletionRoutine()
@@ -149,7 +149,7 @@ public class Mission
 		}
 		gm.partyManager.loots.Clear();
 
-		if(overallCounter >= GetEncounterTotal())
+		if(gm.enemyManager.missionCleared)
 		{
 			foreach(KeyValuePair<string, float> resource in resources)
 			{

@@ -114,9 +114,12 @@ public class PartyManager
 		GameManager.Instance.AddPendingCommand(command);
 	}
 
+	/// <summary>
+	/// What a tap deals before a crit: the player's level's tap, the tap bonuses and each hero's.
+	/// </summary>
 	public float GetTapDamage()
 	{
-		float totalTapDamage = 0;
+		float totalTapDamage = MathUtil.GetPlayerTap(GameManager.Instance.playerManager.level) + MathUtil.addTapDamage;
 		for(int i = 0; i < members.Count; i++)
 		{
 			totalTapDamage += members[i].tapDamage;
@@ -182,7 +185,7 @@ public class PartyManager
 			}
 		}
 
-		if(!isAlive)
+		if(!isAlive && GameObject.FindObjectOfType<ResurrectPanel>() == null)
 		{
 			GameObject panel = Resources.Load("Prefabs/GUI/ResurrectPanel") as GameObject;
 			GameManager.Instance.viewManager.AddPanel(panel, false);

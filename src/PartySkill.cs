@@ -49,6 +49,7 @@ public class PartySkill
 
 			case "Tap":
 			MathUtil.addTapDamage += amount;
+			gm.viewManager.partyView.RefreshPartyStats();
 			break;
 
 			case "Guard":

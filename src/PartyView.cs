@@ -141,6 +141,7 @@ public class PartyView : MonoBehaviour
 			pm.AddBoost(exp);
 			pm.missionBoost += exp;
 			gm.viewManager.UpdateMissionStats();
+			gm.enemyManager.RefreshRewards();
 		}
 
 		gm.viewManager.boostText.text = MathUtil.GetNumericString(pm.boostExp);
@@ -189,6 +190,7 @@ public class PartyView : MonoBehaviour
 	public void ShowNumericStats()
 	{
 		NGUITools.SetActiveSelf(numericStats.gameObject, true);
+		RefreshPartyStats();
 	}
 
 	public void HideNumericStats()

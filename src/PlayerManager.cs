@@ -99,7 +99,7 @@ public class PlayerManager
 			energyTimer.Update();
 			if(energyTimer.HasElapsed())
 			{
-				energyTimer.Reset();
+				energyTimer.Reset(Constants.RECHARGE_TIME);
 				resources["Energy"] = GetResourceCount("Energy") + 1;
 				UpdateEnergyTimer();
 				RefreshEnergyLabel();

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Opened by PartyManager.CheckAlive once every hero of the party has fallen: the resurrect button
-/// brings each fallen hero back at once, as its death timer would, and closes the panel.
+/// brings each fallen hero back at once, as its death timer would, and closes the panel. It also
+/// goes once a hero of the party is alive again.
 /// </summary>
 public class ResurrectPanel : MonoBehaviour
 {
@@ -29,5 +30,11 @@ public class ResurrectPanel : MonoBehaviour
 				GameManager.Instance.viewManager.RemovePanel(gameObject);
 			};
 		}
+	}
+
+	void Update()
+	{
+		if(GameManager.Instance.partyManager.members.Exists(member => !member.dead))
+			GameManager.Instance.viewManager.RemovePanel(gameObject);
 	}
 }

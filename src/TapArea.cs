@@ -18,7 +18,7 @@ public class TapArea : MonoBehaviour
 		if(enemy == null)
 			return;
 
-		float damage = MathUtil.GetPlayerTap(gm.playerManager.level) + gm.partyManager.GetTapDamage() + MathUtil.addTapDamage;
+		float damage = gm.partyManager.GetTapDamage();
 		bool crit = Random.value < Constants.BASE_CRIT_CHANCE;
 		if(crit)
 		{

@@ -38,9 +38,12 @@ public class BattleTests
 		Assert.True(Game.playerManager.boostExp > 0);
 		Assert.True(Game.playerManager.missionMonsterKill > 0);
 
-		for (int i = 0; i < 60 && !GameWorld.Run("show").Contains("RewardPanel"); i++)
-			GameWorld.Run("wait 2");
-		Assert.Contains("RewardPanel(Clone)/WindowBg/RewardLabel: Gold: 1", GameWorld.Run("show"));
+		// Felled while the hero holds back, the boss's runes land after the panel opens, which tells the
+		// mission's whole boost.
+		Hero.attackTimer = null;
+		boss.ApplyDamage(boss.hp);
+		GameWorld.Run("wait 3");
+		Assert.Contains("RewardPanel(Clone)/WindowBg/RewardLabel: Gold: 1 / Boost: " + MathUtil.GetNumericString(Game.playerManager.missionBoost) + " / ", GameWorld.Run("show"));
 		Assert.Equal(1, Game.playerManager.missionBossKill);
 		Assert.Equal(3f, Hero.levelExp);
 
@@ -53,7 +56,21 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void TapHitsTheCurrentMonster()
+	public void QuitWhileTheBossIsOnGivesNoCompletion()
+	{
+		GameWorld.Start();
+		UntilBattle(3);
+		string panel = GameWorld.Run("click optionButton", "click quitButton", "show");
+		Assert.Contains("RewardLabel: Gold: 0 / Boost: ", panel);
+		Assert.DoesNotContain("Gold: 10", panel);
+		GameWorld.Run("click ConfirmButton", "wait 1");
+		Assert.Equal(0, Game.playerManager.GetResourceCount("Gold"));
+		Assert.True(EnemyFactory.Instance.GetMissionData("Whispering Woods").locked);
+		Assert.False(EnemyFactory.Instance.GetMissionData("Beginnings: Tutorial").canRaid);
+	}
+
+	[Fact]
+	public void TapHitsTheCurrentMonsterForWhatTheTapLabelTells()
 	{
 		GameWorld.Start();
 		UntilBattle();
@@ -61,10 +78,15 @@ public class BattleTests
 		Hero.attackTimer = null;
 		Enemy enemy = Game.currentEncounter.GetNextEnemy();
 		enemy.maxHp = enemy.hp = 100;
+		// The player's level's 1, the hero's 1 and the gauntlet's 2 once upgraded.
+		Game.playerManager.AddItem(ItemFactory.Instance.GetItem("Crystal Gauntlet"));
+		Game.playerManager.AddResource("Gold", 1);
+		GameWorld.Run("click Items", "click Cell(Clone)", "click artUpgradeButton", "click closeButton");
+		Assert.Contains("PartyView/tapLabel: 4", GameWorld.Run("show"));
 
 		GameWorld.Run("tap", "wait 1");
 		Assert.Equal(1, Game.playerManager.missionTap);
-		Assert.InRange(100 - enemy.hp, 2, 2 * (Constants.PLAYER_MAX_CRIT + Game.playerManager.critBuff));
+		Assert.InRange(100 - enemy.hp, 4, 4 * (Constants.PLAYER_MAX_CRIT + Game.playerManager.critBuff));
 	}
 
 	[Fact]
@@ -84,19 +106,35 @@ public class BattleTests
 		Assert.DoesNotContain("deathTimeLabel", GameWorld.Run("show"));
 	}
 
+	/// <summary>
+	/// Leaves the hero at almost no hp until a monster's hit fells it.
+	/// </summary>
+	static void Wipe()
+	{
+		Hero.hp = 0.01f;
+		GameWorld.Run("wait 6");
+		Assert.True(Hero.dead);
+	}
+
 	[Fact]
-	public void WipedPartyGetsTheResurrectPanel()
+	public void WipedPartyGetsOneResurrectPanelUntilAHeroIsBack()
 	{
 		GameWorld.Start();
 		UntilBattle();
 		Game.currentEncounter.enemies.ForEach(e => e.maxHp = e.hp = 1000);
-		Hero.hp = 0.01f;
-		GameWorld.Run("wait 6");
-		Assert.True(Hero.dead);
-		string screen = GameWorld.Run("show");
-		Assert.Contains("ResurrectPanel(Clone)/WindowBg/messageLabel: Your whole party has fallen.", screen);
+		Wipe();
+		Assert.Contains("ResurrectPanel(Clone)/WindowBg/messageLabel: Your whole party has fallen.", GameWorld.Run("show"));
+		// A wipe seen again while the panel is open opens no second one.
+		Game.partyManager.CheckAlive();
+		Assert.DoesNotContain("ResurrectPanel(Clone)#2", GameWorld.Run("wait 0.1", "show"));
 
 		GameWorld.Run("click resurrectButton", "wait 1");
+		Assert.False(Hero.dead);
+		Assert.DoesNotContain("ResurrectPanel", GameWorld.Run("show"));
+
+		// A hero back by its death timer closes it too.
+		Wipe();
+		GameWorld.Run("wait 50");
 		Assert.False(Hero.dead);
 		Assert.DoesNotContain("ResurrectPanel", GameWorld.Run("show"));
 	}

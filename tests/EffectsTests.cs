@@ -146,8 +146,11 @@ public class EffectsTests
 		GameWorld.Run("wait 3");
 		Assert.DoesNotContain("WarningPane", GameWorld.Run("show"));
 
-		// The next mission's bar holds only its own markers.
-		GameWorld.Run("click optionButton", "click quitButton", "click ConfirmButton", "click Whispering Woods", "click button", "wait 1");
+		// The boss cleared opens the next mission, whose bar holds only its own markers.
+		Enemy boss = gm.currentEncounter.enemies[0];
+		boss.ApplyDamage(boss.hp);
+		Until(() => gm.enemyManager.missionCleared);
+		GameWorld.Run("click ConfirmButton", "click Whispering Woods", "click button", "wait 1");
 		Assert.Equal("Whispering Woods", gm.currentMission.name);
 		Assert.Equal(new[] { "MiniBossMarker(Clone)", "BossMarker(Clone)" }, bar.GetComponentsInChildren<UISprite>().Select(s => s.name).Where(n => n.Contains("Marker(")).ToArray());
 	}

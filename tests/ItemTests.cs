@@ -135,6 +135,7 @@ public class ItemTests
 		screen = GameWorld.Run("show");
 		Assert.Contains("artDescLabel: Heroes deal 4 more damage per second.", screen);
 		Assert.Contains("artUpgradeButton/CostLabel: 2", screen);
+		Assert.Contains("PartyView/dpsLabel: 9", screen);
 		Assert.Equal(0, Pm.GetResourceCount("Gold"));
 		Assert.Equal(dps + 4, hero.GetCurrentDPS(), 3);
 
@@ -149,6 +150,7 @@ public class ItemTests
 
 		GameWorld.Run("click artBreakButton");
 		Assert.Equal(dps, hero.GetCurrentDPS(), 3);
+		Assert.Contains("PartyView/dpsLabel: 5", GameWorld.Run("show"));
 		Assert.Empty(Pm.artifacts);
 		Assert.Equal(1, Pm.GetResourceCount("Gold"));
 	}

@@ -5,7 +5,7 @@ using Xunit;
 public class MapTests
 {
 	/// <summary>
-	/// A new game back on the map with the tutorial finished: its last encounter reached, rewards confirmed.
+	/// A new game back on the map with the tutorial finished: its last encounter cleared, rewards confirmed.
 	/// </summary>
 	static PlayerManager FinishTutorial()
 	{
@@ -19,7 +19,7 @@ public class MapTests
 	{
 		Mission mission = GameWorld.Game.currentMission;
 		mission.overallCounter = mission.GetEncounterTotal();
-		GameWorld.Game.EndMission();
+		GameWorld.Game.enemyManager.CheckCurrentEncounter();
 		GameWorld.Run("wait 1", "click ConfirmButton", "wait 1");
 	}
 
@@ -172,6 +172,8 @@ public class MapTests
 		string collected = GameWorld.Run("click Beginnings: Tutorial", "wait 0.1", "show");
 		Assert.Contains("messageLabel: Raid complete! Tap to collect. / Gold x 10 / ", collected);
 		Assert.DoesNotContain("MissionButton", collected);
+		// The pin is no longer selected, so the box's OK opens no card.
+		Assert.DoesNotContain("MissionButton", GameWorld.Run("click confirmButton", "wait 0.1", "show"));
 		Assert.Equal(gold + 10, pm.GetResourceCount("Gold"));
 		Assert.Equal(3, party.memberBench.Count(x => x.placement == HeroPlacement.BENCH));
 		Assert.Empty(RaidManager.Instance.raids);

@@ -63,6 +63,16 @@ public class MetaTests
 		GameWorld.Game.viewManager.partyView.RefreshExp(10);
 		Assert.Equal(boost + 30, Pm.boostExp, 3);
 
+		// The tutorial cleared: the reward panel tells its 10 gold as the 30 credited.
+		Bless("IAP_SKILL_3XGOLD");
+		gold = Pm.GetResourceCount("Gold");
+		Mission mission = GameWorld.Game.currentMission;
+		mission.overallCounter = mission.GetEncounterTotal();
+		GameWorld.Game.enemyManager.CheckCurrentEncounter();
+		Assert.Contains(" / Gold: 30", GameWorld.Run("wait 0.1", "show"));
+		GameWorld.Run("click ConfirmButton");
+		Assert.Equal(gold + 30, Pm.GetResourceCount("Gold"));
+
 		GameWorld.Start();
 		GameWorld.Run("wait 5");
 		Assert.True(GameManager.battleMode);
@@ -83,6 +93,8 @@ public class MetaTests
 		Assert.Equal(0, Pm.GetResourceCount("Gold"));
 		Assert.Contains("SummonPanel(Clone)", GameWorld.Run("show"));
 
+		// A pack gives its count, also under a gold blessing.
+		Bless("IAP_SKILL_3XGOLD");
 		InAppBilling.PayNextPurchaseForTest();
 		GameWorld.Run("click buyGoldButton", "click BuyButton3");
 		Assert.Equal(Constants.GOLD_COUNT4, Pm.GetResourceCount("Gold"));
@@ -126,7 +138,7 @@ public class MetaTests
 		GameWorld.Run("wait 5");
 		Pm.level = 3;
 		GameWorld.Run("tap", "tap", "wait 0.3");
-		Assert.Contains("TextPromptFader001: " + (MathUtil.GetPlayerTap(3) + GameWorld.Game.partyManager.GetTapDamage()), GameWorld.Run("show"));
+		Assert.Contains("TextPromptFader001: " + (MathUtil.GetPlayerTap(3) + GameWorld.Game.partyManager.members[0].tapDamage), GameWorld.Run("show"));
 		GameWorld.Run("click Stats");
 		string screen = GameWorld.Run("show");
 		Assert.Contains("StatsPanel(Clone)/WindowBg/missionLabel: Beginnings: Tutorial", screen);

@@ -86,6 +86,28 @@ public class SaveTests
 	}
 
 	[Fact]
+	public void AfterAResumeEnergyRechargesTheLeftoverThenEachRechargeTime()
+	{
+		string dir = GameWorld.Start();
+		GameWorld.Run("wait 1");
+		GameWorld.Game.playerManager.UseResource("Energy", 2);
+		GameWorld.Game.realtimeSinceStartup += Constants.RECHARGE_TIME - 12;
+		GameWorld.Run("wait 0.1", "quit");
+		GameWorld.Start(saveDir: dir);
+		GameWorld.Run("wait 1");
+		PlayerManager pm = GameWorld.Game.playerManager;
+		Assert.Equal(48, pm.GetResourceCount("Energy"));
+
+		GameWorld.Game.realtimeSinceStartup += 12;
+		GameWorld.Run("wait 0.1");
+		Assert.Equal(49, pm.GetResourceCount("Energy"));
+		GameWorld.Game.realtimeSinceStartup += 12;
+		GameWorld.Run("wait 0.1");
+		Assert.Equal(49, pm.GetResourceCount("Energy"));
+		Assert.InRange(pm.energyTimer.GetRemainingTime(), Constants.RECHARGE_TIME - 13, Constants.RECHARGE_TIME - 11);
+	}
+
+	[Fact]
 	public void RegisterAndUploadReachTheServerAlsoAfterFacebookSignIn()
 	{
 		WithServer((server, url) =>
