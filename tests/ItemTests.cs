@@ -135,10 +135,13 @@ public class ItemTests
 		Assert.Equal(0, Pm.GetResourceCount("Gold"));
 		Assert.Equal(dps + 4, hero.GetCurrentDPS(), 3);
 
-		// Called into a mission, the hero's first hit carries the bonus: 9 x 2, or 2 to 3 times that on a crit.
+		// Called into a mission, the hero shows the bonus and its first hit carries it, or 2 to 3 times that on a crit.
 		GameWorld.Run("click closeButton", "click Beginnings: Tutorial", "wait 0.1", "click button", "wait 1");
 		Pm.AddBoost(10);
-		GameWorld.Run("click Call", "wait 1", "click addButton", "wait 30");
+		GameWorld.Run("click Call", "wait 1", "click addButton", "wait 2");
+		Assert.Contains("PartyView/dpsLabel: " + (dps + 4), GameWorld.Run("show"));
+		for (int i = 0; i < 400 && !GameManager.battleMode; i++)
+			GameWorld.Run("wait 0.1");
 		string prompt = null;
 		for (int i = 0; i < 100 && prompt == null; i++)
 			prompt = Array.Find(GameWorld.Run("wait 0.1", "show").Split('\n'), line => line.Contains("TextPromptFader"));
