@@ -4,22 +4,32 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using Xunit;
 
 public class SaveTests
 {
 	/// <summary>
-	/// Runs game time in small steps until the condition holds (server answers take real time), at most 5 s.
+	/// Runs game time in small steps until the condition holds (server answers take real time), giving up after
+	/// 60 s, a budget that a loaded machine keeps.
 	/// </summary>
 	static void Until(Func<bool> condition)
 	{
 		Stopwatch watch = Stopwatch.StartNew();
-		while (!condition() && watch.ElapsedMilliseconds < 5000)
+		while (!condition() && watch.ElapsedMilliseconds < 60000)
 		{
 			GameWorld.Run("wait 0.1");
 			Thread.Sleep(10);
 		}
+	}
+
+	/// <summary>
+	/// The server time that the game got last, null before the server's first answer.
+	/// </summary>
+	static object ServerTime()
+	{
+		return typeof(GameManager).GetField("serverTime", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameWorld.Game);
 	}
 
 	/// <summary>
@@ -167,9 +177,7 @@ public class SaveTests
 			DateTime now = DateTime.UtcNow;
 			server.clock = now;
 			GameWorld.Start();
-			GameWorld.Run("wait 2");
-			Thread.Sleep(50);
-			GameWorld.Run("wait 1");
+			Until(() => ServerTime() != null);
 			GameWorld.Run("focus off");
 			Environment.SetEnvironmentVariable("SAVE_URL", "http://127.0.0.1:9");
 			GameWorld.Run("focus on");
