@@ -436,6 +436,7 @@ public class GameManager : Singleton<GameManager>
 		ClearStage();
 		currentMission.DestroyBackground();
 		viewManager.locationBar.Reset();
+		currentMission.ended = true;
 		enemyManager.DisplayRewards(currentMission.CompletionRoutine);
 		battleMode = false;
 	}

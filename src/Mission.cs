@@ -24,6 +24,8 @@ public class Mission
 
 	public int currentStage;
 	public int overallCounter;
+	// Set by GameManager.EndMission: the reward panel is up, and a save keeps the mission as ended.
+	public bool ended;
 
 	private GameObject background;
 	private string backgroundName;

@@ -161,7 +161,8 @@ public class SaveManager : Singleton<SaveManager>
 
 	/// <summary>
 	/// Writes the game's state: player, heroes, items and artifacts, missions with their cooldowns,
-	/// unlocks and raids, and the mission under way with its stats, party boosts and skills.
+	/// unlocks and raids, achievements, and the mission under way (or ended) with its stats, loot,
+	/// party boosts and skills.
 	/// </summary>
 	public void SaveData()
 	{
@@ -223,13 +224,26 @@ public class SaveManager : Singleton<SaveManager>
 		}
 		save["raids"] = raids;
 
+		JsonArray achievements = new JsonArray();
+		foreach(GameAchievement achievement in AchievementManager.Instance.achievements.Values)
+		{
+			achievements.Add(new JsonObject { ["name"] = achievement.name, ["progress"] = achievement.progress, ["currentGoal"] = achievement.currentGoal,
+				["done"] = new JsonArray(achievement.done.Select(x => (JsonNode)x).ToArray()), ["claimed"] = new JsonArray(achievement.claimed.Select(x => (JsonNode)x).ToArray()) });
+		}
+		save["achievements"] = achievements;
+
 		if(gm.currentMission != null)
 		{
 			save["mission"] = gm.currentMission.id;
-			// The encounter under way is fought again on resume.
-			save["encounter"] = Mathf.Max(0, gm.currentMission.overallCounter - 1);
+			// The encounter under way is fought again on resume; an ended mission keeps the last one reached.
+			save["encounter"] = gm.currentMission.ended ? gm.currentMission.overallCounter : Mathf.Max(0, gm.currentMission.overallCounter - 1);
+			save["ended"] = gm.currentMission.ended;
 			save["stats"] = new JsonArray(pm.missionBoost, pm.missionBoostSpent, pm.missionGold, pm.missionDps, pm.missionDamage,
 				pm.missionTap, pm.missionMonsterKill, pm.missionBossKill, pm.missionHeroBoost);
+			JsonArray loots = new JsonArray();
+			foreach(KeyValuePair<string, LootData> loot in gm.partyManager.loots)
+				loots.Add(new JsonObject { ["name"] = loot.Value.name, ["count"] = loot.Value.count });
+			save["loots"] = loots;
 		}
 		if(pm.iapSkill != null)
 		{
@@ -243,7 +257,8 @@ public class SaveManager : Singleton<SaveManager>
 
 	/// <summary>
 	/// The save file's contents, or null. The first call of a session also brings back what every
-	/// start needs: player, heroes (a mission's party in its party), items, artifacts and unlocks.
+	/// start needs: player, heroes (a mission's party in its party), items, artifacts, unlocks and
+	/// achievements.
 	/// </summary>
 	private JsonObject Read()
 	{
@@ -314,12 +329,21 @@ public class SaveManager : Singleton<SaveManager>
 			mission.locked = (bool)entry["locked"];
 			mission.canRaid = (bool)entry["canRaid"];
 		}
+
+		foreach(JsonNode entry in data["achievements"].AsArray())
+		{
+			GameAchievement achievement = AchievementManager.Instance.achievements[(string)entry["name"]];
+			achievement.progress = (float)entry["progress"];
+			achievement.currentGoal = (int)entry["currentGoal"];
+			achievement.done = entry["done"].AsArray().Select(x => (bool)x).ToList();
+			achievement.claimed = entry["claimed"].AsArray().Select(x => (bool)x).ToList();
+		}
 		return data;
 	}
 
 	/// <summary>
-	/// Resumes the saved mission: it becomes the current one and starts again from the encounter
-	/// under way.
+	/// Resumes the saved mission: it becomes the current one with its loot and starts again from the
+	/// encounter under way; a mission saved as ended gives its rewards and the map shows.
 	/// </summary>
 	public void LoadMission()
 	{
@@ -328,6 +352,15 @@ public class SaveManager : Singleton<SaveManager>
 
 		GameManager gm = GameManager.Instance;
 		gm.currentMission = Singleton<EnemyFactory>.Instance.GetMission((string)data["mission"]);
+		foreach(JsonNode loot in data["loots"].AsArray())
+			gm.partyManager.loots.Add(new KeyValuePair<string, LootData>((string)loot["name"], new LootData { name = (string)loot["name"], count = (float)loot["count"] }));
+		if((bool)data["ended"])
+		{
+			// Saved while the reward panel was up: what its OK gives is given now, and the map shows.
+			gm.currentMission.overallCounter = (int)data["encounter"];
+			gm.currentMission.CompletionRoutine();
+			return;
+		}
 		gm.viewManager.locationBar.Init(gm.currentMission);
 		gm.StartMission(true, (int)data["encounter"]);
 	}

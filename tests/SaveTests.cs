@@ -96,6 +96,48 @@ public class SaveTests
 	}
 
 	[Fact]
+	public void LootAnEndedMissionAndAchievementsOutlastARestart()
+	{
+		string dir = GameWorld.Start();
+		GameWorld.Run("wait 31");
+		PartyManager party = GameWorld.Game.partyManager;
+		for (int i = 0; i < 600 && party.loots.Count == 0; i++)
+		{
+			// After this many kills in a row with no drop, the next kill drops loot.
+			party.lootMissCount = 1000;
+			GameWorld.Run("tap", "wait 0.3");
+		}
+		int found = party.loots.Count;
+		GameWorld.Run("quit");
+		GameWorld.Start(saveDir: dir);
+		Assert.True(found > 0);
+		Assert.Contains("lootLabel: x" + found, GameWorld.Run("wait 1", "show"));
+		party = GameWorld.Game.partyManager;
+
+		// Played to the reward panel, the boss's feat claimed, quit before OK: the next start gives what OK gives, once.
+		GameWorld.Run("click speed2Button");
+		for (int i = 0; i < 60 && UnityEngine.Object.FindObjectOfType<HeroRewardEntry>() == null; i++)
+			GameWorld.Run("wait 2");
+		string[] loots = party.loots.Select(x => x.Key).ToArray();
+		float exp = party.members[0].levelExp;
+		GameWorld.Run("click achieveButton", "click Boss Hunter/ClaimButton", "quit");
+		float gold = GameWorld.Game.playerManager.GetResourceCount("Gold");
+		GameWorld.Start(saveDir: dir);
+		string map = GameWorld.Run("wait 1", "show");
+		PlayerManager pm = GameWorld.Game.playerManager;
+		Assert.Contains("UI Root/Map/Beginnings: Tutorial [click]", map);
+		Assert.Null(GameWorld.Game.currentMission);
+		Assert.Equal(exp, GameWorld.Game.partyManager.memberBench.Find(x => x.name == "Aldren").levelExp);
+		Assert.Equal(gold + 10, pm.GetResourceCount("Gold"));
+		Assert.False(Singleton<EnemyFactory>.Instance.GetMissionData("Whispering Woods").locked);
+		foreach (string loot in loots.Distinct())
+			Assert.Equal(loots.Count(x => x == loot), pm.GetItemCount(loot));
+		string feats = GameWorld.Run("click achieveButton", "show");
+		Assert.Contains("Boss Hunter/Label: Boss Hunter: 1 / 10", feats);
+		Assert.DoesNotContain("Boss Hunter/ClaimButton", feats);
+	}
+
+	[Fact]
 	public void RegisterAndUploadReachTheServerAlsoAfterFacebookSignIn()
 	{
 		WithServer((server, url) =>
