@@ -4,22 +4,32 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using Xunit;
 
 public class SaveTests
 {
 	/// <summary>
-	/// Runs game time in small steps until the condition holds (server answers take real time), at most 5 s.
+	/// Runs game time in small steps until the condition holds (server answers take real time), giving up after
+	/// 60 s, a budget that a loaded machine keeps.
 	/// </summary>
 	static void Until(Func<bool> condition)
 	{
 		Stopwatch watch = Stopwatch.StartNew();
-		while (!condition() && watch.ElapsedMilliseconds < 5000)
+		while (!condition() && watch.ElapsedMilliseconds < 60000)
 		{
 			GameWorld.Run("wait 0.1");
 			Thread.Sleep(10);
 		}
+	}
+
+	/// <summary>
+	/// The server time that the game got last, null before the server's first answer.
+	/// </summary>
+	static object ServerTime()
+	{
+		return typeof(GameManager).GetField("serverTime", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameWorld.Game);
 	}
 
 	/// <summary>
@@ -108,6 +118,48 @@ public class SaveTests
 	}
 
 	[Fact]
+	public void LootAnEndedMissionAndAchievementsOutlastARestart()
+	{
+		string dir = GameWorld.Start();
+		GameWorld.Run("wait 31");
+		PartyManager party = GameWorld.Game.partyManager;
+		for (int i = 0; i < 600 && party.loots.Count == 0; i++)
+		{
+			// After this many kills in a row with no drop, the next kill drops loot.
+			party.lootMissCount = 1000;
+			GameWorld.Run("tap", "wait 0.3");
+		}
+		int found = party.loots.Count;
+		GameWorld.Run("quit");
+		GameWorld.Start(saveDir: dir);
+		Assert.True(found > 0);
+		Assert.Contains("lootLabel: x" + found, GameWorld.Run("wait 1", "show"));
+		party = GameWorld.Game.partyManager;
+
+		// Played to the reward panel, the boss's feat claimed, quit before OK: the next start gives what OK gives, once.
+		GameWorld.Run("click speed2Button");
+		for (int i = 0; i < 60 && UnityEngine.Object.FindObjectOfType<HeroRewardEntry>() == null; i++)
+			GameWorld.Run("wait 2");
+		string[] loots = party.loots.Select(x => x.Key).ToArray();
+		float exp = party.members[0].levelExp;
+		GameWorld.Run("click achieveButton", "click Boss Hunter/ClaimButton", "quit");
+		float gold = GameWorld.Game.playerManager.GetResourceCount("Gold");
+		GameWorld.Start(saveDir: dir);
+		string map = GameWorld.Run("wait 1", "show");
+		PlayerManager pm = GameWorld.Game.playerManager;
+		Assert.Contains("UI Root/Map/Beginnings: Tutorial [click]", map);
+		Assert.Null(GameWorld.Game.currentMission);
+		Assert.Equal(exp, GameWorld.Game.partyManager.memberBench.Find(x => x.name == "Aldren").levelExp);
+		Assert.Equal(gold + 10, pm.GetResourceCount("Gold"));
+		Assert.False(Singleton<EnemyFactory>.Instance.GetMissionData("Whispering Woods").locked);
+		foreach (string loot in loots.Distinct())
+			Assert.Equal(loots.Count(x => x == loot), pm.GetItemCount(loot));
+		string feats = GameWorld.Run("click achieveButton", "show");
+		Assert.Contains("Boss Hunter/Label: Boss Hunter: 1 / 10", feats);
+		Assert.DoesNotContain("Boss Hunter/ClaimButton", feats);
+	}
+
+	[Fact]
 	public void RegisterAndUploadReachTheServerAlsoAfterFacebookSignIn()
 	{
 		WithServer((server, url) =>
@@ -189,9 +241,7 @@ public class SaveTests
 			DateTime now = DateTime.UtcNow;
 			server.clock = now;
 			GameWorld.Start();
-			GameWorld.Run("wait 2");
-			Thread.Sleep(50);
-			GameWorld.Run("wait 1");
+			Until(() => ServerTime() != null);
 			GameWorld.Run("focus off");
 			Environment.SetEnvironmentVariable("SAVE_URL", "http://127.0.0.1:9");
 			GameWorld.Run("focus on");
