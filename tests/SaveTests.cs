@@ -27,9 +27,9 @@ public class SaveTests
 	/// <summary>
 	/// The server time that the game got last, null before the server's first answer.
 	/// </summary>
-	static object ServerTime()
+	static DateTime? ServerTime()
 	{
-		return typeof(GameManager).GetField("serverTime", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameWorld.Game);
+		return (DateTime?)typeof(GameManager).GetField("serverTime", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameWorld.Game);
 	}
 
 	/// <summary>
@@ -177,16 +177,16 @@ public class SaveTests
 	{
 		WithServer((server, url) =>
 		{
+			// Every answer is this time until the pause, so none older lands after it.
+			DateTime now = DateTime.UtcNow;
+			server.clock = now;
 			GameWorld.Start();
 			GameWorld.Run("wait 1");
 			PlayerManager pm = GameWorld.Game.playerManager;
 			pm.UseResource("Energy", 10);
-			Until(() => server.GetSave(GameWorld.Game.userName) != null);
-			DateTime now = DateTime.UtcNow;
-			server.clock = now;
-			GameWorld.Run("wait 2");
-			Thread.Sleep(50);
-			GameWorld.Run("wait 1");
+			// Paused with the server's time, after the travel's speed-up: the game's 15 polls of a second then leave
+			// the server real time to answer.
+			Until(() => ServerTime() == now && !TimeManager.Instance.timeLock);
 
 			GameWorld.Run("focus off");
 			Assert.Contains("\"energy\":40", File.ReadAllText(SaveManager.SavePath));
@@ -219,7 +219,8 @@ public class SaveTests
 			DateTime now = DateTime.UtcNow;
 			server.clock = now;
 			GameWorld.Start();
-			Until(() => ServerTime() != null);
+			// As above: paused with the server's time, after the travel's speed-up.
+			Until(() => ServerTime() != null && !TimeManager.Instance.timeLock);
 			GameWorld.Run("focus off");
 			Environment.SetEnvironmentVariable("SAVE_URL", "http://127.0.0.1:9");
 			GameWorld.Run("focus on");
