@@ -78,9 +78,9 @@ public class EnergyBar : MonoBehaviour
 
 			rechargeLabel = Singleton<StringsFactory>.Instance.GetString("MSG_ENERGY_TOTAL") + " ";
 			
-			// Each missing point takes 180 seconds; the elapsed part of the current point is then
-			// subtracted. Example: 48 energy, 1:00 left gives 360 - 120 = 240 s, 4 minutes.
-			float minutesRecharge = (50f - pm.GetResourceCount("Energy")) * 180f;
+			// Each point missing up to the level's cap takes 180 seconds; the elapsed part of the current
+			// point is then subtracted. Example: cap 50, 48 energy, 1:00 left gives 360 - 120 = 240 s, 4 minutes.
+			float minutesRecharge = (MathUtil.GetPlayerEnergy(pm.level) - pm.GetResourceCount("Energy")) * 180f;
 			minutesRecharge -= 180f - ((timeSpan.Minutes * 60) + timeSpan.Seconds);
 			minutesRecharge /= 60;
 			

@@ -425,6 +425,9 @@ public class GameManager : Singleton<GameManager>
 
 	public void EndMission()
 	{	
+		// A mission ends once: a second call, e.g. a quit at its reward panel, does nothing.
+		if(currentMission.ended)
+			return;
 		GoogleAnalyticsHelper.EndMissionEvent(currentMission.name);
 		TimeManager.Instance.Reset();
 		NGUITools.SetActiveSelf(viewManager.warningPane.gameObject, false);
@@ -434,6 +437,8 @@ public class GameManager : Singleton<GameManager>
 		// cleared stage.
 		queuedCommands.Clear();
 		ClearStage();
+		// Nothing moves the ended mission on to its next encounter.
+		travelPrepTimer = null;
 		currentMission.DestroyBackground();
 		viewManager.locationBar.Reset();
 		currentMission.ended = true;

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Reads the Items table (id, type, spriteName, stackable, then pairs) and builds a new item for an
-/// id each time one is asked for. The type is Consumable (pair: resource to add, or Heal, and the
-/// amount), Equipment (pairs: equipType and tier, then bonuses such as Dps, 3) or an artifact class
+/// id each time one is asked for. The type is Consumable (pair: resource to add and the amount),
+/// Equipment (pairs: equipType and tier, then bonuses such as Dps, 3) or an artifact class
 /// (pairs: field and value, e.g. reduction, 0.05).
 /// </summary>
 public class ItemFactory : Singleton<ItemFactory>
@@ -71,14 +71,7 @@ public class ItemFactory : Singleton<ItemFactory>
 				float amount = float.Parse(row[5], CultureInfo.InvariantCulture);
 				item.ResolveRoutine = delegate()
 				{
-					if (effect == "Heal")
-					{
-						GameManager.Instance.partyManager.Regen(amount);
-					}
-					else
-					{
-						GameManager.Instance.playerManager.AddResource(effect, amount);
-					}
+					GameManager.Instance.playerManager.AddResource(effect, amount);
 				};
 			}
 			break;

@@ -65,6 +65,8 @@ public class PartySkill
 
 			default:
 			gm.playerManager.AddResourceMultiplier(effect, amount);
+			// An open reward panel tells what its OK now credits.
+			gm.enemyManager.RefreshRewards();
 			break;
 		}
 	}

@@ -75,7 +75,7 @@ public class RaidManager : Singleton<RaidManager>
 		foreach (KeyValuePair<string, float> resource in mission.resources)
 		{
 			pm.AddResource(resource.Key, resource.Value);
-			message += "\n" + Singleton<StringsFactory>.Instance.GetString(resource.Key + "_NAME") + " x " + resource.Value;
+			message += "\n" + Singleton<StringsFactory>.Instance.GetString(resource.Key + "_NAME") + " x " + resource.Value * pm.GetResourceMultiplier(resource.Key);
 		}
 
 		float total = 0;

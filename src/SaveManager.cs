@@ -360,6 +360,8 @@ public class SaveManager : Singleton<SaveManager>
 			// Saved while the reward panel was up: what its OK gives is given now, and the map shows.
 			gm.currentMission.overallCounter = (int)data["encounter"];
 			gm.enemyManager.missionCleared = (bool)data["cleared"];
+			// The blessing that the panel's figures were drawn under counts until the completion reverts it.
+			LoadIAPSkillStatus();
 			gm.currentMission.CompletionRoutine();
 			return;
 		}

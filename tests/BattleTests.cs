@@ -45,22 +45,30 @@ public class BattleTests
 		GameWorld.Run("wait 3");
 		Assert.Contains("RewardPanel(Clone)/WindowBg/RewardLabel: Gold: 1 / Boost: " + MathUtil.GetNumericString(Game.playerManager.missionBoost) + " / ", GameWorld.Run("show"));
 		Assert.Equal(1, Game.playerManager.missionBossKill);
-		Assert.Equal(3f, Hero.levelExp);
 
+		// A quit at the reward panel ends nothing more.
+		Assert.DoesNotContain("RewardPanel(Clone)#2", GameWorld.Run("click optionButton", "click quitButton", "wait 1", "show"));
 		GameWorld.Run("click ConfirmButton", "wait 1");
 		Assert.Null(Game.currentMission);
 		Assert.Equal(11f, Game.playerManager.GetResourceCount("Gold"));
+		Assert.Equal(3f, Game.partyManager.memberBench.Find(x => x.name == "Aldren").levelExp);
 		string map = GameWorld.Run("show");
 		Assert.Contains("UI Root/Map/Beginnings: Tutorial [click]", map);
 		Assert.DoesNotContain("RewardPanel", map);
 	}
 
 	[Fact]
-	public void QuitWhileTheBossIsOnGivesNoCompletion()
+	public void QuitBeforeTheBossIsCountedGivesNoCompletion()
 	{
 		GameWorld.Start();
 		UntilBattle(3);
-		string panel = GameWorld.Run("click optionButton", "click quitButton", "show");
+		// Quit while the party settles after the boss falls, before the encounter is counted: the
+		// mission ends there, with one panel, and travels and fights no more.
+		Hero.attackTimer = null;
+		Game.currentEncounter.enemies[0].ApplyDamage(Game.currentEncounter.enemies[0].hp);
+		string panel = GameWorld.Run("wait 0.1", "click optionButton", "click quitButton", "wait 2", "show");
+		Assert.DoesNotContain("RewardPanel(Clone)#2", panel);
+		Assert.DoesNotContain("Monster0Life", panel);
 		Assert.Contains("RewardLabel: Gold: 0 / Boost: ", panel);
 		Assert.DoesNotContain("Gold: 10", panel);
 		GameWorld.Run("click ConfirmButton", "wait 1");

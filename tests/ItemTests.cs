@@ -86,26 +86,25 @@ public class ItemTests
 		for (int i = 0; i < 15; i++)
 			Gain("Bronze Sword");
 		for (int i = 0; i < 3; i++)
-			Gain("Healing Potion");
-		Gain("Energy Potion");
-		Pm.UseResource("Energy", 10);
+			Gain("Energy Potion");
+		Pm.UseResource("Energy", 20);
 
 		GameWorld.Run("click Items", "click nextButton", "click Cell", "click conUseButton");
 		ItemPanel panel = UnityEngine.Object.FindObjectOfType<ItemPanel>();
-		Assert.Equal(2, Pm.GetItemCount("Healing Potion"));
+		Assert.Equal(2, Pm.GetItemCount("Energy Potion"));
 		Assert.True(Selected(panel, 0));
 
 		GameWorld.Run("click conBreakButton");
-		Assert.Equal(1, Pm.GetItemCount("Healing Potion"));
+		Assert.Equal(1, Pm.GetItemCount("Energy Potion"));
 		Assert.Equal(1, Pm.GetResourceCount("Gold"));
 		Assert.True(Selected(panel, 0));
 
-		GameWorld.Run("click Cell(Clone)", "click conUseButton");
+		GameWorld.Run("click conUseButton");
 		Assert.Equal(Constants.MAX_ENERGY, Pm.GetResourceCount("Energy"));
 		Assert.Equal(0, Pm.GetItemCount("Energy Potion"));
 		// The last item gone, the one before it is selected, in its own cell.
-		Assert.Contains("conNameLabel: Healing Potion", GameWorld.Run("show"));
-		Assert.True(Selected(panel, 0));
+		Assert.Contains("equipNameLabel: Bronze Sword", GameWorld.Run("show"));
+		Assert.True(Selected(panel, 15));
 
 		GameWorld.Run("click prevButton", "click Cell(Clone)#3");
 		Assert.Contains("equipNameLabel: Bronze Sword", GameWorld.Run("show"));
@@ -249,22 +248,22 @@ public class ItemTests
 	{
 		NewGame();
 		for (int i = 0; i < 3; i++)
-			Gain("Healing Potion");
+			Gain("Energy Potion");
 		Gain("Bronze Sword");
 		Gain("Bronze Sword");
 		Assert.Equal(4, Pm.items.Count);
-		Assert.Equal(3, Pm.itemStackCount["Healing Potion"]);
+		Assert.Equal(3, Pm.itemStackCount["Energy Potion"]);
 		Assert.Equal(2, Pm.GetItemCount("Bronze Sword"));
 
 		Pm.RemoveItem(1);
-		Assert.Equal(2, Pm.GetItemCount("Healing Potion"));
-		Pm.ConsumeItem("Healing Potion", 2, true);
-		Assert.Equal(0, Pm.GetItemCount("Healing Potion"));
+		Assert.Equal(2, Pm.GetItemCount("Energy Potion"));
+		Pm.ConsumeItem("Energy Potion", 2, true);
+		Assert.Equal(0, Pm.GetItemCount("Energy Potion"));
 		Assert.Equal(3, Pm.items.Count);
 		for (int i = 0; i < Pm.items.Count; i++)
 			Assert.Equal(i, Pm.items[i].index);
-		Gain("Healing Potion");
-		Assert.Equal(1, Pm.itemStackCount["Healing Potion"]);
+		Gain("Energy Potion");
+		Assert.Equal(1, Pm.itemStackCount["Energy Potion"]);
 		Assert.Equal(3, Pm.items[3].index);
 	}
 }

@@ -130,8 +130,10 @@ public class MapTests
 		RealTime(Constants.RECHARGE_TIME);
 		Assert.Equal(50, pm.GetResourceCount("Energy"));
 		Assert.Null(pm.energyTimer);
-		// A level up raises the cap by one, which recharges, then stops.
+		// A level up raises the cap by one, which recharges, then stops; the full time counts up to it.
 		pm.AddExp(MathUtil.GetPlayerExpReq(1));
+		RealTime(1);
+		Assert.Contains("Full energy in 00:02:5", GameWorld.Run("press EnergyBar", "wait 0.1", "show", "release"));
 		RealTime(Constants.RECHARGE_TIME);
 		RealTime(Constants.RECHARGE_TIME);
 		Assert.Equal(51, pm.GetResourceCount("Energy"));
@@ -142,6 +144,7 @@ public class MapTests
 	public void ARaidIsSentFromTheCardAndCollectedFromThePin()
 	{
 		PlayerManager pm = FinishTutorial();
+		pm.AddItem(ItemFactory.Instance.GetItem("Golden Idol"));
 		float gold = pm.GetResourceCount("Gold");
 		string panel = GameWorld.Run("click Beginnings: Tutorial", "wait 0.1", "click raidButton", "wait 0.1", "show");
 		Assert.DoesNotContain("beginButton [click]", panel);
@@ -167,11 +170,12 @@ public class MapTests
 		RealTime(90);
 		Assert.Contains(Player.Objects(), x => x.Key == "UI Root/Map/Beginnings: Tutorial/raidCompleteMarker(Clone)");
 		string collected = GameWorld.Run("click Beginnings: Tutorial", "wait 0.1", "show");
-		Assert.Contains("messageLabel: Raid complete! Tap to collect. / Gold x 10 / ", collected);
+		// The box tells the gold credited: the mission's 10 doubled by the Golden Idol.
+		Assert.Contains("messageLabel: Raid complete! Tap to collect. / Gold x 20 / ", collected);
 		Assert.DoesNotContain("MissionButton/", collected);
 		// The pin is no longer selected, so the box's OK opens no card.
 		Assert.DoesNotContain("MissionButton/", GameWorld.Run("click confirmButton", "wait 0.1", "show"));
-		Assert.Equal(gold + 10, pm.GetResourceCount("Gold"));
+		Assert.Equal(gold + 20, pm.GetResourceCount("Gold"));
 		Assert.Equal(3, party.memberBench.Count(x => x.placement == HeroPlacement.BENCH));
 		Assert.Empty(RaidManager.Instance.raids);
 		Assert.False(EnemyFactory.Instance.GetMissionData("Beginnings: Tutorial").hasRaid);

@@ -11,7 +11,7 @@ public class MetaTests
 	/// <summary>
 	/// Prays (as the pray button does) until the blessing is the one named.
 	/// </summary>
-	static void Bless(string name)
+	internal static void Bless(string name)
 	{
 		for (int seed = 0; Pm.iapSkill == null || Pm.iapSkill.name != name; seed++)
 		{
@@ -60,15 +60,18 @@ public class MetaTests
 		GameWorld.Game.viewManager.partyView.RefreshExp(10);
 		Assert.Equal(boost + 30, Pm.boostExp, 3);
 
-		// The tutorial cleared: the reward panel tells its 10 gold as the 30 credited.
+		// The tutorial cleared: the reward panel tells its 10 gold tripled, and as 10 again once the
+		// blessing runs out while it is open, which OK credits.
 		Bless("IAP_SKILL_3XGOLD");
 		gold = Pm.GetResourceCount("Gold");
 		Mission mission = GameWorld.Game.currentMission;
 		mission.overallCounter = mission.GetEncounterTotal();
 		GameWorld.Game.enemyManager.CheckCurrentEncounter();
 		Assert.Contains(" / Gold: 30", GameWorld.Run("wait 0.1", "show"));
+		Pm.iapSkill.timer.AddTime(119);
+		Assert.Contains(" / Gold: 10", GameWorld.Run("wait 1.1", "show"));
 		GameWorld.Run("click ConfirmButton");
-		Assert.Equal(gold + 30, Pm.GetResourceCount("Gold"));
+		Assert.Equal(gold + 10, Pm.GetResourceCount("Gold"));
 
 		GameWorld.Start();
 		GameWorld.Run("wait 5");
@@ -113,7 +116,9 @@ public class MetaTests
 		GameWorld.Run("click Boost");
 		for (int i = 0; i < 10; i++)
 			GameWorld.Run("click boostButton");
-		GameWorld.Run("click achieveButton");
+		// Achievements are offered on the map only.
+		Assert.DoesNotContain("achieveButton", GameWorld.Run("show"));
+		GameWorld.Run("click optionButton", "click quitButton", "wait 3", "click ConfirmButton", "wait 1", "click achieveButton");
 		string screen = GameWorld.Run("show");
 		Assert.Contains("grid/Hero Booster/Label: Hero Booster: 10 / 10", screen);
 		Assert.Contains("grid/Hero Booster/ClaimButton/Label: +50 Boost Exp", screen);

@@ -136,13 +136,15 @@ public class SaveTests
 		Assert.Contains("lootLabel: x" + found, GameWorld.Run("wait 1", "show"));
 		party = GameWorld.Game.partyManager;
 
-		// Played to the reward panel, the boss's feat claimed, quit before OK: the next start gives what OK gives, once.
+		// Played to the reward panel, quit before OK with a gold blessing running: the next start gives what
+		// OK gives, once, the 10 gold tripled as the panel told.
 		GameWorld.Run("click speed2Button");
 		for (int i = 0; i < 60 && UnityEngine.Object.FindObjectOfType<HeroRewardEntry>() == null; i++)
 			GameWorld.Run("wait 2");
 		string[] loots = party.loots.Select(x => x.Key).ToArray();
 		float exp = party.members[0].levelExp;
-		GameWorld.Run("click achieveButton", "click Boss Hunter/ClaimButton", "quit");
+		MetaTests.Bless("IAP_SKILL_3XGOLD");
+		Assert.Contains(" / Gold: 30", GameWorld.Run("show", "quit"));
 		float gold = GameWorld.Game.playerManager.GetResourceCount("Gold");
 		GameWorld.Start(saveDir: dir);
 		string map = GameWorld.Run("wait 1", "show");
@@ -150,11 +152,14 @@ public class SaveTests
 		Assert.Contains("UI Root/Map/Beginnings: Tutorial [click]", map);
 		Assert.Null(GameWorld.Game.currentMission);
 		Assert.Equal(exp, GameWorld.Game.partyManager.memberBench.Find(x => x.name == "Aldren").levelExp);
-		Assert.Equal(gold + 10, pm.GetResourceCount("Gold"));
+		Assert.Equal(gold + 30, pm.GetResourceCount("Gold"));
+		Assert.Null(pm.iapSkill);
 		Assert.False(Singleton<EnemyFactory>.Instance.GetMissionData("Whispering Woods").locked);
 		foreach (string loot in loots.Distinct())
 			Assert.Equal(loots.Count(x => x == loot), pm.GetItemCount(loot));
-		string feats = GameWorld.Run("click achieveButton", "show");
+		GameWorld.Run("click achieveButton", "click Boss Hunter/ClaimButton", "quit");
+		GameWorld.Start(saveDir: dir);
+		string feats = GameWorld.Run("wait 1", "click achieveButton", "show");
 		Assert.Contains("Boss Hunter/Label: Boss Hunter: 1 / 10", feats);
 		Assert.DoesNotContain("Boss Hunter/ClaimButton", feats);
 	}

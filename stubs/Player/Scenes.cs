@@ -110,8 +110,8 @@ public static class Scenes
 		view.summonButton = BottomButton("Summon", view.missionButtons);
 		view.partyButton = BottomButton("Party", view.missionButtons);
 		view.artifactButton = BottomButton("Items", view.missionButtons);
-		// Options and achievements are reached on the map too, where the ViewManager object is off.
-		view.achieveButton = Wiring.Make("achieveButton", uiRoot.transform);
+		// Achievements pair with the map group, as ShowAchievementsPanel dims its labels; options is reached everywhere.
+		view.achieveButton = Wiring.Make("achieveButton", view.missionButtons.transform);
 		view.optionButton = Wiring.Make("optionButton", uiRoot.transform);
 
 		Wiring.Wire(game);
