@@ -106,7 +106,7 @@ public class ItemTests
 		Assert.Contains("equipNameLabel: Bronze Sword", GameWorld.Run("show"));
 		Assert.True(Selected(panel, 15));
 
-		GameWorld.Run("click prevButton", "click Cell(Clone)#3");
+		GameWorld.Run("click Cell(Clone)#3");
 		Assert.Contains("equipNameLabel: Bronze Sword", GameWorld.Run("show"));
 		GameWorld.Run("click equipBreakButton");
 		Assert.Equal(14, Pm.GetItemCount("Bronze Sword"));
