@@ -42,7 +42,16 @@ public static class GameWorld
 	public static void StartOnMap()
 	{
 		Start();
-		Run("wait 1", "click optionButton", "click quitButton", "wait 3", "click ConfirmButton", "wait 1");
+		Run("wait 1");
+		QuitToMap();
+	}
+
+	/// <summary>
+	/// The mission under way quit from the options and its reward panel confirmed: the map.
+	/// </summary>
+	public static void QuitToMap()
+	{
+		Run("click optionButton", "click quitButton", "wait 3", "click ConfirmButton", "wait 1");
 		Xunit.Assert.Null(Game.currentMission);
 	}
 

@@ -118,7 +118,8 @@ public class MetaTests
 			GameWorld.Run("click boostButton");
 		// Achievements are offered on the map only.
 		Assert.DoesNotContain("achieveButton", GameWorld.Run("show"));
-		GameWorld.Run("click optionButton", "click quitButton", "wait 3", "click ConfirmButton", "wait 1", "click achieveButton");
+		GameWorld.QuitToMap();
+		GameWorld.Run("click achieveButton");
 		string screen = GameWorld.Run("show");
 		Assert.Contains("grid/Hero Booster/Label: Hero Booster: 10 / 10", screen);
 		Assert.Contains("grid/Hero Booster/ClaimButton/Label: +50 Boost Exp", screen);
