@@ -349,11 +349,12 @@ public class HeroGridPanel : MonoBehaviour {
 			this.pm.PrepareForCombat(member);
 		}
 		
-		// Rebuilding moves the summoned hero down the list, so the first cell is reselected.
+		// Rebuilding moves the summoned hero down the list, so the first cell of the page is
+		// reselected, or the first hero when the page emptied.
 		this.RefreshGrid();
 		if(this.members.Count > 0) {
 			this.SetHighlightColor(0, Color.white);
-			this.ShowInfo(0);
+			this.ShowInfo(this.first < this.members.Count ? this.first : 0);
 		}
 
 		if(this.memCount == 5) {

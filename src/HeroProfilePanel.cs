@@ -68,6 +68,8 @@ public class HeroProfilePanel : MonoBehaviour {
 		GameObject spineCam  = GameObject.Find("SpineUICamera");
 		spineCam.GetComponent<Camera>().depth = 1f;
 
+		// A fill still running for the previous hero ends first, on that hero.
+		DOTween.Kill(this, true);
 		this.member = member;
 		// The bench index drives prev/next, so it must be refreshed on each Init, not only on the
 		// first.
@@ -159,6 +161,7 @@ public class HeroProfilePanel : MonoBehaviour {
 		DOTween.To(() => this.expProgress.value, 
 			    exp => this.expProgress.value = exp, 
 			    member.levelExp / levelCost, 2f)
+			.SetTarget(this)
 			.OnUpdate( () => {
 					this.levelExpValue.text = 
 						MathUtil.GetNumericString(this.expProgress.value * levelCost) +

@@ -82,6 +82,8 @@ public class ItemPopupPanel : MonoBehaviour
         }
 
         grid.repositionNow = true;
+
+        highlighted = 0;
     }
 
     public void RefreshGrid()

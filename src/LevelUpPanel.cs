@@ -71,6 +71,7 @@ public class LevelUpPanel : MonoBehaviour
         if (hasOriginalEntry.Count == 0)
         {
             noMemLabel.text = Singleton<StringsFactory>.Instance.GetString("MSG_NO_MEMBERS");
+            NGUITools.SetActiveSelf(noMemLabel.gameObject, true);
             NGUITools.SetActiveSelf(heroGrid.gameObject, false);
             return;
         }

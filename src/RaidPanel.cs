@@ -151,7 +151,7 @@ public class RaidPanel : MonoBehaviour {
     if (page == 0) {
       prevButton.GetComponent<UIButton>().isEnabled = false;
     }
-    if (page == totalPage - 1) {
+    if (page >= totalPage - 1) {
       nextButton.GetComponent<UIButton>().isEnabled = false;
     }
   }

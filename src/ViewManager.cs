@@ -256,8 +256,7 @@ public class ViewManager : MonoBehaviour {
             GameObject go = runes[i];
             go.transform.position = origin + new Vector3(UnityEngine.Random.Range(0f, 2.5f), UnityEngine.Random.Range(-1f, 2.5f), 0f);
             // Each rune carries an equal share of the experience. For example, with boostExp 30,
-            // addBoost 0 and 5 runes, each rune carries 6. The final rune is passed this share
-            // too, but RunesGo ignores it.
+            // addBoost 0 and 5 runes, each rune carries 6.
             StartCoroutine(RunesGo(go, (enemy.boostExp + MathUtil.addBoost) / count, pathTimes[i], waitTimes[i], i == longestIndex));
         }
     }
@@ -283,11 +282,9 @@ public class ViewManager : MonoBehaviour {
                     .OnComplete(() => {
                         // flash text/bar; increase new xp
                         if (final) {
-                            // The final rune adds nothing and only refreshes the display. Only the
-                            // other count-1 runes add their share, so the total added is
-                            // (count-1)/count of the reward. With 5 runes and a reward of 30, the
-                            // total added is 24.
-                            partyView.RefreshExp(0f);
+                            // The final rune adds its share too, so the runes add the whole
+                            // reward: with 5 runes and a reward of 30, 30.
+                            partyView.RefreshExp(exp);
                         }
                         else {
                             partyView.RefreshExp(exp);
@@ -439,12 +436,12 @@ public class ViewManager : MonoBehaviour {
 
     public void EmptyLeftPane() {
 
-        // Only tracked popup windows are re-parented. Other children stay inside the pane.
-        foreach (Transform child in leftPane.transform) {
+        // Only tracked popup windows are re-parented. Other children stay inside the pane; the
+        // walk runs from the last child, so a re-parented window skips no sibling.
+        for (int i = leftPane.transform.childCount - 1; i >= 0; i--) {
+            Transform child = leftPane.transform.GetChild(i);
             int id = child.gameObject.GetInstanceID();
             if (currentPopups.ContainsKey(id)) {
-                // This changes the parent while the pane's children are being enumerated, which
-                // can skip a sibling when several popups share the pane.
                 child.parent = currentPopups[id].transform;
             }
 
@@ -455,7 +452,8 @@ public class ViewManager : MonoBehaviour {
     }
 
     public void EmptyMidPane() {
-        foreach (Transform child in midPane.transform) {
+        for (int i = midPane.transform.childCount - 1; i >= 0; i--) {
+            Transform child = midPane.transform.GetChild(i);
             int id = child.gameObject.GetInstanceID();
             if (currentPopups.ContainsKey(id)) {
                 child.parent = currentPopups[id].transform;
@@ -472,7 +470,8 @@ public class ViewManager : MonoBehaviour {
         // panel does. Only the plain pane is detached back to uiRoot, because the popup panel
         // keeps its place in the scene.
         Transform p = GameManager.Instance.currentMission == null ? rightPane.transform : rightPopupPanel.transform;
-        foreach (Transform child in p) {
+        for (int i = p.childCount - 1; i >= 0; i--) {
+            Transform child = p.GetChild(i);
             int id = child.gameObject.GetInstanceID();
             if (currentPopups.ContainsKey(id)) {
                 child.parent = currentPopups[id].transform;
@@ -523,9 +522,7 @@ public class ViewManager : MonoBehaviour {
 
         if (listen) {
             listen.onClick = delegate (GameObject go) {
-                // The middle speed button sets the speed to 10 even though the field is named
-                // speed2Button.
-                Singleton<TimeManager>.Instance.SpeedChange(10f);
+                Singleton<TimeManager>.Instance.SpeedChange(2f);
             };
         }
 
@@ -952,14 +949,13 @@ public class ViewManager : MonoBehaviour {
         UIWidget obWidget = obj.GetComponent<UIWidget>();
         if (obWidget != null) {
             // This mirrors BringToFront. A widget above the reference drops to reference minus
-            // adjust, otherwise it falls by adjust. For non-widget levels adjust shrinks by one,
-            // so it can reach zero or go negative and then raise the depth instead of lowering it.
+            // adjust, otherwise it falls by adjust. Each non-widget level adds one to adjust.
             obWidget.depth = obWidget.depth > PANEL_DEPTH ? PANEL_DEPTH - adjust : obWidget.depth - adjust;
         }
 
         foreach (Transform child in obj.transform) {
             if (obWidget == null) {
-                PushBack(child.gameObject, refObj, adjust - 1);
+                PushBack(child.gameObject, refObj, adjust + 1);
             }
             else {
                 PushBack(child.gameObject, obj, 1);

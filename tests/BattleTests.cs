@@ -41,8 +41,11 @@ public class BattleTests
 		// Felled while the hero holds back, the boss's runes land after the panel opens, which tells the
 		// mission's whole boost.
 		Hero.attackTimer = null;
+		float boost = Game.playerManager.boostExp;
 		boss.ApplyDamage(boss.hp);
 		GameWorld.Run("wait 3");
+		// Every rune adds its share, the last to land too: the boss's whole boost.
+		Assert.Equal(boost + boss.boostExp, Game.playerManager.boostExp, 2);
 		Assert.Contains("RewardPanel(Clone)/WindowBg/RewardLabel: Gold: 1 / Boost: " + MathUtil.GetNumericString(Game.playerManager.missionBoost) + " / ", GameWorld.Run("show"));
 		Assert.Equal(1, Game.playerManager.missionBossKill);
 
@@ -156,10 +159,12 @@ public class BattleTests
 		GameWorld.Start();
 		GameWorld.Run("wait 2", "click speed2Button", "wait 2");
 		// The travel ramp holds the speed until it ends.
-		Assert.NotEqual(10f, Time.timeScale);
+		Assert.NotEqual(2f, Time.timeScale);
 		UntilBattle();
 		GameWorld.Run("wait 2", "click speed2Button", "wait 2");
-		Assert.Equal(10f, Time.timeScale);
+		Assert.Equal(2f, Time.timeScale);
+		GameWorld.Run("click speed4Button", "wait 2");
+		Assert.Equal(4f, Time.timeScale);
 		GameWorld.Run("click speed1Button", "wait 2");
 		Assert.Equal(1f, Time.timeScale);
 	}

@@ -179,7 +179,8 @@ public class HeroTests
 		for (int i = 0; i < 4; i++)
 			GameWorld.Run("click addButton", "wait 2");
 		Assert.Equal(5, Party.members.Count);
-		Assert.Equal(1000 - 11 - 3 * 10, Player.boostExp, 0);
+		// Each call cost its hero's price; the kills' runes brought boost meanwhile.
+		Assert.Equal(1000 - Party.members.Skip(1).Sum(m => MathUtil.GetHeroSummonCost(m)) + Player.missionBoost, Player.boostExp, 2);
 		Assert.Contains("addButton takes no touch", GameWorld.Run("click addButton"));
 		Assert.Single(Party.memberBench);
 
@@ -234,7 +235,8 @@ public class HeroTests
 		Assert.Contains("useButton takes no touch", GameWorld.Run("click useButton", "click ItemPopupPanel(Clone)/WindowBg/closeButton", "wait 1", "click EquipButton0", "wait 1"));
 
 		const string popup = "click ItemPopupPanel(Clone)/WindowBg/";
-		GameWorld.Run(popup + "nextButton", "wait 1", popup + "grid/Cell", popup + "useButton", "wait 1");
+		// The last cell of the first page selected, then the one cell of the next page takes the selection.
+		GameWorld.Run(popup + "grid/Cell(Clone)#8", popup + "nextButton", "wait 1", popup + "grid/Cell", popup + "useButton", "wait 1");
 		Debug.onLog -= log;
 		Assert.Empty(errors);
 		Assert.Equal(9, Player.items.Count(i => i.name == "Bronze Sword"));

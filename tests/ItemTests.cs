@@ -42,7 +42,7 @@ public class ItemTests
 	public void LootFoundInAMissionEndsInTheInventory()
 	{
 		GameWorld.Start();
-		GameWorld.Run("wait 31", "click speed2Button");
+		GameWorld.Run("wait 31", "click speed4Button");
 		for (int i = 0; i < 600 && UnityEngine.Object.FindObjectOfType<HeroRewardEntry>() == null; i++)
 		{
 			// After this many kills in a row with no drop, the next kill drops loot.

@@ -59,7 +59,7 @@ public class SaveTests
 	public void MidMissionSaveByAutosaveAndByQuitResumesOnAFreshStart()
 	{
 		string dir = GameWorld.Start();
-		GameWorld.Run("wait 1", "click speed2Button", "wait 5");
+		GameWorld.Run("wait 1", "click speed4Button", "wait 5");
 		// 30 s of the game's real-time clock pass: the autosave writes.
 		string save = File.ReadAllText(SaveManager.SavePath);
 		GameWorld.Game.realtimeSinceStartup += 30;
@@ -138,7 +138,7 @@ public class SaveTests
 
 		// Played to the reward panel, quit before OK with a gold blessing running: the next start gives what
 		// OK gives, once, the 10 gold tripled as the panel told.
-		GameWorld.Run("click speed2Button");
+		GameWorld.Run("click speed4Button");
 		for (int i = 0; i < 60 && UnityEngine.Object.FindObjectOfType<HeroRewardEntry>() == null; i++)
 			GameWorld.Run("wait 2");
 		string[] loots = party.loots.Select(x => x.Key).ToArray();
