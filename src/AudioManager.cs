@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 [RequireComponent (typeof(AudioSource))]
 public class AudioManager : MonoBehaviour 
@@ -81,7 +82,7 @@ public class AudioManager : MonoBehaviour
 			audioList.Add(node.Attributes["key"].Value, node.Attributes["dir"].Value + "/" + node.Attributes["file"].Value);
             if(node.Attributes["volume"] != null)
             {
-                volumeList.Add(node.Attributes["key"].Value, float.Parse(node.Attributes["volume"].Value));
+                volumeList.Add(node.Attributes["key"].Value, float.Parse(node.Attributes["volume"].Value, CultureInfo.InvariantCulture));
             }
             else
             {

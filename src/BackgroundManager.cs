@@ -63,12 +63,11 @@ public class BackgroundManager : MonoBehaviour
     //Pause backgrounds
     public void Pause()
     {
-        // With no backgrounds registered, neither spine animations nor layers are paused.
-        if (backgrounds == null)
-            return;
+        // With no backgrounds registered, the spine animations and layers are still paused.
         // ToList copies the values so the loop works on a snapshot of the dictionary.
-        foreach (ParallaxEffect parallax in backgrounds.Values.ToList())
-            parallax.paused = true;
+        if (backgrounds != null)
+            foreach (ParallaxEffect parallax in backgrounds.Values.ToList())
+                parallax.paused = true;
         // spineAnims is not null-checked and must be assigned before pausing.
         foreach(SkeletonAnimation spine in spineAnims)
             spine.timeScale = 0;
@@ -80,11 +79,10 @@ public class BackgroundManager : MonoBehaviour
     //Resume backgrounds
     public void Resume()
     {
-        // Mirrors Pause, so nothing resumes when no background was added.
-        if (backgrounds == null)
-            return;
-        foreach (ParallaxEffect parallax in backgrounds.Values.ToList())
-            parallax.paused = false;
+        // Mirrors Pause: the spine animations and layers resume when no background was added.
+        if (backgrounds != null)
+            foreach (ParallaxEffect parallax in backgrounds.Values.ToList())
+                parallax.paused = false;
         // Resumes at scale 1 whatever the scale was before pausing.
         foreach (SkeletonAnimation spine in spineAnims)
             spine.timeScale = 1;

@@ -18,6 +18,8 @@ public class Burst : MonoBehaviour
 	void Explode()
 	{
         burstSprite.scale = new Vector3 (0f, 0f, 1);
+        // A pooled instance ended its last run fully clear, so it grows at full alpha.
+        burstSprite.color = Color.white;
         DOTween.To(()=> burstSprite.scale, s=>burstSprite.scale = s, targetScale, .2f).OnComplete(()=>
         {
 			Fade();

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using CsvHandler;
+using System.Globalization;
 
 /// <summary>
 /// Loads enemy, stage and mission tables from Resources and builds new runtime Enemy, Stage and
@@ -69,11 +70,10 @@ public class EnemyFactory : Singleton<EnemyFactory> {
                 skeletons.Add(enemy.spineAnim, Resources.Load("SkeletonData/" + enemy.spineAnim) as SkeletonDataAsset);
             }
 
-			// Dialogue columns are optional, but when there are more than three columns both index
-			// 3 and 4 are read.
+			// Dialogue columns are optional: the type at index 3, its parameter at 4 when there.
 			if(row.Count > 3){
                 string dialogueType = reader.ReadColWithCheck (row [3] as string, "dialogueType", errorSource);
-                string dialogueParam = reader.ReadColWithCheck(row [4] as string, "dialogueParam", errorSource);
+                string dialogueParam = row.Count > 4 ? reader.ReadColWithCheck(row [4] as string, "dialogueParam", errorSource) : null;
                 if (!string.IsNullOrEmpty(dialogueType) && dialogueType == "dialogue")
                 {
                     enemy.dialogue = true;
@@ -156,7 +156,7 @@ public class EnemyFactory : Singleton<EnemyFactory> {
                 stageData.enemies.Add(reader.ReadColWithCheck(row[i] as string, "enemy", errorSource));
                 // int.Parse throws on a bad cell, which stops the whole table from loading.
                 stageData.chances.Add(int.Parse(reader.ReadColWithCheck(row[i + 1] as string, "chance", errorSource)));
-                stageData.hpPercentage.Add(float.Parse(reader.ReadColWithCheck(row[i + 2] as string, "hpPercentage", errorSource)));
+                stageData.hpPercentage.Add(float.Parse(reader.ReadColWithCheck(row[i + 2] as string, "hpPercentage", errorSource), CultureInfo.InvariantCulture));
             }
 
             stages.Add (stageData);
@@ -309,12 +309,12 @@ public class EnemyFactory : Singleton<EnemyFactory> {
 
             missionData.id = id;
 			missionData.name = id;
-			missionData.tier = float.Parse(reader.ReadColWithCheck(row [1] as string, "tier", errorSource));
-            float cooldown = float.Parse(reader.ReadColWithCheck (row [2] as string, "cooldownTime", errorSource));
+			missionData.tier = float.Parse(reader.ReadColWithCheck(row [1] as string, "tier", errorSource), CultureInfo.InvariantCulture);
+            float cooldown = float.Parse(reader.ReadColWithCheck (row [2] as string, "cooldownTime", errorSource), CultureInfo.InvariantCulture);
 			// Cooldown is given in hours and stored in seconds, cut down to whole minutes first:
 			// 1.505 hours gives 90 minutes, 5400 seconds.
 			missionData.cooldownTime = (int)(cooldown * 60) * 60f;
-			missionData.energyReq = float.Parse(reader.ReadColWithCheck(row [3] as string, "energyReq", errorSource));
+			missionData.energyReq = float.Parse(reader.ReadColWithCheck(row [3] as string, "energyReq", errorSource), CultureInfo.InvariantCulture);
 			// Read without a check; an empty key means the mission starts unlocked.
 			missionData.missionKey = (row [4] as string).Trim();
 			missionData.description = reader.ReadColWithCheck (row [5] as string, "description", errorSource);
@@ -322,8 +322,8 @@ public class EnemyFactory : Singleton<EnemyFactory> {
 			// Rewards come in triples after column 5: name, count, chance.
 			for (int i = 6; i < row.Count; i += 3) {
                 string resourceName = reader.ReadColWithCheck(row[i] as string, "resource name", errorSource);
-                float resourceCount = float.Parse(reader.ReadColWithCheck(row[i+1] as string, "resource count", errorSource));
-                float resourceChance = float.Parse(reader.ReadColWithCheck(row[i+2] as string, "resource chance", errorSource));
+                float resourceCount = float.Parse(reader.ReadColWithCheck(row[i+1] as string, "resource count", errorSource), CultureInfo.InvariantCulture);
+                float resourceChance = float.Parse(reader.ReadColWithCheck(row[i+2] as string, "resource chance", errorSource), CultureInfo.InvariantCulture);
 
                 // resourceChance of 0 will be resource rewards, otherwise, loot
                 if(resourceChance == 0)
@@ -408,7 +408,7 @@ public class EnemyFactory : Singleton<EnemyFactory> {
 			// parse the stage name
 			missionData.stages.Add (reader.ReadColWithCheck (row [1] as string, "stage", errorSource));
 			missionData.encounterCounts.Add (int.Parse (reader.ReadColWithCheck (row [2] as string, "encounterCount", errorSource)));
-			missionData.levelGains.Add (float.Parse (reader.ReadColWithCheck (row [3] as string, "levelGain", errorSource)));
+			missionData.levelGains.Add (float.Parse (reader.ReadColWithCheck (row [3] as string, "levelGain", errorSource), CultureInfo.InvariantCulture));
 
             // Enum.Parse is case sensitive and throws on an unknown boss type.
             BossEncounter boss = (BossEncounter)Enum.Parse(typeof(BossEncounter), reader.ReadColWithCheck (row [4] as string, "bossType", errorSource));

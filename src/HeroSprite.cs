@@ -203,7 +203,7 @@ public class HeroSprite : MonoBehaviour
         float yFac = 3.1415927f + Mathf.Atan2(sourcePos.y - sPos.y, sourcePos.x - sPos.x);
         float x = Mathf.Cos(yFac);
         float y = Mathf.Sin(yFac);
-        Vector3 movePoint = new Vector3(x,y, sPos.z);
+        Vector3 movePoint = new Vector3(x,y, 0f);
         tweener = transform.DOPunchPosition(movePoint, 0.3f, 30, 4, false);
     }
 

@@ -45,8 +45,8 @@ public class LayerHandler : MonoBehaviour {
 	BackgroundManager bgManager;
 
 	void Awake() {
-		bottom = Camera.main.ViewportToScreenPoint(new Vector3(0.5f, 0, 0));
-		top = Camera.main.ViewportToScreenPoint(new Vector3(0.5f, 1, 0));
+		bottom = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0, 0));
+		top = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 1, 0));
 	}
 
 	void OnDisable() {
@@ -137,7 +137,7 @@ public class LayerHandler : MonoBehaviour {
 		Vector3 startPos = ParallaxEffect.GetRandomStart(obj, direction, refPos);
 		// Maps height to depth so higher objects sit further back, from 0 at the bottom screen row
 		// to -5 at the top; for example, halfway up gives (1 - 0.5) * -5 = -2.5. The world y is
-		// compared against screen-pixel bounds.
+		// compared against the view's bottom and top in the world.
 		startPos.z = (1 - (startPos.y - bottom.y) / (top.y - bottom.y)) * -5; // updating z-value
 		Transform layerObj = PathologicalGames.PoolManager.Pools["LayerObjects"].Spawn(obj.name, startPos, Quaternion.identity, this.transform);
 		tk2dSprite sprite = layerObj.GetComponent<tk2dSprite>();

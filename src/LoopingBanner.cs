@@ -27,10 +27,11 @@ public class LoopingBanner : MonoBehaviour
 
         Color glowCol = Color.red;
 
-       // The infinite yoyo tween outlives the banner, so the callback checks that the widget still
-       // exists.
+       // The infinite yoyo tween is killed with the banner; the callback checks that the widget
+       // still exists.
        DOTween.To(() => glowCol, c => glowCol = c, new Color(0.92f, 0.08f, 0.08f, 0.84f), 0.5f)
             .SetLoops(-1, LoopType.Yoyo)
+            .SetTarget(this)
             .OnUpdate(()=>
             {
                 if(banner!=null) 
@@ -40,6 +41,11 @@ public class LoopingBanner : MonoBehaviour
             });
 	}
 	
+	void OnDestroy ()
+    {
+        DOTween.Kill(this);
+    }
+
 	void Update ()
     {
         if (spawnTimer != null)

@@ -184,7 +184,7 @@ public class MonsterSprite : MonoBehaviour {
 		float rotation = Mathf.PI + Mathf.Atan2(sourcePos.y - pos.y, sourcePos.x - pos.x);
 		float x = Mathf.Cos(rotation); 
 		float y = Mathf.Sin(rotation);
-		Vector3 dest = new Vector3(x, y, pos.z);
+		Vector3 dest = new Vector3(x, y, 0f);
 		tweener = transform.DOPunchPosition(dest, 0.3f, 30, 4);
 	}	
 

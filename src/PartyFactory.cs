@@ -1,5 +1,6 @@
 using UnityEngine;
 using CsvHandler;
+using System.Globalization;
 using System.Linq;
 using System.Collections.Generic;
 
@@ -56,11 +57,11 @@ public class PartyFactory : Singleton<PartyFactory>
 			member.activeSkill = SkillFactory.Instance.GetActiveSkill(reader.ReadColWithCheck((string)row[5], "skill", fileRowIndexInfo));
 			member.level = int.Parse(reader.ReadColWithCheck((string)row[6], "level", fileRowIndexInfo));
             member.maxLevel = int.Parse(reader.ReadColWithCheck((string)row[7], "maxLevel", fileRowIndexInfo));
-			member.baseBoostExp = float.Parse(reader.ReadColWithCheck((string)row[8], "baseBoost", fileRowIndexInfo));
-			member.baseHp = float.Parse(reader.ReadColWithCheck((string)row[9], "baseHp", fileRowIndexInfo));
-			member.baseDps = float.Parse(reader.ReadColWithCheck((string)row[10], "baseDps", fileRowIndexInfo));
-			member.baseTapDamage = float.Parse(reader.ReadColWithCheck((string)row[11], "baseTapDamage", fileRowIndexInfo));
-			member.attackSpeed = float.Parse(reader.ReadColWithCheck((string)row[12], "attackSpeed", fileRowIndexInfo));
+			member.baseBoostExp = float.Parse(reader.ReadColWithCheck((string)row[8], "baseBoost", fileRowIndexInfo), CultureInfo.InvariantCulture);
+			member.baseHp = float.Parse(reader.ReadColWithCheck((string)row[9], "baseHp", fileRowIndexInfo), CultureInfo.InvariantCulture);
+			member.baseDps = float.Parse(reader.ReadColWithCheck((string)row[10], "baseDps", fileRowIndexInfo), CultureInfo.InvariantCulture);
+			member.baseTapDamage = float.Parse(reader.ReadColWithCheck((string)row[11], "baseTapDamage", fileRowIndexInfo), CultureInfo.InvariantCulture);
+			member.attackSpeed = float.Parse(reader.ReadColWithCheck((string)row[12], "attackSpeed", fileRowIndexInfo), CultureInfo.InvariantCulture);
             // Evolution is read without ReadColWithCheck, so an empty cell gives an empty string
             // instead of a check failure.
             member.evolution = ((string)row[13]).Trim();
@@ -70,7 +71,7 @@ public class PartyFactory : Singleton<PartyFactory>
 			for(int i = 14; i < row.Count; i+=2)
 			{
 				string type = reader.ReadColWithCheck((string)row[i], "equipType", fileRowIndexInfo);
-				float tier = float.Parse(reader.ReadColWithCheck((string)row[i + 1], "equipTier", fileRowIndexInfo));
+				float tier = float.Parse(reader.ReadColWithCheck((string)row[i + 1], "equipTier", fileRowIndexInfo), CultureInfo.InvariantCulture);
 				member.equipmentSlots.Add(new KeyValuePair<string, float>(type, tier));
 			}
 

@@ -83,7 +83,7 @@ public class PartyManager
 	{
 		// A running skill timer means the skill effect is active; it is reverted before stats are
 		// rebuilt so the effect does not stay on the benched hero.
-		if(members[index].activeSkill.timer != null)
+		if(members[index].activeSkill != null && members[index].activeSkill.timer != null)
 		{
 			members[index].activeSkill.Revert();
 		}

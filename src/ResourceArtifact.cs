@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Adds a Gold multiplier. Remove and add both use the floored value, so they cancel as long as
+/// Adds a Gold multiplier. Remove and add both use the same value, so they cancel as long as
 /// resourceMultiplier does not change in between.
 /// </summary>
 public class ResourceArtifact : Artifact
@@ -18,15 +18,14 @@ public class ResourceArtifact : Artifact
 	public void RevertEffect()
 	{
 		// Always targets "Gold"; resourcName is not read here.
-		GameManager.Instance.playerManager.RemoveResourceMultiplier("Gold", Mathf.Floor(resourceMultiplier));
+		GameManager.Instance.playerManager.RemoveResourceMultiplier("Gold", resourceMultiplier);
 	}
 
 	public void ResolveEffect()
 	{
-		// The description shows the unfloored value as a percent, e.g. 1.5 shows "150" while
-		// floor(1.5) = 1 is applied.
+		// The description shows the applied value as a percent, e.g. 1.5 shows "150".
 		description = Singleton<StringsFactory>.Instance.GetString(id + "_DESC", new string[]{ ((int)(resourceMultiplier*100)).ToString() });
-		GameManager.Instance.playerManager.AddResourceMultiplier("Gold", Mathf.Floor(resourceMultiplier));
+		GameManager.Instance.playerManager.AddResourceMultiplier("Gold", resourceMultiplier);
 	}
 
 	public override void UpdateValues()

@@ -1,5 +1,6 @@
 using UnityEngine;
 using CsvHandler;
+using System.Globalization;
 using System.Collections.Generic;
 
 /// <summary>
@@ -37,9 +38,9 @@ public class SkillFactory : Singleton<SkillFactory>
 			skill.name = reader.ReadColWithCheck(row[0], "name", fileRowIndexInfo);
 			skill.spriteName = reader.ReadColWithCheck(row[1], "spriteName", fileRowIndexInfo);
 			skill.effect = reader.ReadColWithCheck(row[2], "effect", fileRowIndexInfo);
-			skill.value = float.Parse(reader.ReadColWithCheck(row[3], "value", fileRowIndexInfo));
-			skill.duration = float.Parse(reader.ReadColWithCheck(row[4], "duration", fileRowIndexInfo));
-			skill.cooldown = float.Parse(reader.ReadColWithCheck(row[5], "cooldown", fileRowIndexInfo));
+			skill.value = float.Parse(reader.ReadColWithCheck(row[3], "value", fileRowIndexInfo), CultureInfo.InvariantCulture);
+			skill.duration = float.Parse(reader.ReadColWithCheck(row[4], "duration", fileRowIndexInfo), CultureInfo.InvariantCulture);
+			skill.cooldown = float.Parse(reader.ReadColWithCheck(row[5], "cooldown", fileRowIndexInfo), CultureInfo.InvariantCulture);
 			skills[skill.name] = skill;
 		}
 		if (skills.Count == 0)

@@ -18,6 +18,8 @@ public class Slash : MonoBehaviour
 	void Attack()
 	{
 		slashSprite.scale = new Vector3 (0f, 0f, 1);
+		// The previous run ended clear, so the slash grows at full alpha.
+		slashSprite.color = Color.white;
         DOTween.To(()=> slashSprite.scale, s=>slashSprite.scale = s, targetScale, .2f).OnComplete(()=>
 		{
 			Fade();

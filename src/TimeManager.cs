@@ -50,18 +50,18 @@ public class TimeManager : Singleton<TimeManager>
         // speeding up to 15x while the ramp runs.
         playerSprite.spineAnim.state.TimeScale = playerTime;
 
-        // First half eases game time up to 15x; only the first stage is stored in timeTween, so
-        // Reset can kill it but not the stages started in OnComplete.
+        // First half eases game time up to 15x; only the first stage is stored in timeTween, and
+        // the stages started in its OnComplete have this as their target, so Reset kills them all.
         timeTween = DOTween.To(()=> timeCurr, t => timeCurr = t, 15f, halfTime).SetEase(Ease.OutExpo).OnComplete(() => 
             {
-                DOTween.To(()=> timeCurr, t => timeCurr = t, 1f, halfTime).SetEase(Ease.InQuint).OnComplete(() =>
+                DOTween.To(()=> timeCurr, t => timeCurr = t, 1f, halfTime).SetEase(Ease.InQuint).SetTarget(this).OnComplete(() =>
                     {
                         SetTapEnabled(true);
                         timeLock = false;
                     });
                 // Runs a quarter longer than the time ramp, e.g. travelTime 4 gives 2s down to 1x
                 // but 2.5s for the player to reach normal speed.
-                DOTween.To(()=> playerTime, p => playerTime = p, 1f, halfTime * 1.25f).SetEase(Ease.InExpo).OnUpdate(() =>
+                DOTween.To(()=> playerTime, p => playerTime = p, 1f, halfTime * 1.25f).SetEase(Ease.InExpo).SetTarget(this).OnUpdate(() =>
                     {
                         playerSprite.spineAnim.state.TimeScale = playerTime;
                     });
@@ -86,7 +86,11 @@ public class TimeManager : Singleton<TimeManager>
         }
         else if(force)
         {
-            DOTween.Kill("SpeedChange");
+            // A killed tween never runs its OnComplete, so the lock it held is released here.
+            if(DOTween.Kill("SpeedChange") > 0)
+            {
+                timeLock = false;
+            }
         }
         // Zero duration sets the speed at once and leaves timeLock untouched.
         if(duration == 0)
@@ -110,6 +114,11 @@ public class TimeManager : Singleton<TimeManager>
             timeTween.Kill();
             timeTween = null;
         }
+        // The ramp's later stages go too, and what its end sets is set here: taps and the
+        // player's speed.
+        DOTween.Kill(this);
+        SetTapEnabled(true);
+        playerSprite.spineAnim.state.TimeScale = 1f;
         // Unlocks and restores normal speed even if a tween was midway.
         timeCurr = 1.0f;
         timeLock = false;

@@ -56,10 +56,8 @@ public class TweenEffects : MonoBehaviour {
 		if (thisSprite){
 			float fill = 0f;
 			thisSprite.fillAmount = fill;
-			// The tween runs up to 100 while fillAmount is normally 0 to 1, so the sprite reads as
-			// full after roughly the first hundredth of the value range, shaped by the InQuart
-			// ease.
-			DOTween.To(()=> fill, (f)=>{fill = f;}, 100f, fillTime).SetEase(Ease.InQuart)
+			// The tween runs fillAmount's range, 0 to 1, over fillTime, shaped by the InQuart ease.
+			DOTween.To(()=> fill, (f)=>{fill = f;}, 1f, fillTime).SetEase(Ease.InQuart)
 			.OnUpdate(()=>{
 				thisSprite.fillAmount = fill;
 			});

@@ -170,6 +170,22 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void AQuitDuringTheTravelsSpeedUpEndsIt()
+	{
+		// Quit in the speed-up's first half: at the reward panel the player moves at its own speed again.
+		GameWorld.Start();
+		GameWorld.Run("wait 1", "click optionButton", "click quitButton", "wait 0.1");
+		Assert.Equal(1f, Game.viewManager.partyView.playerSprite.spineAnim.state.TimeScale);
+		GameWorld.Run("wait 3", "click ConfirmButton", "wait 1");
+
+		// Quit in its second half: the slow-down stops with the mission.
+		GameWorld.Run("click Beginnings: Tutorial", "wait 0.1", "click button", "wait 1.8");
+		Assert.True(Time.timeScale > 2);
+		GameWorld.Run("click optionButton", "click quitButton", "wait 0.1");
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
 	public void HitsFollowDpsCritsAndDamageReduction()
 	{
 		GameWorld.Start();

@@ -110,6 +110,8 @@ public class EffectsTests
 		Assert.Equal(gm.currentMission.stages[0].background + "(Clone)", bg.name);
 		Assert.NotEmpty(bg.layers);
 		Assert.Contains(Spawned(), n => n.StartsWith(bg.name.Replace("(Clone)", "Prop")));
+		// A decoration spawned 1.5 to 2.5 above the middle of a view 10 high sits 1.25 to 1.75 back.
+		Assert.InRange(bg.GetComponentInChildren<LayerHandler>().transform.GetChild(0).position.z, -1.75f, -1.25f);
 		Vector3 ground = bg.transform.Find("Ground0").position;
 		GameWorld.Run("wait 1");
 		Assert.NotEqual(ground, bg.transform.Find("Ground0").position);

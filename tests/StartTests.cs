@@ -1,3 +1,5 @@
+using System.Globalization;
+using UnityEngine;
 using Xunit;
 
 public class StartTests
@@ -19,6 +21,28 @@ public class StartTests
 		GameWorld.Run("wait 35");
 		Assert.True(GameManager.battleMode);
 		Assert.NotEmpty(GameWorld.Game.currentEncounter.enemies);
+	}
+
+	[Fact]
+	public void TablesReadTheSameWhereADecimalIsAComma()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			GameWorld.Start();
+			GameWorld.Run("wait 1");
+			PartyManager party = GameWorld.Game.partyManager;
+			Assert.Equal(1.8f, party.memberBench.Find(m => m.name == "Mirel").attackSpeed);
+			Assert.Equal(0.3f, party.members[0].activeSkill.value);
+			Assert.Equal(900f, EnemyFactory.Instance.GetMissionData("Whispering Woods").cooldownTime);
+			// Camp's list volume 0.8 at the medium level 0.7.
+			Assert.Equal(0.56f, BGMManager.Instance.GetComponent<AudioSource>().volume, 3);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
