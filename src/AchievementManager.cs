@@ -34,13 +34,13 @@ public class AchievementManager
 
 			// Blank rows, or rows with an empty first cell, are skipped so trailing lines in the
 			// table do no harm.
-			if(row.Count == 0 || string.IsNullOrEmpty(((string)row[0]).Trim()))
+			if(row.Count == 0 || string.IsNullOrEmpty(row[0].Trim()))
 				continue;
 
-			string name = ((string)row[0]).Trim();
-			int goal = int.Parse(((string)row[1]).Trim());
-			string resourceName = ((string)row[2]).Trim();
-			int resourceCount = int.Parse(((string)row[3]).Trim());
+			string name = row[0].Trim();
+			int goal = int.Parse(row[1].Trim());
+			string resourceName = row[2].Trim();
+			int resourceCount = int.Parse(row[3].Trim());
 
 			// Several rows may share one name; each row adds the next tier, so tiers must be
 			// listed in ascending goal order.

@@ -14,7 +14,7 @@ public class BGMManager : AudioManager
 			if(instance == null)
 			{
 				GameObject bgmSource = (GameObject)Resources.Load("Prefabs/Audio/BGMManager");
-				GameObject spawnedSource = (GameObject)Instantiate(bgmSource);
+				GameObject spawnedSource = Instantiate(bgmSource);
 				instance = spawnedSource.GetComponent<BGMManager>();
 			}
 			return instance;

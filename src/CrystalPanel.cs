@@ -48,7 +48,7 @@ public class CrystalPanel : MonoBehaviour
 		breakLabel.text = Singleton<StringsFactory>.Instance.GetString("MSG_BREAK_CRYSTAL");
 		
 		Vector3 camPos = Camera.main.transform.position + new Vector3(0, 0, 5);
-		crystalView = Object.Instantiate(crystalPrefab, camPos, Quaternion.identity) as GameObject;
+		crystalView = Object.Instantiate(crystalPrefab, camPos, Quaternion.identity);
 		crystal = crystalView.GetComponent<CrystalMembers>();
 
 		CrystalCharge(new Color(1, 1, 1, 0.5f), 0.5f);

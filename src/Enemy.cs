@@ -77,7 +77,7 @@ public class Enemy {
                 gm.currentEncounter.hasLoot = true;
                 gm.partyManager.lootMissCount = 0;
                 Vector3 pos = gm.viewManager.monsterView.monsters[viewReference].follower.CurrentCollider.bounds.center;
-                gm.viewManager.partyView.PlayLootAnim(pos, (int)gm.currentMission.tier, (int)gm.currentMission.overallCounter);
+                gm.viewManager.partyView.PlayLootAnim(pos, (int)gm.currentMission.tier, gm.currentMission.overallCounter);
             }
             
             gm.viewManager.KillMonster(viewReference, this);

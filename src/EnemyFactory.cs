@@ -54,16 +54,16 @@ public class EnemyFactory : Singleton<EnemyFactory> {
 			}
 
 			// skip this iteration if the row is empty
-			if (row.Count == 0 || string.IsNullOrEmpty ((row [0] as string).Trim ())) {
+			if (row.Count == 0 || string.IsNullOrEmpty (row [0].Trim ())) {
 				continue;
 			}
 			
 			Enemy enemy = new Enemy ();
 
 			// parse the enemy name
-			enemy.name = reader.ReadColWithCheck (row [0] as string, "name", errorSource);
-            enemy.spineAnim = reader.ReadColWithCheck(row [1] as string, "spineAnim", errorSource);
-            enemy.skin = reader.ReadColWithCheck(row [2] as string, "skin", errorSource);
+			enemy.name = reader.ReadColWithCheck (row [0], "name", errorSource);
+            enemy.spineAnim = reader.ReadColWithCheck(row [1], "spineAnim", errorSource);
+            enemy.skin = reader.ReadColWithCheck(row [2], "skin", errorSource);
             // Each skeleton loads once and is shared by every enemy using the same spineAnim.
             if (!skeletons.ContainsKey(enemy.spineAnim))
             {
@@ -72,8 +72,8 @@ public class EnemyFactory : Singleton<EnemyFactory> {
 
 			// Dialogue columns are optional: the type at index 3, its parameter at 4 when there.
 			if(row.Count > 3){
-                string dialogueType = reader.ReadColWithCheck (row [3] as string, "dialogueType", errorSource);
-                string dialogueParam = row.Count > 4 ? reader.ReadColWithCheck(row [4] as string, "dialogueParam", errorSource) : null;
+                string dialogueType = reader.ReadColWithCheck (row [3], "dialogueType", errorSource);
+                string dialogueParam = row.Count > 4 ? reader.ReadColWithCheck(row [4], "dialogueParam", errorSource) : null;
                 if (!string.IsNullOrEmpty(dialogueType) && dialogueType == "dialogue")
                 {
                     enemy.dialogue = true;
@@ -138,7 +138,7 @@ public class EnemyFactory : Singleton<EnemyFactory> {
 			}
 
 			// skip this iteration if the row is empty
-			if (row.Count == 0 || string.IsNullOrEmpty ((row [0] as string).Trim ())) {
+			if (row.Count == 0 || string.IsNullOrEmpty (row [0].Trim ())) {
 				continue;
 			}
 
@@ -148,15 +148,15 @@ public class EnemyFactory : Singleton<EnemyFactory> {
 			stageData.hpPercentage = new List<float>();
 
 			// parse the stage name
-			stageData.name = reader.ReadColWithCheck (row [0] as string, "name", errorSource);
-			stageData.background = reader.ReadColWithCheck (row [1] as string, "background", errorSource);
+			stageData.name = reader.ReadColWithCheck (row [0], "name", errorSource);
+			stageData.background = reader.ReadColWithCheck (row [1], "background", errorSource);
 
             // parse enemies
             for (int i = 2; i < row.Count; i += 3) {
-                stageData.enemies.Add(reader.ReadColWithCheck(row[i] as string, "enemy", errorSource));
+                stageData.enemies.Add(reader.ReadColWithCheck(row[i], "enemy", errorSource));
                 // int.Parse throws on a bad cell, which stops the whole table from loading.
-                stageData.chances.Add(int.Parse(reader.ReadColWithCheck(row[i + 1] as string, "chance", errorSource)));
-                stageData.hpPercentage.Add(float.Parse(reader.ReadColWithCheck(row[i + 2] as string, "hpPercentage", errorSource), CultureInfo.InvariantCulture));
+                stageData.chances.Add(int.Parse(reader.ReadColWithCheck(row[i + 1], "chance", errorSource)));
+                stageData.hpPercentage.Add(float.Parse(reader.ReadColWithCheck(row[i + 2], "hpPercentage", errorSource), CultureInfo.InvariantCulture));
             }
 
             stages.Add (stageData);
@@ -282,12 +282,12 @@ public class EnemyFactory : Singleton<EnemyFactory> {
 			}
 
 			// skip this iteration if the row is empty
-			if (row.Count == 0 || string.IsNullOrEmpty ((row [0] as string).Trim ())) {
+			if (row.Count == 0 || string.IsNullOrEmpty (row [0].Trim ())) {
 				continue;
 			}
 			
 			// Id and name are the same column value.
-			string id = reader.ReadColWithCheck (row [0] as string, "id", errorSource);
+			string id = reader.ReadColWithCheck (row [0], "id", errorSource);
 
             // Ids beginning with "x" are loaded only when test settings are on.
             if(!Constants.TEST_SETTINGS_ENABLED && id.StartsWith("x"))
@@ -309,21 +309,21 @@ public class EnemyFactory : Singleton<EnemyFactory> {
 
             missionData.id = id;
 			missionData.name = id;
-			missionData.tier = float.Parse(reader.ReadColWithCheck(row [1] as string, "tier", errorSource), CultureInfo.InvariantCulture);
-            float cooldown = float.Parse(reader.ReadColWithCheck (row [2] as string, "cooldownTime", errorSource), CultureInfo.InvariantCulture);
+			missionData.tier = float.Parse(reader.ReadColWithCheck(row [1], "tier", errorSource), CultureInfo.InvariantCulture);
+            float cooldown = float.Parse(reader.ReadColWithCheck (row [2], "cooldownTime", errorSource), CultureInfo.InvariantCulture);
 			// Cooldown is given in hours and stored in seconds, cut down to whole minutes first:
 			// 1.505 hours gives 90 minutes, 5400 seconds.
 			missionData.cooldownTime = (int)(cooldown * 60) * 60f;
-			missionData.energyReq = float.Parse(reader.ReadColWithCheck(row [3] as string, "energyReq", errorSource), CultureInfo.InvariantCulture);
+			missionData.energyReq = float.Parse(reader.ReadColWithCheck(row [3], "energyReq", errorSource), CultureInfo.InvariantCulture);
 			// Read without a check; an empty key means the mission starts unlocked.
-			missionData.missionKey = (row [4] as string).Trim();
-			missionData.description = reader.ReadColWithCheck (row [5] as string, "description", errorSource);
+			missionData.missionKey = row [4].Trim();
+			missionData.description = reader.ReadColWithCheck (row [5], "description", errorSource);
 
 			// Rewards come in triples after column 5: name, count, chance.
 			for (int i = 6; i < row.Count; i += 3) {
-                string resourceName = reader.ReadColWithCheck(row[i] as string, "resource name", errorSource);
-                float resourceCount = float.Parse(reader.ReadColWithCheck(row[i+1] as string, "resource count", errorSource), CultureInfo.InvariantCulture);
-                float resourceChance = float.Parse(reader.ReadColWithCheck(row[i+2] as string, "resource chance", errorSource), CultureInfo.InvariantCulture);
+                string resourceName = reader.ReadColWithCheck(row[i], "resource name", errorSource);
+                float resourceCount = float.Parse(reader.ReadColWithCheck(row[i+1], "resource count", errorSource), CultureInfo.InvariantCulture);
+                float resourceChance = float.Parse(reader.ReadColWithCheck(row[i+2], "resource chance", errorSource), CultureInfo.InvariantCulture);
 
                 // resourceChance of 0 will be resource rewards, otherwise, loot
                 if(resourceChance == 0)
@@ -382,11 +382,11 @@ public class EnemyFactory : Singleton<EnemyFactory> {
 			}
 
 			// skip this iteration if the row is empty
-			if (row.Count == 0 || string.IsNullOrEmpty ((row [0] as string).Trim ())) {
+			if (row.Count == 0 || string.IsNullOrEmpty (row [0].Trim ())) {
 				continue;
 			}
 			
-			string id = reader.ReadColWithCheck (row [0] as string, "name", errorSource);
+			string id = reader.ReadColWithCheck (row [0], "name", errorSource);
 
             if (!Constants.TEST_SETTINGS_ENABLED && id.StartsWith("x"))
             {
@@ -406,12 +406,12 @@ public class EnemyFactory : Singleton<EnemyFactory> {
 			}
 
 			// parse the stage name
-			missionData.stages.Add (reader.ReadColWithCheck (row [1] as string, "stage", errorSource));
-			missionData.encounterCounts.Add (int.Parse (reader.ReadColWithCheck (row [2] as string, "encounterCount", errorSource)));
-			missionData.levelGains.Add (float.Parse (reader.ReadColWithCheck (row [3] as string, "levelGain", errorSource), CultureInfo.InvariantCulture));
+			missionData.stages.Add (reader.ReadColWithCheck (row [1], "stage", errorSource));
+			missionData.encounterCounts.Add (int.Parse (reader.ReadColWithCheck (row [2], "encounterCount", errorSource)));
+			missionData.levelGains.Add (float.Parse (reader.ReadColWithCheck (row [3], "levelGain", errorSource), CultureInfo.InvariantCulture));
 
             // Enum.Parse is case sensitive and throws on an unknown boss type.
-            BossEncounter boss = (BossEncounter)Enum.Parse(typeof(BossEncounter), reader.ReadColWithCheck (row [4] as string, "bossType", errorSource));
+            BossEncounter boss = (BossEncounter)Enum.Parse(typeof(BossEncounter), reader.ReadColWithCheck (row [4], "bossType", errorSource));
             missionData.bossMultipliers.Add (Mission.GetBossHpMultiplier (boss));
 
 			missions [index] = missionData;

@@ -30,7 +30,7 @@ public class IconSpriteManager : Singleton<IconSpriteManager>
 			if(row.Count == 0)
 				continue;
 
-			spriteList.Add(((string)row[0]).Trim(), ((string)row[1]).Trim());
+			spriteList.Add(row[0].Trim(), row[1].Trim());
 		}
 	}
 

@@ -456,7 +456,7 @@ public class ItemPanel : MonoBehaviour
                     int itemIndex = item.index;
                     int v = highlighted;
 
-                    ((Artifact)item).Revert();
+                    artifact.Revert();
                     pm.AddResource("Gold", breakCost);
                     pm.RemoveItem(itemIndex);
                     RefreshGrid();

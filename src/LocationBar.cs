@@ -71,7 +71,7 @@ public class LocationBar : MonoBehaviour
 			counter += mission.encounterCounts[i];
 			// Markers go at the end of each stage: with counts 3 and 2 and a width of 10, markers
 			// sit at 6 and 10.
-			float offset = (distance/(float)encounterCount) * (float)counter;
+			float offset = (distance/encounterCount) * counter;
 
 			Vector3 markerPos = left + new Vector3(offset, 0, 0);
 			
@@ -103,14 +103,14 @@ public class LocationBar : MonoBehaviour
 	public void UpdateProgress(Mission mission, float duration=0)
 	{
 		Vector3 pos = GetEncounterPos(mission.overallCounter);
-		float barValue = (float)(mission.overallCounter) / (float)encounterCount;
+		float barValue = (float)mission.overallCounter / encounterCount;
 		// The marker restarts one encounter back and then tweens forward to the new one.
 		partyMarker.transform.position = GetEncounterPos(mission.overallCounter - 1);
 		markerTween = partyMarker.transform.DOMove(pos, duration).SetEase(Ease.Linear);
 
         // The highlight fill runs from (counter-1)/total up to counter/total, alongside the
         // marker.
-        var highlightValue = (float)(mission.overallCounter - 1) / (float)encounterCount;
+        var highlightValue = (float)(mission.overallCounter - 1) / encounterCount;
         highlightTween = DOTween.To(() => highlightValue, h => highlightValue = h, barValue, duration)
             .OnUpdate(()=>
             {

@@ -53,7 +53,7 @@ public class MissionButton : MonoBehaviour
 		//btn
 		// Cooldown first: InitBeginButton then keeps Begin off for a locked or raiding mission.
 		UpdateLockState();
-		button.GetComponentInChildren<UILabel>().text = Singleton<StringsFactory>.Instance.GetString("UI_BEGIN");;
+		button.GetComponentInChildren<UILabel>().text = Singleton<StringsFactory>.Instance.GetString("UI_BEGIN");
 		InitBeginButton(parent);
 		InitRaidButton(parent);
 
@@ -345,7 +345,7 @@ public class MissionButton : MonoBehaviour
         {
             // Shows D:HH:MM:SS with leading zero parts dropped, so 3725 seconds reads 01:02:05 and
             // 125 reads 02:05.
-            TimeSpan time = TimeSpan.FromSeconds((double) mission.raidTimer.GetRemainingTime());
+            TimeSpan time = TimeSpan.FromSeconds(mission.raidTimer.GetRemainingTime());
             string timeStr = string.Empty;
             if (time.Days > 0)
             {
@@ -388,7 +388,7 @@ public class MissionButton : MonoBehaviour
 		button.isEnabled = true;
 		// Shows the full cooldown length in words; with 5400 seconds it reads 1 hour 30 minutes,
 		// and seconds are left out.
-		TimeSpan time = TimeSpan.FromSeconds((double) mission.cooldownTime);
+		TimeSpan time = TimeSpan.FromSeconds(mission.cooldownTime);
 		string timeStr = string.Empty;
 		if (time.Days > 0)
 		{
@@ -422,7 +422,7 @@ public class MissionButton : MonoBehaviour
 		button.isEnabled = false;
 
         // Remaining cooldown uses the same compact clock format as the raid timer.
-        TimeSpan time = TimeSpan.FromSeconds((double)mission.cooldownTimer.GetRemainingTime());
+        TimeSpan time = TimeSpan.FromSeconds(mission.cooldownTimer.GetRemainingTime());
         string timeStr = string.Empty;
         if (time.Days > 0)
         {

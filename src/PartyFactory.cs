@@ -44,34 +44,34 @@ public class PartyFactory : Singleton<PartyFactory>
 			}
 			// A blank first cell counts as an empty row and is skipped, so trailing blank lines in
 			// the sheet are harmless.
-			if (row.Count == 0 || string.IsNullOrEmpty(((string)row[0]).Trim()))
+			if (row.Count == 0 || string.IsNullOrEmpty(row[0].Trim()))
 			{
 				// empty row
 				continue;
 			}
-			PartyMember member = new PartyMember(reader.ReadColWithCheck((string)row[0], "name", fileRowIndexInfo));
-			member.description = reader.ReadColWithCheck((string)row[1], "description", fileRowIndexInfo);
-			member.spineAnim = reader.ReadColWithCheck((string)row[2], "spineAnim", fileRowIndexInfo);
-			member.icon = reader.ReadColWithCheck((string)row[3], "icon", fileRowIndexInfo);
-			member.skin = reader.ReadColWithCheck((string)row[4], "skin", fileRowIndexInfo);
-			member.activeSkill = SkillFactory.Instance.GetActiveSkill(reader.ReadColWithCheck((string)row[5], "skill", fileRowIndexInfo));
-			member.level = int.Parse(reader.ReadColWithCheck((string)row[6], "level", fileRowIndexInfo));
-            member.maxLevel = int.Parse(reader.ReadColWithCheck((string)row[7], "maxLevel", fileRowIndexInfo));
-			member.baseBoostExp = float.Parse(reader.ReadColWithCheck((string)row[8], "baseBoost", fileRowIndexInfo), CultureInfo.InvariantCulture);
-			member.baseHp = float.Parse(reader.ReadColWithCheck((string)row[9], "baseHp", fileRowIndexInfo), CultureInfo.InvariantCulture);
-			member.baseDps = float.Parse(reader.ReadColWithCheck((string)row[10], "baseDps", fileRowIndexInfo), CultureInfo.InvariantCulture);
-			member.baseTapDamage = float.Parse(reader.ReadColWithCheck((string)row[11], "baseTapDamage", fileRowIndexInfo), CultureInfo.InvariantCulture);
-			member.attackSpeed = float.Parse(reader.ReadColWithCheck((string)row[12], "attackSpeed", fileRowIndexInfo), CultureInfo.InvariantCulture);
+			PartyMember member = new PartyMember(reader.ReadColWithCheck(row[0], "name", fileRowIndexInfo));
+			member.description = reader.ReadColWithCheck(row[1], "description", fileRowIndexInfo);
+			member.spineAnim = reader.ReadColWithCheck(row[2], "spineAnim", fileRowIndexInfo);
+			member.icon = reader.ReadColWithCheck(row[3], "icon", fileRowIndexInfo);
+			member.skin = reader.ReadColWithCheck(row[4], "skin", fileRowIndexInfo);
+			member.activeSkill = SkillFactory.Instance.GetActiveSkill(reader.ReadColWithCheck(row[5], "skill", fileRowIndexInfo));
+			member.level = int.Parse(reader.ReadColWithCheck(row[6], "level", fileRowIndexInfo));
+            member.maxLevel = int.Parse(reader.ReadColWithCheck(row[7], "maxLevel", fileRowIndexInfo));
+			member.baseBoostExp = float.Parse(reader.ReadColWithCheck(row[8], "baseBoost", fileRowIndexInfo), CultureInfo.InvariantCulture);
+			member.baseHp = float.Parse(reader.ReadColWithCheck(row[9], "baseHp", fileRowIndexInfo), CultureInfo.InvariantCulture);
+			member.baseDps = float.Parse(reader.ReadColWithCheck(row[10], "baseDps", fileRowIndexInfo), CultureInfo.InvariantCulture);
+			member.baseTapDamage = float.Parse(reader.ReadColWithCheck(row[11], "baseTapDamage", fileRowIndexInfo), CultureInfo.InvariantCulture);
+			member.attackSpeed = float.Parse(reader.ReadColWithCheck(row[12], "attackSpeed", fileRowIndexInfo), CultureInfo.InvariantCulture);
             // Evolution is read without ReadColWithCheck, so an empty cell gives an empty string
             // instead of a check failure.
-            member.evolution = ((string)row[13]).Trim();
+            member.evolution = row[13].Trim();
 
 			// Columns from 14 on come in pairs of equipment type and tier; an odd column count
 			// makes row[i + 1] go past the end.
 			for(int i = 14; i < row.Count; i+=2)
 			{
-				string type = reader.ReadColWithCheck((string)row[i], "equipType", fileRowIndexInfo);
-				float tier = float.Parse(reader.ReadColWithCheck((string)row[i + 1], "equipTier", fileRowIndexInfo), CultureInfo.InvariantCulture);
+				string type = reader.ReadColWithCheck(row[i], "equipType", fileRowIndexInfo);
+				float tier = float.Parse(reader.ReadColWithCheck(row[i + 1], "equipTier", fileRowIndexInfo), CultureInfo.InvariantCulture);
 				member.equipmentSlots.Add(new KeyValuePair<string, float>(type, tier));
 			}
 

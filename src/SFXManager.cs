@@ -14,7 +14,7 @@ public class SFXManager : AudioManager
 			if(instance == null)
 			{
 				GameObject sfxSource = (GameObject)Resources.Load("Prefabs/Audio/SFXManager");
-				GameObject spawnedSource = (GameObject)Instantiate(sfxSource);
+				GameObject spawnedSource = Instantiate(sfxSource);
 				instance = spawnedSource.GetComponent<SFXManager>();
 			}
 			return instance;
