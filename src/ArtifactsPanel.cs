@@ -71,15 +71,15 @@ public class ArtifactsPanel : MonoBehaviour
 		}
 
 		// Ceiling division: 9 artifacts give 9/4 = 2 plus 1 for the remainder, so 3 pages.
-		totalPage = artifacts.Count / 4;
+		totalPage = artifacts.Count / GRID_COUNT;
 
-		if(artifacts.Count % 4 > 0)
+		if(artifacts.Count % GRID_COUNT > 0)
 		{
 			totalPage++;
 		}
 
-		int start = 4 * page;
-		int end = start + 4;
+		int start = GRID_COUNT * page;
+		int end = start + GRID_COUNT;
 		
 		if(end > artifacts.Count)
 		{

@@ -80,8 +80,8 @@ public class EnergyBar : MonoBehaviour
 			
 			// Each point missing up to the level's cap takes 180 seconds; the elapsed part of the current
 			// point is then subtracted. Example: cap 50, 48 energy, 1:00 left gives 360 - 120 = 240 s, 4 minutes.
-			float minutesRecharge = (MathUtil.GetPlayerEnergy(pm.level) - pm.GetResourceCount("Energy")) * 180f;
-			minutesRecharge -= 180f - ((timeSpan.Minutes * 60) + timeSpan.Seconds);
+			float minutesRecharge = (MathUtil.GetPlayerEnergy(pm.level) - pm.GetResourceCount("Energy")) * Constants.RECHARGE_TIME;
+			minutesRecharge -= Constants.RECHARGE_TIME - ((timeSpan.Minutes * 60) + timeSpan.Seconds);
 			minutesRecharge /= 60;
 			
 			float hours = Mathf.FloorToInt(minutesRecharge / 60);

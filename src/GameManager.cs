@@ -105,7 +105,7 @@ public class GameManager : Singleton<GameManager>
 		SaveManager.Instance.LoadMissionCooldown();
 		SaveManager.Instance.LoadRaid();
 
-		saveTimer = new CountdownTimer(30, true);
+		saveTimer = new CountdownTimer(Constants.SAVE_TIME_FREQUENCY, true);
 
 		if (Constants.ANALYTICS_ENABLED) 
 		{
@@ -249,7 +249,7 @@ public class GameManager : Singleton<GameManager>
 		if(allMemberWaiting)
 		{
 			// Half-second delay before the next encounter check, so the idle pose shows briefly.
-			travelPrepTimer = new CountdownTimer(.5f, false);
+			travelPrepTimer = new CountdownTimer(Constants.TRAVEL_PREP_TIME, false);
 		}
 	}
 
@@ -289,7 +289,7 @@ public class GameManager : Singleton<GameManager>
 				{
 					// Repeating enemy attacks get a random 2 to 4 second delay each cycle; other
 					// commands keep their original duration.
-					float delay = cmd is EnemyAttackCommand ? UnityEngine.Random.Range(2f, 4f) : cmd.timer.GetDuration();
+					float delay = cmd is EnemyAttackCommand ? UnityEngine.Random.Range(Constants.MIN_ENEMY_ATTACK_TIME, Constants.MAX_ENEMY_ATTACK_TIME) : cmd.timer.GetDuration();
 					cmd.timer.Reset(delay);
 					// Re-armed commands go to pending, not straight back into the list being
 					// iterated.
@@ -397,8 +397,8 @@ public class GameManager : Singleton<GameManager>
 		if(fromSave)
 		{
 			// Resuming from a save uses a short 3.5s travel; a new mission uses 30s.
-			enemyManager.StartTravel(3.5f);
-			TimeManager.Instance.StartMission(3.5f);
+			enemyManager.StartTravel(Constants.TRAVEL_TIME);
+			TimeManager.Instance.StartMission(Constants.TRAVEL_TIME);
 		}
 		else
 		{

@@ -357,7 +357,7 @@ public class HeroGridPanel : MonoBehaviour {
 			this.ShowInfo(this.first < this.members.Count ? this.first : 0);
 		}
 
-		if(this.memCount == 5) {
+		if(this.memCount == Constants.MEMBER_COUNT) {
 			this.addButton.GetComponent<UIButton>().isEnabled = false;
 		}
 	}
@@ -388,7 +388,7 @@ public class HeroGridPanel : MonoBehaviour {
 
 		// Disabled when the party is full, when summons in flight would reach five, or in a
 		// mission without enough boost for the cost.
-		if(this.pv.IsFull() || this.pv.memCount + HeroGridPanel.summonCount == 5 || (this.gm.currentMission != null && this.gm.playerManager.boostExp < MathUtil.GetHeroSummonCost(member))) {
+		if(this.pv.IsFull() || this.pv.memCount + HeroGridPanel.summonCount == Constants.MEMBER_COUNT || (this.gm.currentMission != null && this.gm.playerManager.boostExp < MathUtil.GetHeroSummonCost(member))) {
 			this.addButton.GetComponent<UIButton>().isEnabled = false;
 		}
 		else {

@@ -222,7 +222,7 @@ public class HeroProfilePanel : MonoBehaviour {
 			NGUITools.SetActiveSelf(evolveButton, false);
 		} else {
 			NGUITools.SetActiveSelf(evolveButton, true);
-			evolveButton.GetComponent<UIButton>().isEnabled = member.GetEquipmentCount() == 3;
+			evolveButton.GetComponent<UIButton>().isEnabled = member.GetEquipmentCount() == Constants.HERO_EQUIP_COUNT;
 		}
 	}
 
@@ -242,7 +242,7 @@ public class HeroProfilePanel : MonoBehaviour {
 	/// Always walks three slots, so equipments must have at least three entries.
 	/// </summary>
 	public void InitEquipButtons() {
-		for (int i = 0; i < 3; ++i) {			
+		for (int i = 0; i < Constants.HERO_EQUIP_COUNT; ++i) {			
 			SetEquipButton(i, member.equipments[i] != null);
 		}
 	}

@@ -200,7 +200,7 @@ public class HeroSprite : MonoBehaviour
         Vector3 sPos = transform.position;
         // Adding pi turns the angle to the source around, so the punch pushes the sprite one unit
         // away from it.
-        float yFac = 3.1415927f + Mathf.Atan2(sourcePos.y - sPos.y, sourcePos.x - sPos.x);
+        float yFac = Mathf.PI + Mathf.Atan2(sourcePos.y - sPos.y, sourcePos.x - sPos.x);
         float x = Mathf.Cos(yFac);
         float y = Mathf.Sin(yFac);
         Vector3 movePoint = new Vector3(x,y, 0f);

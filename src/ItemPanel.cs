@@ -230,7 +230,7 @@ public class ItemPanel : MonoBehaviour
 
         // Each purchase raises the price by 3, e.g. expandCount 0 costs 3 gold and expandCount 2
         // costs 9.
-        float cost = (((InvExpansion)item).expandCount + 1) * 3f;
+        float cost = (((InvExpansion)item).expandCount + 1) * Constants.INV_EXPAND_COST;
 
         expandNameLabel.text = item.name;
         expandDescLabel.text = item.description;

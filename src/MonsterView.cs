@@ -103,11 +103,11 @@ public class MonsterView : MonoBehaviour {
 		float delayTime = 0;
 		// Running takes at most 3.3875 s and any extra travel time becomes a delay first; for
 		// example, 5 s gives a 1.6125 s wait and then a 3.3875 s run.
-		if(travelTime < 3.3875f) {
+		if(travelTime < Constants.ENEMY_ENTRY_TIME) {
 			runTime = travelTime;
 		}else {
-			runTime = 3.3875f;
-			delayTime = travelTime - 3.3875f;
+			runTime = Constants.ENEMY_ENTRY_TIME;
+			delayTime = travelTime - Constants.ENEMY_ENTRY_TIME;
 		}
 		Vector3 pos = transform.position;
 		// Starts 20 units to the right and tweens back to the placed position.

@@ -112,16 +112,16 @@ public class ParallaxEffect : MonoBehaviour {
 		case MoveDirection.UP:
 			// Places the sprite just past the reference's edge, overlapping by 0.5 units to avoid
 			// a visible seam.
-			position.y = refMin.y - spriteSize.y / 2 + 0.5f;
+			position.y = refMin.y - spriteSize.y / 2 + Constants.PARALLAX_OFFSET;
 			break;
 		case MoveDirection.DOWN:
-			position.y = refMax.y + spriteSize.y / 2 - 0.5f;
+			position.y = refMax.y + spriteSize.y / 2 - Constants.PARALLAX_OFFSET;
 			break;
 		case MoveDirection.RIGHT:
-			position.x = refMin.x - spriteSize.x / 2 + 0.5f;
+			position.x = refMin.x - spriteSize.x / 2 + Constants.PARALLAX_OFFSET;
 			break;
 		case MoveDirection.LEFT:
-			position.x = refMax.x + spriteSize.x / 2 - 0.5f;
+			position.x = refMax.x + spriteSize.x / 2 - Constants.PARALLAX_OFFSET;
 			break;
 		}
 		return position;

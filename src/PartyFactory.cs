@@ -151,11 +151,11 @@ public class PartyFactory : Singleton<PartyFactory>
 		List<PartyMember> selectedMembers = null;
 		// Only the costs 1 and 1000 select a level range: 1 gives levels 1 to 2, 1000 gives levels
 		// 3 to 5.
-		if(summonCost == 1f)
+		if(summonCost == Constants.LOW_SUMMON_COST)
 		{
 			selectedMembers = members.Where((x) => x.level >= 1 && x.level <= 2).ToList();
 		}
-		else if(summonCost == 1000f)
+		else if(summonCost == Constants.MID_SUMMON_COST)
 		{
 			selectedMembers = members.Where((x) => x.level >= 3 && x.level <= 5).ToList();
 		}

@@ -99,7 +99,7 @@ public class PartyManager
 		members.RemoveAt(index);
 
 		// Shows a party button for every slot from the new member count up to five.
-		for(int i = members.Count; i < 5; i++)
+		for(int i = members.Count; i < Constants.MEMBER_COUNT; i++)
 			NGUITools.SetActiveSelf(GameManager.Instance.viewManager.partyView.partyButtons[i], true);
 
 		GameManager.Instance.playerManager.UpdateMissionDps();
@@ -110,7 +110,7 @@ public class PartyManager
 		PartyAttackCommand command = new PartyAttackCommand();
 		// The first attack waits 50% to 75% of the attack speed, e.g. 0.5 to 0.75 seconds for a
 		// speed of 2, so heroes do not all strike at once.
-		command.Init(member, member.attackSpeed * Random.Range(0.5f,0.75f ));
+		command.Init(member, member.attackSpeed * Random.Range(Constants.MIN_HERO_ATTACK_TIME, Constants.MAX_HERO_ATTACK_TIME));
 		GameManager.Instance.AddPendingCommand(command);
 	}
 

@@ -48,9 +48,9 @@ public class PartyMember
 		InitStat();
 		placement = HeroPlacement.NONE;
 		skills = new List<PartySkill>();
-        equipments = new Equipment[3];
+        equipments = new Equipment[Constants.HERO_EQUIP_COUNT];
         equipmentSlots = new List<KeyValuePair<string, float>>();
-		critChance = 0.1f;
+		critChance = Constants.HERO_CRIT_CHANCE;
 	}
 
 	/// <summary>
@@ -88,7 +88,7 @@ public class PartyMember
 				if(regenTimer.HasElapsed())
 				{
 					regenTimer.Reset();
-					Heal(maxHp * 0.01f, true);
+					Heal(maxHp * Constants.HERO_REGEN_RATE, true);
 				}
 			}
 		}
@@ -186,7 +186,7 @@ public class PartyMember
 			dead = true;
 			// The death timer is shared with the party view slot so both count down the same
 			// revival.
-			deathTimer = new CountdownTimer(50, false);
+			deathTimer = new CountdownTimer(Constants.DEATH_COOLDOWN, false);
 			gm.viewManager.partyView.members[viewReference].MarkAsInactive();
 			gm.viewManager.partyView.members[viewReference].deathTimer = deathTimer;
 		}
@@ -200,7 +200,7 @@ public class PartyMember
 		deathTimer = null;
 		// Dead is cleared before healing because Heal does nothing to a dead hero; revival gives
 		// 25% of max hp.
-		Heal(maxHp * 0.25f);
+		Heal(maxHp * Constants.REVIVE_PERCENTAGE);
 		if(viewReference != -1)
 		{
 			gm.viewManager.partyView.members[viewReference].MarkAsActive();

@@ -125,7 +125,7 @@ public class RaidPanel : MonoBehaviour {
             return; 
           } else {
             // At most 5 heroes can be selected. Deselecting is always allowed.
-            if (!selectStates[j] && memCount == 5) {
+            if (!selectStates[j] && memCount == Constants.MAX_RAID_MEMBER) {
               return;
             }
             selectStates[j] = !selectStates[j];

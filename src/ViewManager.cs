@@ -1022,7 +1022,7 @@ public class ViewManager : MonoBehaviour {
         Transform notif = summonButton2.transform.Find("Notif");
         // The summon notice is checked only while the party has fewer than 5 members. It appears
         // when any benched hero is affordable with the current boostExp.
-        if (ptMgr.members.Count < 5)
+        if (ptMgr.members.Count < Constants.MEMBER_COUNT)
             foreach (PartyMember mem in Singleton<GameManager>.Instance.partyManager.memberBench) {
                 if (play.boostExp >= MathUtil.GetHeroSummonCost(mem)) {
                     notify = true;
