@@ -102,11 +102,11 @@ public class CustomMessageBox : MonoBehaviour
 	{
 		targetButton.GetComponentInChildren<UILabel>().text = buttonText;
 
-		UIEventListener confirmListener = UIEventListener.Get(targetButton);
+		UIEventListener buttonListener = UIEventListener.Get(targetButton);
 		
-		if(confirmListener)
+		if(buttonListener)
 		{
-			confirmListener.onPress = delegate(GameObject go, bool pressed)
+			buttonListener.onPress = delegate(GameObject go, bool pressed)
 			{
 				if(pressed)
 				{

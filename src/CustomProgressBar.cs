@@ -9,13 +9,13 @@ public class CustomProgressBar : MonoBehaviour
 	[HideInInspector]
 	public UISlider slider;
 	private UISprite foreground;
-	private UIWidget parent;
+	private UIWidget widget;
 
 	void Awake ()
 	{
 		slider = GetComponent<UISlider>();
 		foreground = slider.transform.FindChild("Foreground").GetComponent<UISprite>();
-		parent = GetComponent<UIWidget>();
+		widget = GetComponent<UIWidget>();
 	}
 
 	public void SetValue(float percentage, string source = "Damage", bool brighten = true)
@@ -53,7 +53,7 @@ public class CustomProgressBar : MonoBehaviour
 
 			// Bars wider than 100 units always use the 10-second fade, overriding the heal and
 			// low-health times.
-			if(parent.width > 100)
+			if(widget.width > 100)
 			{
 				time = 10.0f;
 			}

@@ -43,36 +43,35 @@ public class Enemy {
         if (hp == 0 && !dead)
         {
             dead = true;
-            float miss = 0;
+            float lootChance = 0;
             // An hpPercentage above 1 marks a boss; the stage's boss multiplier chooses which boss
             // loot table is used.
             if (hpPercentage > 1)
             {
-                float boss = gm.currentMission.bossMultipliers[gm.currentMission.currentStage];
+                float bossMultiplier = gm.currentMission.bossMultipliers[gm.currentMission.currentStage];
                 // Matches by exact float equality; a multiplier that matches none of the three
-                // leaves miss at 0, so no loot drops.
-                if (boss == Mission.GetBossHpMultiplier(BossEncounter.MINI_BOSS))
+                // leaves lootChance at 0, so no loot drops.
+                if (bossMultiplier == Mission.GetBossHpMultiplier(BossEncounter.MINI_BOSS))
                 {
-                    miss = MathUtil.GetLootChance(gm.partyManager.lootMissCount, true, BossEncounter.MINI_BOSS);
+                    lootChance = MathUtil.GetLootChance(gm.partyManager.lootMissCount, true, BossEncounter.MINI_BOSS);
                 }
-                else if (boss == Mission.GetBossHpMultiplier(BossEncounter.NORMAL))
+                else if (bossMultiplier == Mission.GetBossHpMultiplier(BossEncounter.NORMAL))
                 {
-                    miss = MathUtil.GetLootChance(gm.partyManager.lootMissCount, true, BossEncounter.NORMAL);
+                    lootChance = MathUtil.GetLootChance(gm.partyManager.lootMissCount, true, BossEncounter.NORMAL);
                 }
-                else if (boss == Mission.GetBossHpMultiplier(BossEncounter.SUPER_BOSS))
+                else if (bossMultiplier == Mission.GetBossHpMultiplier(BossEncounter.SUPER_BOSS))
                 {
-                    miss = MathUtil.GetLootChance(gm.partyManager.lootMissCount, true, BossEncounter.SUPER_BOSS);
+                    lootChance = MathUtil.GetLootChance(gm.partyManager.lootMissCount, true, BossEncounter.SUPER_BOSS);
                 }
             }
             else
             {
-                miss = MathUtil.GetLootChance(gm.partyManager.lootMissCount, false, BossEncounter.NORMAL);
+                lootChance = MathUtil.GetLootChance(gm.partyManager.lootMissCount, false, BossEncounter.NORMAL);
             }
             
             float rand = UnityEngine.Random.Range(0f, 1f);
-            // Here miss acts as the drop chance: a roll at or below it grants loot and resets the
-            // miss counter.
-            if(rand <= miss)
+            // A roll at or below the loot chance grants loot and resets the miss counter.
+            if(rand <= lootChance)
             {
                 gm.currentEncounter.hasLoot = true;
                 gm.partyManager.lootMissCount = 0;

@@ -453,9 +453,9 @@ public class EnemyFactory : Singleton<EnemyFactory> {
             {
                 groupMission.loots.Add(loot);
             }
-            foreach (float lootChances in target.lootChances)
+            foreach (float lootChance in target.lootChances)
             {
-				groupMission.lootChances.Add(lootChances);
+				groupMission.lootChances.Add(lootChance);
 			}
 			foreach (float lootNum in target.lootNums) {
 				groupMission.lootNums.Add (lootNum);

@@ -32,13 +32,13 @@ public class EnemyGroup {
 	}
 
     public Enemy GetRandomEnemy(){
-        var temp = enemies.Where(e => e.hp > 0).ToList();
+        var livingEnemies = enemies.Where(e => e.hp > 0).ToList();
 
         // Random.Range with ints excludes the upper bound; on an empty list it returns 0, which
         // the check below leaves unused.
-        int rng = Random.Range(0, temp.Count);
+        int index = Random.Range(0, livingEnemies.Count);
 
-        return temp.Count > 0 ? temp[rng] : null;
+        return livingEnemies.Count > 0 ? livingEnemies[index] : null;
     }
 
 	/// <summary>

@@ -140,11 +140,11 @@ public class EnergyBar : MonoBehaviour
 			}
 		}
 		
-		List<string> myStrings = new List<string>();
-		myStrings.Add(Singleton<StringsFactory>.Instance.GetString("UI_ENERGY"));
-		myStrings.Add(timerLabel);
-		myStrings.Add(rechargeLabel);
-		tooltip.Init(anchorPos, myStrings);
+		List<string> texts = new List<string>();
+		texts.Add(Singleton<StringsFactory>.Instance.GetString("UI_ENERGY"));
+		texts.Add(timerLabel);
+		texts.Add(rechargeLabel);
+		tooltip.Init(anchorPos, texts);
 		infoTooltip = tooltip;
 	}
 }

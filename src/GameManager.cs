@@ -386,12 +386,12 @@ public class GameManager : Singleton<GameManager>
 		BGMManager.Instance.ParseAudio();
 	}
 
-	public void StartMission(bool fromSave = false, int currentEncounter = 0)
+	public void StartMission(bool fromSave = false, int encounter = 0)
 	{
 		viewManager.partyView.lootLabel.text = "x" + partyManager.loots.Count;
 
 		viewManager.ShowBattleView();
-		currentMission.UpdateStage(currentEncounter, true);
+		currentMission.UpdateStage(encounter, true);
 		viewManager.SetupParty();
 
 		if(fromSave)

@@ -60,18 +60,18 @@ public class HeroEntry : MonoBehaviour {
                 if (!pressed) {
 					// Removing refunds boost: with boost above 1 one level is dropped and the cost
 					// of that level is refunded; at boost 1 the summon cost is refunded instead.
-					float boost = 0;
+					float refund = 0;
 					if(this.member.boost > 1) {
 						// Decremented before the cost is read, so the refund is the cost at the
 						// lowered level.
 						this.member.boost--;
-						boost = MathUtil.GetHeroBoostCost(this.member);
+						refund = MathUtil.GetHeroBoostCost(this.member);
 					}
 					else {
-						boost = MathUtil.GetHeroSummonCost(this.member);
+						refund = MathUtil.GetHeroSummonCost(this.member);
 					}
 					
-					gm.playerManager.AddBoost(boost);
+					gm.playerManager.AddBoost(refund);
 					gm.partyManager.RemoveMember(this.member.viewReference);
 
 					PartyView view = gm.viewManager.partyView;

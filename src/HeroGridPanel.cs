@@ -158,7 +158,7 @@ public class HeroGridPanel : MonoBehaviour {
 		if(this.last > this.members.Count) this.last = this.members.Count;
 
 		for(int i = this.first; i < this.last; i++) {
-			int count = i - this.first;
+			int cell = i - this.first;
 			// The first cell reuses the template; further cells are clones added to gridButtons.
 			GameObject button = this.gridButtons[0];
 			if(i > this.first) {
@@ -166,19 +166,18 @@ public class HeroGridPanel : MonoBehaviour {
 				this.gridButtons.Add(button);
 			}
 
-			this.SetHighlightColor(count, Color.clear);
+			this.SetHighlightColor(cell, Color.clear);
 
 			UIEventListener el = UIEventListener.Get(button);
-			// Copied per iteration so each handler keeps its own absolute index; count is the cell
-			// index on the page.
-			int fi = i;
+			// Copied per iteration so each handler keeps its own absolute index.
+			int index = i;
             if (el) {
                 el.onPress = (GameObject go, bool pressed) => {
                     if (!pressed) {
 						this.SetHighlightColor(this.highlighted, Color.clear);
 
-						this.SetHighlightColor(count, Color.white);
-						this.ShowInfo(fi);
+						this.SetHighlightColor(cell, Color.white);
+						this.ShowInfo(index);
                     }
                 };
             }
@@ -430,16 +429,16 @@ public class HeroGridPanel : MonoBehaviour {
 	/// </summary>
 	public int GetEquippableHero () {
 		for(int i = this.first; i < this.last; i++) {
-			int count = i - this.first;
+			int cell = i - this.first;
 			PartyMember member = this.members[i];
 
 			for(int j = 0; j < member.equipmentSlots.Count; j++) {
 				if(member.equipments[j] == null) {
 					string type = member.equipmentSlots[j].Key;
-					// A slot with no type is passed a cost of -1.
-					float combatCost = string.IsNullOrEmpty(type) ? -1 : member.equipmentSlots[j].Value;
-					if(this.gm.playerManager.CanEquip(type, combatCost)) {
-						return count;
+					// A slot with no type is passed a tier of -1.
+					float tier = string.IsNullOrEmpty(type) ? -1 : member.equipmentSlots[j].Value;
+					if(this.gm.playerManager.CanEquip(type, tier)) {
+						return cell;
 					}
 				}
 			}

@@ -44,15 +44,15 @@ public class HeroRewardEntry : MonoBehaviour {
 
 		UpdateExpProgress(level, levelExp, cost);
 
-		float total = exp;
+		float lastExp = exp;
 		DOTween.To(() => exp, 
 			    e => exp = e, 
 			    0f, 2f)
 			.OnUpdate( () => {
 					// Adds only the exp drained since the last frame, so the total added equals
 					// exp.
-					levelExp += total - exp;
-					total = exp;
+					levelExp += lastExp - exp;
+					lastExp = exp;
 
 					 // At most one level per frame; each level up doubles the cost.
 					 if (levelExp >= cost) {
@@ -65,8 +65,8 @@ public class HeroRewardEntry : MonoBehaviour {
 		 	})     			
 			.OnComplete(
 	 			() => {
-				 	levelExp += total - exp;
-					total = exp;
+				 	levelExp += lastExp - exp;
+					lastExp = exp;
 
 					 if (levelExp >= cost) {
 					 	level++;

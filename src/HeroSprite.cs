@@ -200,9 +200,9 @@ public class HeroSprite : MonoBehaviour
         Vector3 sPos = transform.position;
         // Adding pi turns the angle to the source around, so the punch pushes the sprite one unit
         // away from it.
-        float yFac = Mathf.PI + Mathf.Atan2(sourcePos.y - sPos.y, sourcePos.x - sPos.x);
-        float x = Mathf.Cos(yFac);
-        float y = Mathf.Sin(yFac);
+        float rotation = Mathf.PI + Mathf.Atan2(sourcePos.y - sPos.y, sourcePos.x - sPos.x);
+        float x = Mathf.Cos(rotation);
+        float y = Mathf.Sin(rotation);
         Vector3 movePoint = new Vector3(x,y, 0f);
         tweener = transform.DOPunchPosition(movePoint, 0.3f, 30, 4, false);
     }

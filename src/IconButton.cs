@@ -48,11 +48,11 @@ public class IconButton : MonoBehaviour {
 		}
 	}
 
-	public void SetClickEvent(VoidDelegate pressEvent) {
+	public void SetClickEvent(VoidDelegate clickEvent) {
 		UIEventListener uiListener = UIEventListener.Get(button.gameObject);
 		if (uiListener) {
 			uiListener.onClick = delegate (GameObject go) {
-				pressEvent();
+				clickEvent();
 			};
 		}
 	}

@@ -121,7 +121,7 @@ public class ItemPanel : MonoBehaviour
 
         for (int i = start; i < end; i++)
         {
-            int count = i - start;
+            int slot = i - start;
             GameObject button = gridButtons[0];
             // The first cell of the page reuses the template; each later cell is a fresh clone
             // added under the grid and tracked in gridButtons.
@@ -143,22 +143,22 @@ public class ItemPanel : MonoBehaviour
             GameObject icon = Singleton<ItemFactory>.Instance.AddIcon(sprite, button, 1f, 1f);
             icon.name = "Icon";
 
-            SetHighlightColor(count, false);
+            SetHighlightColor(slot, false);
 
-            UILabel v = button.transform.FindChild("Count").GetComponent<UILabel>();
+            UILabel countLabel = button.transform.FindChild("Count").GetComponent<UILabel>();
             if (pm.items[i].stackable)
             {
                 // Stackable items show their count from itemStackCount keyed by item id; other
                 // items show no number.
-                v.text = pm.itemStackCount[pm.items[i].id].ToString();
+                countLabel.text = pm.itemStackCount[pm.items[i].id].ToString();
             }
             else
             {
-                v.text = string.Empty;
+                countLabel.text = string.Empty;
             }
 
             UIEventListener listener = UIEventListener.Get(button);
-            // index (position in pm.items) and count (slot on this page) are copied per loop pass
+            // index (position in pm.items) and slot (on this page) are copied per loop pass
             // so each handler keeps its own values.
             int index = i;
             if (listener)
@@ -169,7 +169,7 @@ public class ItemPanel : MonoBehaviour
                     if (!pressed)
                     {
                         SetHighlightColor(highlighted, false);
-                        SetHighlightColor(count, true);
+                        SetHighlightColor(slot, true);
                         ShowActions(index);
                     }
                 };
@@ -312,7 +312,7 @@ public class ItemPanel : MonoBehaviour
                     RefreshGrid();
 
                     int itemIndex = item.index;
-                    int v = itemIndex - start;
+                    int slot = itemIndex - start;
 
                     // While the stack still exists the same item stays selected; its grid slot is
                     // its place in the list less the page's start.
@@ -328,10 +328,10 @@ public class ItemPanel : MonoBehaviour
                         if (itemIndex == pm.items.Count)
                         {
                             itemIndex--;
-                            v = end - start - 1;
+                            slot = end - start - 1;
                         }
 
-                        SetHighlightColor(v, true);
+                        SetHighlightColor(slot, true);
                         ShowActions(itemIndex);
                     }
                 }
@@ -350,7 +350,7 @@ public class ItemPanel : MonoBehaviour
                 if (!pressed)
                 {
                     int itemIndex = item.index;
-                    int v = highlighted;
+                    int slot = highlighted;
 
                     pm.AddResource("Gold", breakCost);
                     // itemIndex is read before RemoveItem because the selection logic below needs
@@ -368,10 +368,10 @@ public class ItemPanel : MonoBehaviour
                         if (itemIndex == pm.items.Count)
                         {
                             itemIndex--;
-                            v = end - start - 1;
+                            slot = end - start - 1;
                         }
 
-                        SetHighlightColor(v, true);
+                        SetHighlightColor(slot, true);
                         ShowActions(itemIndex);
                     }
                 }
@@ -430,14 +430,14 @@ public class ItemPanel : MonoBehaviour
                     {
                         // The highlighted slot is saved first because RefreshGrid resets
                         // highlighted to 0 through ClearEntries.
-                        int itemIndex = highlighted;
+                        int slot = highlighted;
                         pm.UseResource("Gold", upgradeCost);
                         artifact.LevelUp();
                         // The pane is redrawn after LevelUp so the cost label and handler use the
                         // artifact's new cost.
                         ShowArtPane(item);
                         RefreshGrid();
-                        SetHighlightColor(itemIndex, true);
+                        SetHighlightColor(slot, true);
                     }
                 }
             };
@@ -454,7 +454,7 @@ public class ItemPanel : MonoBehaviour
                 {
 
                     int itemIndex = item.index;
-                    int v = highlighted;
+                    int slot = highlighted;
 
                     artifact.Revert();
                     pm.AddResource("Gold", breakCost);
@@ -465,10 +465,10 @@ public class ItemPanel : MonoBehaviour
                     if (pm.items.Count == itemIndex)
                     {
                         itemIndex--;
-                        v = end - start - 1;
+                        slot = end - start - 1;
                     }
 
-                    SetHighlightColor(v, true);
+                    SetHighlightColor(slot, true);
                     ShowActions(itemIndex);
                 }
             };
@@ -526,7 +526,7 @@ public class ItemPanel : MonoBehaviour
                 if (!pressed)
                 {
                     int itemIndex = item.index;
-                    int v = highlighted;
+                    int slot = highlighted;
 
                     pm.RemoveItem(itemIndex);
                     RefreshGrid();
@@ -540,10 +540,10 @@ public class ItemPanel : MonoBehaviour
                         if (itemIndex == pm.items.Count)
                         {
                             itemIndex--;
-                            v = end - start - 1;
+                            slot = end - start - 1;
                         }
 
-                        SetHighlightColor(v, true);
+                        SetHighlightColor(slot, true);
                         ShowActions(itemIndex);
                     }
                 }

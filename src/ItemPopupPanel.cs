@@ -136,7 +136,7 @@ public class ItemPopupPanel : MonoBehaviour
 
         for (int i = start; i < end; i++)
         {
-            int count = i - start;
+            int slot = i - start;
             GameObject button = gridButtons[0];
             if (i > start)
             {
@@ -145,7 +145,7 @@ public class ItemPopupPanel : MonoBehaviour
             }
 
             UIEventListener listener = UIEventListener.Get(button);
-            // index points into the filtered items list, count is the slot on the page.
+            // index points into the filtered items list, slot into the page's grid.
             int index = i;
             if (listener)
             {
@@ -164,7 +164,7 @@ public class ItemPopupPanel : MonoBehaviour
                         tooltip = tooltipObject.GetComponent<Tooltip>();
                         // Tooltip texts are looked up by index in the filtered list, the button by
                         // its slot on the page.
-                        tooltip.Init(gridButtons[count].transform.position, GetTooltipTexts(index));
+                        tooltip.Init(gridButtons[slot].transform.position, GetTooltipTexts(index));
                     }
                     else
                     {
@@ -173,13 +173,13 @@ public class ItemPopupPanel : MonoBehaviour
                             gm.viewManager.RemovePanel(tooltip.gameObject);
                         }
                         SetHighlightColor(highlighted, Color.clear);
-                        SetHighlightColor(count, Color.white);
+                        SetHighlightColor(slot, Color.white);
                         selected = index;
                     }
                 };
             }
             // Each cell starts with a clear highlight; the caller highlights the first cell.
-            SetHighlightColor(count, Color.clear);
+            SetHighlightColor(slot, Color.clear);
 
             Transform oldIcon = button.transform.Find("Icon");
             if (oldIcon != null)
@@ -216,34 +216,34 @@ public class ItemPopupPanel : MonoBehaviour
 
         Equipment equip = (Equipment)items[index];
 
-        string s1 = equip.name;
-        string s2 = equip.description;
+        string title = equip.name;
+        string description = equip.description;
 
         if (equip.bonus.Count > 0)
         {
-            s2 += "\n";
+            description += "\n";
         }
 
         foreach (KeyValuePair<string, float> pair in equip.bonus)
         {
-            s2 += "\n" + "+" + pair.Value.ToString() + " ";
+            description += "\n" + "+" + pair.Value.ToString() + " ";
 
             switch (pair.Key)
             {
                 case "Hp":
-                    s2 += Singleton<StringsFactory>.Instance.GetString("UI_HP");
+                    description += Singleton<StringsFactory>.Instance.GetString("UI_HP");
                     break;
                 case "Tap":
-                    s2 += Singleton<StringsFactory>.Instance.GetString("UI_TAP");
+                    description += Singleton<StringsFactory>.Instance.GetString("UI_TAP");
                     break;
                 case "Dps":
-                    s2 += Singleton<StringsFactory>.Instance.GetString("UI_DPS");
+                    description += Singleton<StringsFactory>.Instance.GetString("UI_DPS");
                     break;
             }
         }
 
-        texts.Add(s1);
-        texts.Add(s2);
+        texts.Add(title);
+        texts.Add(description);
         return texts;
     }
 

@@ -143,13 +143,11 @@ public class LayerHandler : MonoBehaviour {
 		tk2dSprite sprite = layerObj.GetComponent<tk2dSprite>();
 		layerObj.transform.localEulerAngles = new Vector3(0, 0, rotation);
 		if(sprite != null) {
-			float b = Random.Range(minRed, maxRed);
+			float r = Random.Range(minRed, maxRed);
 			float g = Random.Range(minGreen, maxGreen);
-			// The random values go into Color in the order b, g, r, so each channel takes the
-			// range of the matching field.
-			float r = Random.Range(minBlue, maxBlue);
+			float b = Random.Range(minBlue, maxBlue);
 			float a = Random.Range(minAlpha, maxAlpha);
-			sprite.color = new Color(b, g, r, a);
+			sprite.color = new Color(r, g, b, a);
 			sprite.SortingOrder = renderOrder;
 			sprite.scale = new Vector3(Random.Range(minXScale, maxXScale), Random.Range(minYScale, maxYScale), 1);
 		}

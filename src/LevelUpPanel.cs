@@ -58,17 +58,17 @@ public class LevelUpPanel : MonoBehaviour
         ClearEntries();
 
         // Only members whose viewReference is not -1 get listed.
-        List<PartyMember> hasOriginalEntry = new List<PartyMember>();
+        List<PartyMember> listedMembers = new List<PartyMember>();
         foreach (PartyMember member in pm.members)
         {
             if (member.viewReference != -1)
             {
-                hasOriginalEntry.Add(member);
+                listedMembers.Add(member);
             }
         }
 
         // With no such members the grid is hidden and the page number is left as it was.
-        if (hasOriginalEntry.Count == 0)
+        if (listedMembers.Count == 0)
         {
             noMemLabel.text = Singleton<StringsFactory>.Instance.GetString("MSG_NO_MEMBERS");
             NGUITools.SetActiveSelf(noMemLabel.gameObject, true);
@@ -78,8 +78,8 @@ public class LevelUpPanel : MonoBehaviour
 
         NGUITools.SetActiveSelf(heroGrid.gameObject, true);
 
-        totalPage = hasOriginalEntry.Count / GRID_COUNT;
-        if (hasOriginalEntry.Count % GRID_COUNT > 0)
+        totalPage = listedMembers.Count / GRID_COUNT;
+        if (listedMembers.Count % GRID_COUNT > 0)
         {
             totalPage++;
         }
@@ -90,9 +90,9 @@ public class LevelUpPanel : MonoBehaviour
         int start = GRID_COUNT * page;
         int end = start + GRID_COUNT;
 
-        if (end > hasOriginalEntry.Count)
+        if (end > listedMembers.Count)
         {
-            end = hasOriginalEntry.Count;
+            end = listedMembers.Count;
         }
 
         for (int i = start; i < end; i++)
@@ -106,7 +106,7 @@ public class LevelUpPanel : MonoBehaviour
             }
 
             HeroEntry entry = entryObject.GetComponent<HeroEntry>();
-            entry.Init(hasOriginalEntry[i], this);
+            entry.Init(listedMembers[i], this);
 
             if (i > start)
             {

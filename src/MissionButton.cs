@@ -206,7 +206,7 @@ public class MissionButton : MonoBehaviour
 		//clear entries
 		ClearRewardEntries();
 
-		List<KeyValuePair<string, bool>> resources = new List<KeyValuePair<string, bool>>();
+		List<KeyValuePair<string, bool>> rewards = new List<KeyValuePair<string, bool>>();
 
 		int rewardCount = 0;
 
@@ -216,7 +216,7 @@ public class MissionButton : MonoBehaviour
 			if (rewardCount == REWARD_ICON_NUM)
 				break;
 
-            resources.Add(new KeyValuePair<string, bool>(resource.Key, true));
+            rewards.Add(new KeyValuePair<string, bool>(resource.Key, true));
 			rewardCount++;
 		}
 			
@@ -226,13 +226,13 @@ public class MissionButton : MonoBehaviour
 			if (rewardCount == REWARD_ICON_NUM)
 				break;
 
-            resources.Add(new KeyValuePair<string, bool>(loot, false));
+            rewards.Add(new KeyValuePair<string, bool>(loot, false));
 			rewardCount++;
 		}
 
-		for (int i = 0; i < resources.Count; i++)
+		for (int i = 0; i < rewards.Count; i++)
 		{
-            KeyValuePair<string, bool> reward = resources[i];
+            KeyValuePair<string, bool> reward = rewards[i];
 
 			// The first entry is the template and is reused; later ones are clones of it added to
 			// the grid.

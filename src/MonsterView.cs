@@ -23,12 +23,12 @@ public class MonsterView : MonoBehaviour {
 	}
 
 	public void AddNormalMonster(int index, Enemy enemy) {
-		SkeletonDataAsset a = Singleton<EnemyFactory>.Instance.GetSkeleton(enemy.spineAnim);
-		monsters[index].spineAnim.skeletonDataAsset = a;
+		SkeletonDataAsset skeletonData = Singleton<EnemyFactory>.Instance.GetSkeleton(enemy.spineAnim);
+		monsters[index].spineAnim.skeletonDataAsset = skeletonData;
 		// Skin fallback order: the enemy's own skin, then "enemy", then "default".
-		if(a.GetSkeletonData(true).FindSkin(enemy.skin) != null) {
+		if(skeletonData.GetSkeletonData(true).FindSkin(enemy.skin) != null) {
 			monsters[index].spineAnim.initialSkinName = enemy.skin;
-		}else if(a.GetSkeletonData(true).FindSkin("enemy") != null){
+		}else if(skeletonData.GetSkeletonData(true).FindSkin("enemy") != null){
 			monsters[index].spineAnim.initialSkinName = "enemy";
 		}else {
 			monsters[index].spineAnim.initialSkinName = "default";
@@ -58,21 +58,21 @@ public class MonsterView : MonoBehaviour {
 		monsters[index].ResetPos();
 		if(GameManager.Instance.currentMission.IsLastEnemy()) {
 			string name = Singleton<StringsFactory>.Instance.GetString(enemy.name);
-			string abrrName = string.Empty;
+			string sizeName = string.Empty;
 			Mission m = GameManager.Instance.currentMission;
 			// The label reads the multiplier for the current stage, while the scale above uses
 			// GetBossMultiplier.
 			float multiplier = m.bossMultipliers[m.currentStage];
 
 			if(multiplier == Mission.GetBossHpMultiplier(BossEncounter.MINI_BOSS)) {
-				abrrName = Singleton<StringsFactory>.Instance.GetString("UI_LARGE");
+				sizeName = Singleton<StringsFactory>.Instance.GetString("UI_LARGE");
 			}else if(multiplier == Mission.GetBossHpMultiplier(BossEncounter.NORMAL)) {
-				abrrName = Singleton<StringsFactory>.Instance.GetString("UI_HUGE");
+				sizeName = Singleton<StringsFactory>.Instance.GetString("UI_HUGE");
 			}else if(multiplier == Mission.GetBossHpMultiplier(BossEncounter.SUPER_BOSS)) {
-				abrrName = Singleton<StringsFactory>.Instance.GetString("UI_GIANT");
+				sizeName = Singleton<StringsFactory>.Instance.GetString("UI_GIANT");
 			}
 
-			monsters[index].nameLabel.text = abrrName + " ";
+			monsters[index].nameLabel.text = sizeName + " ";
 			// Falls back to the raw enemy name when there is no localized string.
 			monsters[index].nameLabel.text += string.IsNullOrEmpty(name) ? enemy.name : name;
 			monsters[index].boss = true;

@@ -45,8 +45,8 @@ public class OptionsPanel : MonoBehaviour {
         } else {
           // The login panel is added before this one closes. The modal flag is cleared by Close
           // afterwards.
-          GameObject bgObj = Resources.Load("Prefabs/GUI/FbConnectPanel") as GameObject;
-          gm.viewManager.AddPanel(bgObj, true, true);
+          GameObject prefab = Resources.Load("Prefabs/GUI/FbConnectPanel") as GameObject;
+          gm.viewManager.AddPanel(prefab, true, true);
           Close();
         }
       };

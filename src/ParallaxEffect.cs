@@ -23,7 +23,7 @@ public class ParallaxEffect : MonoBehaviour {
 	[HideInInspector]
 	public Vector3 startupPos;
 
-	Vector3 targetDirection;
+	Vector3 targetPos;
 
 	Transform _transform;
 
@@ -85,16 +85,16 @@ public class ParallaxEffect : MonoBehaviour {
 		case MoveDirection.UP:
 			// The targets sit one full viewport past the edge, so the object keeps moving until
 			// CheckView takes it away.
-			targetDirection = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 2, 0));
+			targetPos = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 2, 0));
 			break;
 		case MoveDirection.DOWN:
-			targetDirection = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, -1, 0));
+			targetPos = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, -1, 0));
 			break;
 		case MoveDirection.RIGHT:
-			targetDirection = Camera.main.ViewportToWorldPoint(new Vector3(2, 0.5f, 0));
+			targetPos = Camera.main.ViewportToWorldPoint(new Vector3(2, 0.5f, 0));
 			break;
 		case MoveDirection.LEFT:
-			targetDirection = Camera.main.ViewportToWorldPoint(new Vector3(-1, 0.5f, 0));
+			targetPos = Camera.main.ViewportToWorldPoint(new Vector3(-1, 0.5f, 0));
 			break;
 		}
 		paused = false;
@@ -137,20 +137,20 @@ public class ParallaxEffect : MonoBehaviour {
 		case MoveDirection.UP:
 			// Only the axis of travel moves toward the target; the other axes follow the current
 			// position, so motion stays straight.
-			targetDirection.x = _transform.position.x;
-			targetDirection.z = _transform.position.z;
+			targetPos.x = _transform.position.x;
+			targetPos.z = _transform.position.z;
 			break;
 		case MoveDirection.DOWN:
-			targetDirection.x = _transform.position.x;
-			targetDirection.z = _transform.position.z;
+			targetPos.x = _transform.position.x;
+			targetPos.z = _transform.position.z;
 			break;
 		case MoveDirection.RIGHT:
-			targetDirection.y = _transform.position.y;
-			targetDirection.z = _transform.position.z;
+			targetPos.y = _transform.position.y;
+			targetPos.z = _transform.position.z;
 			break;
 		case MoveDirection.LEFT:
-			targetDirection.y = _transform.position.y;
-			targetDirection.z = _transform.position.z;
+			targetPos.y = _transform.position.y;
+			targetPos.z = _transform.position.z;
 			break;
 		}
 		
@@ -163,23 +163,23 @@ public class ParallaxEffect : MonoBehaviour {
 
 		_transform.position = Vector3.MoveTowards(
 			_transform.position, 
-			targetDirection, 
+			targetPos, 
 			Time.deltaTime * moveSpeed);
 		CheckView();
 	}
 
 	public void CheckView() {
-		Vector3 screenPos = Camera.main.WorldToViewportPoint(_transform.position);
+		Vector3 viewportPos = Camera.main.WorldToViewportPoint(_transform.position);
 
 		//check if object gone out of view
 		if(!IsViewable()) {
 
 			// The direction check keeps objects still entering from the far side from being
 			// removed.
-			bool outViewScreen = (direction == MoveDirection.UP && screenPos.y > 1) ||
-				(direction == MoveDirection.DOWN && screenPos.y < 0) ||
-				(direction == MoveDirection.RIGHT && screenPos.x > 1) ||
-				(direction == MoveDirection.LEFT && screenPos.x < 0);
+			bool outViewScreen = (direction == MoveDirection.UP && viewportPos.y > 1) ||
+				(direction == MoveDirection.DOWN && viewportPos.y < 0) ||
+				(direction == MoveDirection.RIGHT && viewportPos.x > 1) ||
+				(direction == MoveDirection.LEFT && viewportPos.x < 0);
 
 			if(outViewScreen) {
 				if(!loop) {

@@ -211,9 +211,9 @@ public class ViewManager : MonoBehaviour {
     /// <summary>
     /// Explode out a bunch of resource runes from the dead monster
     /// </summary>
-    void CreateSymbols(BoundingBoxFollower anim, Enemy enemy) {
+    void CreateSymbols(BoundingBoxFollower follower, Enemy enemy) {
 
-        Vector3 origin = anim.CurrentCollider.bounds.center;
+        Vector3 origin = follower.CurrentCollider.bounds.center;
         List<GameObject> runes = new List<GameObject>();
 
         // Random.Range with ints excludes the maximum, so count is 3, 4 or 5 and never zero. That
@@ -745,21 +745,21 @@ public class ViewManager : MonoBehaviour {
     /// lit is true. With lit false, all three end up dimmed.
     /// </summary>
     public void SetButtonColors(UILabel litLabel, UILabel dark1, UILabel dark2, bool lit) {
-        Color col = Color.white;
-        Color bc = new Color(0.5f, 0.5f, 0.0f, 1f);
-        Color dD = Color.white;
-        Color bD = new Color(0.215f, 0.215f, 0.0f, 1f);
-        litLabel.color = dD;
-        litLabel.effectColor = bD;
+        Color litColor = Color.white;
+        Color litEffectColor = new Color(0.5f, 0.5f, 0.0f, 1f);
+        Color darkColor = Color.white;
+        Color darkEffectColor = new Color(0.215f, 0.215f, 0.0f, 1f);
+        litLabel.color = darkColor;
+        litLabel.effectColor = darkEffectColor;
 
-        dark1.color = dD;
-        dark1.effectColor = bD;
-        dark2.color = dD;
-        dark2.effectColor = bD;
+        dark1.color = darkColor;
+        dark1.effectColor = darkEffectColor;
+        dark2.color = darkColor;
+        dark2.effectColor = darkEffectColor;
 
         if (lit) {
-            litLabel.color = col;
-            litLabel.effectColor = bc;
+            litLabel.color = litColor;
+            litLabel.effectColor = litEffectColor;
         }
     }
 
@@ -916,17 +916,17 @@ public class ViewManager : MonoBehaviour {
     /// bvrings all children with it
     /// </summary>
     public static void BringToFront(GameObject obj, GameObject refObj, int adjust = 1) {
-        int PANEL_DEPTH = 0;
+        int panelDepth = 0;
         UIWidget panelWidget = refObj.GetComponent<UIWidget>();
         // refObj is dereferenced on the line above before this null check, so a null refObj throws
         // there instead of falling back to depth 0.
         if (refObj != null && panelWidget != null) {
-            PANEL_DEPTH = refObj.GetComponent<UIWidget>().depth;
+            panelDepth = refObj.GetComponent<UIWidget>().depth;
         }
 
         UIWidget obWidget = obj.GetComponent<UIWidget>();
         if (obWidget != null) {
-            obWidget.depth = obWidget.depth < PANEL_DEPTH ? PANEL_DEPTH + adjust : obWidget.depth + adjust;
+            obWidget.depth = obWidget.depth < panelDepth ? panelDepth + adjust : obWidget.depth + adjust;
         }
 
         foreach (Transform child in obj.transform) {
@@ -940,17 +940,17 @@ public class ViewManager : MonoBehaviour {
     }
 
     public static void PushBack(GameObject obj, GameObject refObj, int adjust = 1) {
-        int PANEL_DEPTH = 0;
+        int panelDepth = 0;
         UIWidget panelWidget = refObj.GetComponent<UIWidget>();
         if (refObj != null && panelWidget != null) {
-            PANEL_DEPTH = refObj.GetComponent<UIWidget>().depth;
+            panelDepth = refObj.GetComponent<UIWidget>().depth;
         }
 
         UIWidget obWidget = obj.GetComponent<UIWidget>();
         if (obWidget != null) {
             // This mirrors BringToFront. A widget above the reference drops to reference minus
             // adjust, otherwise it falls by adjust. Each non-widget level adds one to adjust.
-            obWidget.depth = obWidget.depth > PANEL_DEPTH ? PANEL_DEPTH - adjust : obWidget.depth - adjust;
+            obWidget.depth = obWidget.depth > panelDepth ? panelDepth - adjust : obWidget.depth - adjust;
         }
 
         foreach (Transform child in obj.transform) {
@@ -1014,7 +1014,7 @@ public class ViewManager : MonoBehaviour {
     }
 
     public void UpdateButtonNotifs() {
-        PlayerManager play = Singleton<GameManager>.Instance.playerManager;
+        PlayerManager playerManager = Singleton<GameManager>.Instance.playerManager;
         PartyManager ptMgr = Singleton<GameManager>.Instance.partyManager;
 
         bool notify = false;
@@ -1024,7 +1024,7 @@ public class ViewManager : MonoBehaviour {
         // when any benched hero is affordable with the current boostExp.
         if (ptMgr.members.Count < Constants.MEMBER_COUNT)
             foreach (PartyMember mem in Singleton<GameManager>.Instance.partyManager.memberBench) {
-                if (play.boostExp >= MathUtil.GetHeroSummonCost(mem)) {
+                if (playerManager.boostExp >= MathUtil.GetHeroSummonCost(mem)) {
                     notify = true;
                     break;
                 }
@@ -1034,7 +1034,7 @@ public class ViewManager : MonoBehaviour {
         notify = false;
         notif = levelUpButton.transform.Find("Notif");
         foreach (PartyMember mem in ptMgr.members) {
-            if (play.boostExp >= MathUtil.GetHeroBoostCost(mem)) {
+            if (playerManager.boostExp >= MathUtil.GetHeroBoostCost(mem)) {
                 notify = true;
                 break;
             }
