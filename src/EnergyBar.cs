@@ -69,8 +69,7 @@ public class EnergyBar : MonoBehaviour
 		if(pm.energyTimer == null)
 		{
 			timerLabel += Singleton<StringsFactory>.Instance.GetString("MSG_ENERGY_FULL");
-			string record = rechargeLabel;
-			rechargeLabel = record + Singleton<StringsFactory>.Instance.GetString("MSG_ENERGY_RECHARGE") + " " + 3f.ToString() + " " + Singleton<StringsFactory>.Instance.GetString("UI_MINUTES");
+			rechargeLabel += Singleton<StringsFactory>.Instance.GetString("MSG_ENERGY_RECHARGE") + " " + 3f.ToString() + " " + Singleton<StringsFactory>.Instance.GetString("UI_MINUTES");
 		}
 		else
 		{	

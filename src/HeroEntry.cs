@@ -102,14 +102,13 @@ public class HeroEntry : MonoBehaviour {
 		this.tapValue.text = MathUtil.GetNumericString(this.member.tapDamage);
 		
 		// Configure battle value
-		float raidDPS = this.member.GetCurrentDPS();
-		this.battleValue.text = MathUtil.GetNumericString(raidDPS);
+		this.battleValue.text = MathUtil.GetNumericString(this.member.GetCurrentDPS());
 
 		NGUITools.SetActiveSelf(this.boostButton, true);
 		this.boostLabel.text = Singleton<StringsFactory>.Instance.GetString("UI_ADD_BOOST");
 
 		// Configure boost value
-		this.boost.text = string.Empty + MathUtil.GetNumericString(this.member.boostExp);
+		this.boost.text = MathUtil.GetNumericString(this.member.boostExp);
 
 		// Configure boost button state
 		if(this.member.boostExp > Singleton<GameManager>.Instance.playerManager.boostExp) {

@@ -366,8 +366,7 @@ public class HeroGridPanel : MonoBehaviour {
 		this.tapValue.text = MathUtil.GetNumericString(member.tapDamage);
 		
 		// Configure battle value
-		float raidDPS = member.GetCurrentDPS();
-		this.battleValue.text = MathUtil.GetNumericString(raidDPS);
+		this.battleValue.text = MathUtil.GetNumericString(member.GetCurrentDPS());
 
 		if(this.gm.currentMission != null) {
 			NGUITools.SetActiveSelf(this.viewLabel.gameObject, false);
@@ -375,7 +374,7 @@ public class HeroGridPanel : MonoBehaviour {
 			NGUITools.SetActiveSelf(this.boostIcon.gameObject, true);
 			NGUITools.SetActiveSelf(this.costLabel.gameObject, true);
 			this.addLabel.text = Singleton<StringsFactory>.Instance.GetString("UI_CALL");
-			this.costLabel.text = string.Empty + MathUtil.GetNumericString(MathUtil.GetHeroSummonCost(member));
+			this.costLabel.text = MathUtil.GetNumericString(MathUtil.GetHeroSummonCost(member));
 		}
 		else {
 			NGUITools.SetActiveSelf(this.viewLabel.gameObject, true);

@@ -66,9 +66,7 @@ public class HeroSelection : MonoBehaviour {
 
 	public void RefreshStat() {
 		tapValue.text = MathUtil.GetNumericString(member.tapDamage);
-		float batlleDamage = member.GetCurrentDPS();
-
-		battleValue.text = MathUtil.GetNumericString(batlleDamage);
+		battleValue.text = MathUtil.GetNumericString(member.GetCurrentDPS());
 
 		levelValue.text = Singleton<StringsFactory>.Instance.GetString("UI_LEVEL") + " " + member.level.ToString();
 		expProgress.value = member.levelExp / MathUtil.GetHeroLevelCost(member);

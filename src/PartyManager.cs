@@ -163,7 +163,7 @@ public class PartyManager
 		{
 			// Heals a share of each hero's own max hp plus a flat amount, e.g. 0.2 of 500 plus 10
 			// gives 110.
-			member.Heal((member.maxHp * percentage + addHp));
+			member.Heal(member.maxHp * percentage + addHp);
 		}
 	}
 

@@ -11,13 +11,6 @@ using Spine.Unity;
 /// battle action popups, and opening/closing of modal meta window panels.
 /// </summary>
 public class ViewManager : MonoBehaviour {
-    /// <summary>
-    /// Mission name looked up through EnemyFactory.GetMission when there is no current mission and
-    /// no save data. Init also checks it for empty, so clearing it turns off the automatic first
-    /// mission.
-    /// </summary>
-    const string NEW_GAME_MISSION = "Beginnings: Tutorial";
-
     public MonsterView monsterView;
     public PartyView partyView;
     public UIPanel mainPanel;
@@ -98,9 +91,9 @@ public class ViewManager : MonoBehaviour {
     		// A new game starts automatically only when no mission was restored and there is no
     		// save data at all. ShowMissionView runs first, so the map state is set before
     		// StartMission.
-    		if (!string.IsNullOrEmpty(NEW_GAME_MISSION) && !Singleton<SaveManager>.Instance.HasSaveData()) // there was no save mission - begin new mission automatically
+    		if (!string.IsNullOrEmpty(Constants.START_IN_MISSION) && !Singleton<SaveManager>.Instance.HasSaveData()) // there was no save mission - begin new mission automatically
     		{
-    			GameManager.Instance.currentMission = EnemyFactory.Instance.GetMission(NEW_GAME_MISSION);
+    			GameManager.Instance.currentMission = EnemyFactory.Instance.GetMission(Constants.START_IN_MISSION);
     			GameManager.Instance.viewManager.locationBar.Init(GameManager.Instance.currentMission);
     			GameManager.Instance.StartMission(false, 0);
     		}
@@ -281,14 +274,9 @@ public class ViewManager : MonoBehaviour {
                     .SetEase(Ease.InQuad)
                     .OnComplete(() => {
                         // flash text/bar; increase new xp
-                        if (final) {
-                            // The final rune adds its share too, so the runes add the whole
-                            // reward: with 5 runes and a reward of 30, 30.
-                            partyView.RefreshExp(exp);
-                        }
-                        else {
-                            partyView.RefreshExp(exp);
-                        }
+                        // Each rune, the final one too, adds its share, so the runes add the whole
+                        // reward: with 5 runes and a reward of 30, 30.
+                        partyView.RefreshExp(exp);
                         PulseSpriteColor(boostIcon, new Color(0f, 0.8f, 0.8f, 1f), new Color(0f, 1f, 1f, 1f), 0.15f);
 
                         PulseSize(boostIcon.gameObject.transform, new Vector2(1f, 1f), new Vector2(1.4f, 1.4f), 0.275f);
@@ -975,14 +963,12 @@ public class ViewManager : MonoBehaviour {
     }
 
     public void ShowClock() {
-        float a = 1f;
-
         float currentAlpha = timescaleClock.Skeleton.A;
 
         // Killing the opposite tween without completing it means each fade starts from whatever
         // alpha the clock has reached.
         DOTween.Kill("HideTimescaleClock", false);
-        DOTween.To(() => currentAlpha, c => currentAlpha = c, a, 1.5f)
+        DOTween.To(() => currentAlpha, c => currentAlpha = c, 1f, 1.5f)
             .SetId("ShowTimescaleClock")
             .OnUpdate(() => {
                 timescaleClock.Skeleton.SetColor(new Color(1f, 1f, 1f, currentAlpha));
@@ -993,8 +979,6 @@ public class ViewManager : MonoBehaviour {
     }
 
     public void HideClock() {
-        float a = 0f;
-
         float currentAlpha = timescaleClock.Skeleton.A;
 
         DOTween.Kill("ShowTimescaleClock", false);
@@ -1003,7 +987,7 @@ public class ViewManager : MonoBehaviour {
         if (DOTween.IsTweening("HideTimescaleClock"))
             return;
 
-        DOTween.To(() => currentAlpha, c => currentAlpha = c, a, 1.5f)
+        DOTween.To(() => currentAlpha, c => currentAlpha = c, 0f, 1.5f)
             .SetId("HideTimescaleClock")
             .OnUpdate(() => {
                 timescaleClock.Skeleton.SetColor(new Color(1f, 1f, 1f, currentAlpha));
