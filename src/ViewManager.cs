@@ -909,7 +909,7 @@ public class ViewManager : MonoBehaviour {
         // refObj is dereferenced on the line above before this null check, so a null refObj throws
         // there instead of falling back to depth 0.
         if (refObj != null && panelWidget != null) {
-            panelDepth = refObj.GetComponent<UIWidget>().depth;
+            panelDepth = panelWidget.depth;
         }
 
         UIWidget obWidget = obj.GetComponent<UIWidget>();
@@ -931,7 +931,7 @@ public class ViewManager : MonoBehaviour {
         int panelDepth = 0;
         UIWidget panelWidget = refObj.GetComponent<UIWidget>();
         if (refObj != null && panelWidget != null) {
-            panelDepth = refObj.GetComponent<UIWidget>().depth;
+            panelDepth = panelWidget.depth;
         }
 
         UIWidget obWidget = obj.GetComponent<UIWidget>();
@@ -1007,7 +1007,7 @@ public class ViewManager : MonoBehaviour {
         // The summon notice is checked only while the party has fewer than 5 members. It appears
         // when any benched hero is affordable with the current boostExp.
         if (ptMgr.members.Count < Constants.MEMBER_COUNT)
-            foreach (PartyMember mem in Singleton<GameManager>.Instance.partyManager.memberBench) {
+            foreach (PartyMember mem in ptMgr.memberBench) {
                 if (playerManager.boostExp >= MathUtil.GetHeroSummonCost(mem)) {
                     notify = true;
                     break;
