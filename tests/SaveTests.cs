@@ -150,6 +150,8 @@ public class SaveTests
 		string map = GameWorld.Run("wait 1", "show");
 		PlayerManager pm = GameWorld.Game.playerManager;
 		Assert.Contains("UI Root/Map/Beginnings: Tutorial [click]", map);
+		// A modal window opened on the map of a restarted game is whole: the game pauses with the scene's backgrounds.
+		Assert.Contains("soundButton/Label: Sound On", GameWorld.Run("click optionButton", "show", "click closeButton"));
 		Assert.Null(GameWorld.Game.currentMission);
 		Assert.Equal(exp, GameWorld.Game.partyManager.memberBench.Find(x => x.name == "Aldren").levelExp);
 		Assert.Equal(gold + 30, pm.GetResourceCount("Gold"));

@@ -2,7 +2,8 @@
 // serialized fields wired as the editor would have them. A public or [SerializeField] field of a GameObject,
 // Transform or component type that is still null gets the scene's one component of that type if there is one
 // (among the scene and the objects that a description makes itself; widgets are never shared), else a new child
-// object named after the field carrying that component, wired the same way.
+// object named after the field carrying that component, wired the same way. A null list or array of what Unity
+// serializes gets an empty one.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -71,6 +72,14 @@ public static class Wiring
 				object value = field.GetValue(component);
 				if (value is Object ? (Object)value != null : value != null)
 					continue;
+				// Unity's serializer never leaves a list or array of what it serializes null: it gets an empty one.
+				Type element = field.FieldType.IsArray ? field.FieldType.GetElementType()
+					: field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>) ? field.FieldType.GetGenericArguments()[0] : null;
+				if (element != null && (element.IsSerializable || typeof(Object).IsAssignableFrom(element)))
+				{
+					field.SetValue(component, field.FieldType.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(field.FieldType));
+					continue;
+				}
 				Object found = Find(field.FieldType, field.Name, component, known);
 				if ((object)found != null)
 					field.SetValue(component, found);
